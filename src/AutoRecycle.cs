@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class AutoRecycle : MonoBehaviour
+{
+    public string poolName;
+    public float time = 1f;
+
+    void OnEnable()
+    {
+        CancelInvoke();
+        Invoke("Deactive", time);
+    }
+
+    void Deactive()
+    {
+        if (gameObject.activeSelf)
+        {
+            MyPool.DespawnObj(poolName, transform);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using FIMSpace.FLook;
+using UnityEngine.SceneManagement;
+
+
+public class FirstSplash : MonoBehaviour {
+    // Use this for initialization
+    void Start () {
+        
+        gameObject.SetActive(false);
+        LoadScene();
+    }
+    void LoadScene()
+    {
+        SceneManager.LoadScene("Menu");
+    }
+}

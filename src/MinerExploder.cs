@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MinerExploder : Miner 
+{
+	public override void Work ()
+	{
+		state = STATE.WORK;
+		PlayAnimation ("khoan");
+		timeMove = Random.Range (4, 10f);
+	}
+}

@@ -1,0 +1,243 @@
+using System;
+using UnityEngine;
+using Firebase.Analytics;
+
+[Serializable]
+public class MissionData {
+	public int mainID;
+	public double require;
+	public double number;
+	public DALVEREX_BaseGameData.TypeReward rewardType;
+
+	public int conditionIndex;
+	public DALVEREX_BaseGameData.ConditionType conditionType;
+
+	public DALVEREX_BaseGameData.MissionType misionType;
+
+	private double currentProcess;
+
+	public double GetCurrentProcess() {
+		string strValue = Constant.GetStringPref ("mission_process_" + mainID, "0");
+		currentProcess = System.Convert.ToDouble (strValue);
+		return currentProcess;
+	}
+
+	public bool IsClaim() {
+		return Constant.GetBoolPref("isClaim_" + mainID, false);
+	}
+
+	public static bool IsClaim(int id) {
+		return Constant.GetBoolPref("isClaim_" + id, false);
+	}
+
+	public static double GetProcess(int id) {
+		string strValue = Constant.GetStringPref ("mission_process_" + id, "0");
+		double procces = System.Convert.ToDouble (strValue);
+		return procces;
+	}
+
+	public static void SetProcess(int id, double process) {
+		Constant.SetStringPref ("mission_process_" + id, process.ToString ());
+	}
+
+	public void Claim() {
+		Constant.SetBoolPref ("isClaim_" + mainID, true); //log event firebase
+		Parameter[] paramennt = { new Parameter ("id", 
+			mainID.ToString ()), new Parameter ("action", "claim") };
+		Constant.LogFirebaseEvent("mission", paramennt);
+
+		if (misionType == DALVEREX_BaseGameData.MissionType.Daily) {
+			Constant.LogUserProperty ("mission", mainID.ToString ()); //log user property
+		}
+	}
+
+	public bool IsComplete() {
+		if (conditionType == DALVEREX_BaseGameData.ConditionType.FIGHT_BOSS 
+			|| conditionType == DALVEREX_BaseGameData.ConditionType.UNLOCK_ROOM) {
+			return GetCurrentProcess () >= 1;
+		}
+		return GetCurrentProcess () >= require;
+	}
+
+	public void UpdateProcess(double newProcess) {
+		bool isCompleteOld = IsComplete ();
+		if (!isCompleteOld) {
+			currentProcess = newProcess;
+			Constant.SetStringPref ("mission_process_" + mainID, currentProcess.ToString ());
+			bool isCompleteNew = IsComplete ();
+			if (isCompleteNew) { //log event firebase
+				Parameter[] paramennt = { new Parameter ("id", 
+					mainID.ToString ()), new Parameter ("action", "complete") };
+				Constant.LogFirebaseEvent("mission", paramennt);
+			}
+		}
+	}
+
+	public float GetProcess() {
+		float process = (float)(currentProcess / require);
+		process = Mathf.Clamp (process, 0f, 1f);
+		return process;
+	}
+
+	public string GetTextProcess() {
+		string finalText = string.Empty;
+		switch (conditionType)
+		{
+		case DALVEREX_BaseGameData.ConditionType.COIN_VELOCITY:
+		case DALVEREX_BaseGameData.ConditionType.COLLECT_MINE_COIN:
+		case DALVEREX_BaseGameData.ConditionType.COLLECT_HAPPY_COIN:
+			finalText = Constant.ToDoubleString (currentProcess) + "/" + Constant.ToDoubleString (require);
+			break;
+		case DALVEREX_BaseGameData.ConditionType.FIGHT_BOSS:
+			finalText = "0/1";
+			break;
+		default:
+			finalText = currentProcess.ToString ("N0") + "/" + require.ToString ("N0");
+			break;
+		}
+		return finalText;
+	}
+
+	public string GetDescription() {
+		string description = string.Empty;
+		string min = string.Empty;
+		switch (conditionType)
+		{
+		case DALVEREX_BaseGameData.ConditionType.ACTIVE_BOOST:
+			description = string.Format("Active {0}'s prisoners happy mode {1} times", Constant.mineTitle[conditionIndex - 1], require);
+			break;
+		case DALVEREX_BaseGameData.ConditionType.ACTIVE_BOOST_GUARDIAN:
+			if (conditionIndex == -1) {
+				min = "any cell";
+			} else {
+				min = Constant.mineTitle[conditionIndex - 1];
+			}
+			description = string.Format("Active {0}'s prisoners and guardian happy mode {1} times", min, require);
+			break;
+		case DALVEREX_BaseGameData.ConditionType.BUILD_CITY:
+			description = string.Format("Build {0:N0} buildings in world map", require);
+			break;
+		case DALVEREX_BaseGameData.ConditionType.BUILD_HOUSE:
+			if (conditionIndex == -1) {
+				min = "any";
+			} else {
+				min = ResetSkillItem.GetSkillName(conditionIndex);
+			}
+			description = string.Format("Build {0:N0} house to level {1}", min, require);
+			break;
+		case DALVEREX_BaseGameData.ConditionType.COIN_VELOCITY:
+			if (conditionIndex == -1) {
+				min = "Total mines";
+			} else {
+				min = Constant.mineTitle[conditionIndex - 1];
+			}
+			description = string.Format("{0}'s coins productivity reach {1}/s", min, Constant.ToDoubleString(require));
+			break;
+		case DALVEREX_BaseGameData.ConditionType.COLLECT_HAPPY_COIN:
+			if (conditionIndex == -1) {
+				min = "any mines";
+			} else {
+				min = Constant.mineTitle[conditionIndex - 1];
+			}
+			description = string.Format("Collect {1} coins during happy mode in {0}", min, Constant.ToDoubleString(require));
+			break;
+		case DALVEREX_BaseGameData.ConditionType.COLLECT_MINE_COIN:
+			if (conditionIndex == -1) {
+				min = "Total mines";
+			} else {
+				min = Constant.mineTitle[conditionIndex - 1];
+			}
+			description = string.Format("Collect {1} coins in {0}", min, Constant.ToDoubleString(require));
+			break;
+		case DALVEREX_BaseGameData.ConditionType.EQUIP_GUARDIAN:
+			if (conditionIndex == -1) {
+				min = "any mines";
+			} else {
+				min = Constant.mineTitle[conditionIndex - 1];
+			}
+			description = string.Format("Assign {1:N0} guardians to {0}", min, require);
+			break;
+		case DALVEREX_BaseGameData.ConditionType.FEED_PRISONER:
+			if (conditionIndex == -1) {
+				min = "any mines";
+			} else {
+				min = Constant.mineTitle[conditionIndex - 1];
+			}
+			description = string.Format("Feed your prisoners in {0} {1} times", min, require);
+			break;
+		case DALVEREX_BaseGameData.ConditionType.FIGHT_BOSS:
+			if (require == -1) {
+				min = "any mines";
+			} else {
+				min = Constant.mineTitle[((int)require) - 1];
+			}
+			description = string.Format("Win against {0}'s level {1} boss", min, conditionIndex);
+			break;
+		case DALVEREX_BaseGameData.ConditionType.FIGHT_MONSTER:
+			if (conditionIndex == -1) {
+				min = "any";
+			} else {
+				min = "level " + conditionIndex;
+			}
+			description = string.Format("Win against {0} monsters", min);
+			break;
+		case DALVEREX_BaseGameData.ConditionType.GUARDIAN_LEVEL:
+			description = string.Format("Have {0} guardians reach level {1}", 1, require);
+			break;
+		case DALVEREX_BaseGameData.ConditionType.HELP_GUARDIAN:
+			description = string.Format("Win {0} monsters with the guardians support.", require);
+			break;
+		case DALVEREX_BaseGameData.ConditionType.KILL_MONSTER:
+			if (conditionIndex == -1) {
+				min = "any mines";
+			} else {
+				min = Constant.mineTitle[conditionIndex - 1];
+			}
+			description = string.Format("Crush {0} monsters in {1}", require, min);
+			break;
+		case DALVEREX_BaseGameData.ConditionType.RECRUIT:
+			description = string.Format("Recruit {0} guardian", require);
+			break;
+		case DALVEREX_BaseGameData.ConditionType.RESET_MINE:
+			if (conditionIndex == -1) {
+				min = "any mines";
+			} else {
+				min = Constant.mineTitle[conditionIndex - 1];
+			}
+			description = string.Format("Release all prisoners in {0} {1} times" , min, require);
+			break;
+		case DALVEREX_BaseGameData.ConditionType.UNLOCK_BARRIER:
+			if (conditionIndex == -1) {
+				min = "any mines";
+			} else {
+				min = Constant.mineTitle[conditionIndex - 1];
+			}
+			description = string.Format("Remove barrier {0} in {1}", min, require);
+			break;
+		case DALVEREX_BaseGameData.ConditionType.UNLOCK_MINE:
+			if (conditionIndex == -1) {
+				min = "any mines";
+			} else {
+				min = Constant.mineTitle[conditionIndex - 1];
+			}
+			description = string.Format("Unlock {0}", min);
+			break;
+		case DALVEREX_BaseGameData.ConditionType.UNLOCK_ROOM:
+			if (require == -1) {
+				min = "any mines";
+			} else if(conditionIndex < 16) {
+				min = "Gold Mine";
+			} else if (conditionIndex < 32) {
+				min = "Crystal Mine";
+			} else {
+				min = "Emerald Mine";
+			}
+			description = string.Format("Unlock {0}'s cell {1}", min, conditionIndex % 16 + 1);
+			break;
+		case DALVEREX_BaseGameData.ConditionType.UPGRADE_ROOM:
+			description = string.Format("Upgrade {0}'s cell {1} to level {2}", Constant.mineTitle[0], conditionIndex % 16 + 1, require);
+			break;
+		}
+		return description;
+	}
+}

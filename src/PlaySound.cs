@@ -1,0 +1,13 @@
+/*
+ * Plays a named sound through SoundManager, which skips it when sound is off.
+ */
+using UnityEngine;
+
+
+public class PlaySound : MonoBehaviour{
+	
+	void Play(string soundName)
+	{
+		SoundManager.PlaySound(soundName);
+	}
+}

@@ -1,0 +1,14 @@
+/*
+ * Hides the object it is attached to when Deactive is called.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+
+public class PopopShop : MonoBehaviour
+{
+	public void Deactive()
+	{
+		this.gameObject.SetActive(false);
+	}	
+}

@@ -1,0 +1,83 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PopupOffline : MonoBehaviour
+{
+    public Text textTime;
+    public Text textValue;
+    public Text textMax;
+    public Image process;
+    public GameObject iapView;
+
+    double value;
+
+    public void Init(int second, double value, int timeMax)
+    {
+        this.value = value;
+        iapView.SetActive(false);
+        gameObject.SetActive(true);
+        var textFormat = string.Format("{0}:{1:D2}:{2:D2}", second / 3600, (second % 3600) / 60, second % 60);
+        textTime.text = textFormat;
+
+        var max = string.Format("{0}:{1:D2}:{2:D2}", timeMax / 3600, (timeMax % 3600) / 60, timeMax % 60);
+        textMax.text = "Max reward: " + max;
+
+        var fillAmount = (float)second / (float)timeMax;
+        process.fillAmount = fillAmount;
+
+        textValue.text = Constant.ToDoubleString(value);
+
+        Constant.LogFirebaseEvent("seasion_action", new Firebase.Analytics.Parameter("screen", "mine"), new Firebase.Analytics.Parameter("ui", "offline_coin"), new Firebase.Analytics.Parameter("first_seasion", Splash.session < 2 ? 1 : 0));
+
+    }
+
+
+    public void OnBack()
+    {
+        for (int i = 0; i < 5; i++)
+        {
+            var obj = MyPool.SpawnObj("UI", "CoinEffectCollect", GameManager.instance.textView);
+            obj.transform.position = transform.position;
+            obj.GetComponent<CoinEffectCollect>().Init(GameManager.instance.coinIcon.transform.position, value / 5);
+        }
+        Mission.MineCoin(value);
+        gameObject.SetActive(false);
+        iapView.SetActive(true);
+
+        SoundManager.PlaySound("upgrade");
+        GameManager.instance.popupDailyReward.AutoActive();
+
+        if (AdManager.IsReady())
+            Constant.LogFirebaseEvent("ads_script", new Firebase.Analytics.Parameter("type", "offline_coin"), new Firebase.Analytics.Parameter("status", 0), new Firebase.Analytics.Parameter("current_day", GameManager.instance.Day));
+        GameManager.instance.popupUpdate.Check();
+    }
+
+    public void OnX3Reward()
+    {
+        if (AdManager.IsReady())
+        {
+            AdManager.ShowRewardVideo(OnCompleteAds, null, "offline_coin");
+        }
+        else
+        {
+            GameManager.instance.ShowMessage("Video is loading. Please wait a moment!");
+        }
+        Constant.LogFirebaseEvent("ads_script", new Firebase.Analytics.Parameter("type", "offline_coin"), new Firebase.Analytics.Parameter("status", 1), new Firebase.Analytics.Parameter("current_day", GameManager.instance.Day));
+        GameManager.instance.popupUpdate.Check();
+    }
+
+    void OnCompleteAds()
+    {
+        for (int i = 0; i < 15; i++)
+        {
+            var obj = MyPool.SpawnObj("UI", "CoinEffectCollect", GameManager.instance.textView);
+            obj.transform.position = transform.position;
+            obj.GetComponent<CoinEffectCollect>().Init(GameManager.instance.coinIcon.transform.position, value / 5);
+        }
+        Mission.MineCoin(value * 5);
+        gameObject.SetActive(false);
+        iapView.SetActive(true);
+        GameManager.instance.popupDailyReward.AutoActive();
+        Constant.LogFirebaseEvent(("Ads_MoreOfflineCoin"));
+    }
+}
