@@ -157,7 +157,7 @@ public class Barrier : MonoBehaviour
         status = Constant.GetIntPref("barrier_status" + index + "_" + GameManager.CurrentMineIndex, 0);
         // Any room state other than OPEN or CLOSE marks the barrier removed, which sends Init to
         // the last branch and hides it.
-        if (target.State != RoomController.ROOM_STATE.OPEN && target.State != RoomController.ROOM_STATE.CLOSE)
+        if (target.State != RoomController.ROOM_STATE.LOCK && target.State != RoomController.ROOM_STATE.CLOSE)
         {
             SetStatus(3);
         }        

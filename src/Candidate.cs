@@ -61,7 +61,7 @@ public class Candidate : MonoBehaviour
         }
         imgRare1.sprite = GameManager.instance.gameAtlas.GetSprite(addSpr + "_2");
         imgRare2.sprite = GameManager.instance.gameAtlas.GetSprite(addSpr + "_1");
-        if (aCandidate.aManager.abilityType == ManagerData.SKILL.NONE)
+        if (aCandidate.aManager.abilityType == ManagerData.TYPE_ABILITY.NONE)
         {
             skill1.gameObject.SetActive(false);
         }
@@ -72,7 +72,7 @@ public class Candidate : MonoBehaviour
             // ManagerData.SKILL.
             skill1.sprite = GameManager.instance.iconSkill[(int)aCandidate.aManager.abilityType];
         }
-        if (aCandidate.aManager.abilityType1 == ManagerData.SKILL.NONE)
+        if (aCandidate.aManager.abilityType1 == ManagerData.TYPE_ABILITY.NONE)
         {
             skill2.gameObject.SetActive(false);
         }

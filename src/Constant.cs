@@ -474,7 +474,7 @@ public class Constant
     {
     }
 
-    public static void LogFirebaseEvent(string eventName, Parameter[] _params)
+    public static void LogFirebaseEvent(string eventName, params Parameter[] _params)
     {
     }
 

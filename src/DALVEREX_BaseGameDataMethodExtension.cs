@@ -128,7 +128,7 @@ public static class DALVEREX_BaseGameDataMethodExtension
         return bonus;
     }
 
-    public static int GeneratorUnlockTime(int index)
+    public static int GeneratorUnlockTime(this int index)
     {
         return DALVEREX_BaseGameData.Instance.generatorConfigList[index].timeUnlock;
     }
@@ -162,7 +162,7 @@ public static class DALVEREX_BaseGameDataMethodExtension
         return DALVEREX_BaseGameData.Instance.baseData.expGeneratorList[tierIndex].expPerSecond;
     }
 
-    public static int RandomGuardianControlValue(int tier, ManagerData.TYPE typeGuardian)
+    public static int RandomGuardianControlValue(this int tier, ManagerData.TYPE typeGuardian)
     {
         var config = DALVEREX_BaseGameData.Instance.baseData.guardianConfigList.Find(x =>
             x.index == tier && x.typeGuardian == typeGuardian);
@@ -172,7 +172,7 @@ public static class DALVEREX_BaseGameDataMethodExtension
         return UnityEngine.Random.Range(config.minControl, config.maxControl + 1);
     }
 
-    public static int RandomGuardianHpValue(int tier, ManagerData.TYPE typeGuardian, int controlValue)
+    public static int RandomGuardianHpValue(this int tier, ManagerData.TYPE typeGuardian, int controlValue)
     {
         var config = DALVEREX_BaseGameData.Instance.baseData.guardianConfigList.Find(x =>
             x.index == tier && x.typeGuardian == typeGuardian);
@@ -273,7 +273,7 @@ public static class DALVEREX_BaseGameDataMethodExtension
         }
     }
     
-    public static KeyValuePair<ManagerData.TYPE, int> GuardianApplyRandomGuardian(int dayAchive)
+    public static KeyValuePair<ManagerData.TYPE, int> GuardianApplyRandomGuardian(this int dayAchive)
     {
         return DALVEREX_BaseGameData.Instance.GuardianApplyRandomGuardian(dayAchive);
     } 
@@ -288,7 +288,7 @@ public static class DALVEREX_BaseGameDataMethodExtension
     /// of the ability table: COMMON 1 uses 01, COMMON 2 uses 02, RARE 2, 3 and 4 use 03 to 05, and
     /// EPIC 4 and 5 use 06 and 07. Any other pair matches no column and gathers no candidates.
     /// </summary>
-    public static void AbilityGuardianRandom(KeyValuePair<ManagerData.TYPE, int> guardian,
+    public static void AbilityGuardianRandom(this KeyValuePair<ManagerData.TYPE, int> guardian,
         out KeyValuePair<ManagerData.TYPE_ABILITY, float> ability01)
     {
         var abilityConfig = DALVEREX_BaseGameData.Instance.listAbilitiesConfigGuardian;
@@ -359,7 +359,7 @@ public static class DALVEREX_BaseGameDataMethodExtension
     /// <summary>
     /// Builds the candidates the same way as the single-ability overload, then draws two results.
     /// </summary>
-    public static void AbilityGuardianRandom(KeyValuePair<ManagerData.TYPE, int> guardian,
+    public static void AbilityGuardianRandom(this KeyValuePair<ManagerData.TYPE, int> guardian,
         out KeyValuePair<ManagerData.TYPE_ABILITY, float> ability01, out KeyValuePair<ManagerData.TYPE_ABILITY, float> ability02)
     {
         var abilityConfig = DALVEREX_BaseGameData.Instance.listAbilitiesConfigGuardian;
@@ -480,13 +480,13 @@ public static class DALVEREX_BaseGameDataMethodExtension
         return listMission[index];
     }
 
-    public static int GetTimeReset(DALVEREX_BaseGameData.TypeADSPosition adsPosition)
+    public static int GetTimeReset(this DALVEREX_BaseGameData.TypeADSPosition adsPosition)
     {
         // Multiplies the configured resetTime by 3600, hours to seconds, so a value of 24 gives
         // 86400. The entry used is the first one whose adsPosition matches.
         return DALVEREX_BaseGameData.Instance.adsLimitedData.Find(x => x.adsPosition == adsPosition).resetTime*3600;
     } 
-    public static int GetLimitedAdsUse(DALVEREX_BaseGameData.TypeADSPosition adsPosition)
+    public static int GetLimitedAdsUse(this DALVEREX_BaseGameData.TypeADSPosition adsPosition)
     {
         return DALVEREX_BaseGameData.Instance.adsLimitedData.Find(x => x.adsPosition == adsPosition).limitedAds;
     }

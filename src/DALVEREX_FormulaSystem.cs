@@ -28,7 +28,7 @@ public static class DALVEREX_FormulaSystem
 
     #region Cách tính giá nâng cấp
 
-    public static double EconomyUpgradeCostValue(int index, int level)
+    public static double EconomyUpgradeCostValue(this int index, int level)
     {
         double baseCost = DALVEREX_BaseGameDataMethodExtension.GeneratorBaseCost(index);
         float factor = DALVEREX_BaseGameDataMethodExtension.GeneratorCostMultFactor(index);
@@ -37,7 +37,7 @@ public static class DALVEREX_FormulaSystem
         return EconomyUpgradeCostValue(baseCost, mutipleCost, level);
     }
 
-    public static double EconomyMutipleUpgradeCost(int index, int currentLevel, int newLevel)
+    public static double EconomyMutipleUpgradeCost(this int index, int currentLevel, int newLevel)
     {
         if (newLevel <= currentLevel) return -1;
         double baseCost = DALVEREX_BaseGameDataMethodExtension.GeneratorBaseCost(index);
@@ -280,7 +280,7 @@ public static class DALVEREX_FormulaSystem
     /// <summary>
     /// Số thùng rác ngày nay = tổng ngày đã đến - tổng ngày trước đó
     /// </summary>
-    public static int DayEventTimeNextDay(int day)
+    public static int DayEventTimeNextDay(this int day)
     {
         if (day < 0)
         {
@@ -305,7 +305,7 @@ public static class DALVEREX_FormulaSystem
     /// <summary>
     /// Số lượng Monster tấn công
     /// </summary>
-    public static int DayEventMonsterAttack(int day, int mine)
+    public static int DayEventMonsterAttack(this int day, int mine)
     {
         var mineData = DALVEREX_BaseGameData.Instance.mineUnlockConfig[mine];
         int line = mineData.turnStart;
@@ -321,7 +321,7 @@ public static class DALVEREX_FormulaSystem
     /// <summary>
     /// Số lượng Hp Monster có
     /// </summary>
-    public static int DayEventMonsterHp(int day, int mine)
+    public static int DayEventMonsterHp(this int day, int mine)
     {
         var mineData = DALVEREX_BaseGameData.Instance.mineUnlockConfig[mine];
         int line = mineData.turnStart;
@@ -398,7 +398,7 @@ public static class DALVEREX_FormulaSystem
         return Mathf.FloorToInt((totalPrisonerAllRoom * (numberDayPassed / 2f) * Mathf.Pow((Mathf.FloorToInt(numberDayPassed / 5) + 1), 1.05f)) / 300f);
     }
 
-    public static int ResetSystemTotalValueReset(int totalPrisonerAllRoom)
+    public static int ResetSystemTotalValueReset(this int totalPrisonerAllRoom)
     {
         return Mathf.FloorToInt(totalPrisonerAllRoom / 10);
     }
@@ -444,12 +444,12 @@ public static class DALVEREX_FormulaSystem
     /// <summary>
     /// Giá nâng cấp kỹ năng thu nhập online
     /// </summary>
-    public static float CostSkillUpgradeProductOnline(int level)
+    public static float CostSkillUpgradeProductOnline(this int level)
     {
         return level == 1 ? 5 : 250f * level;
     }
 
-    public static float ValueSkillUpgradeProducOnline(int level)
+    public static float ValueSkillUpgradeProducOnline(this int level)
     {
         return 25 * Mathf.Pow(Mathf.FloorToInt(level / 5), 2) + 100 + (level * 10);
     }
@@ -461,12 +461,12 @@ public static class DALVEREX_FormulaSystem
     /// <summary>
     /// Giá nâng cấp kỹ năng giảm giá nâng cấp
     /// </summary>
-    public static float CostSkillDiscountUpgradeCost(int level)
+    public static float CostSkillDiscountUpgradeCost(this int level)
     {
         return 500 * level * level;
     }
 
-    public static float ValueSkillDiscountUpgradeCost(int level)
+    public static float ValueSkillDiscountUpgradeCost(this int level)
     {
         if (level == 0) return 100;
         return 100 / Mathf.Pow(2, level);
@@ -476,12 +476,12 @@ public static class DALVEREX_FormulaSystem
 
     #region SkillOfflineProductCapacity
 
-    public static float CostSkillUpgradeProfuctOffline(int level)
+    public static float CostSkillUpgradeProfuctOffline(this int level)
     {
         return 500f * level;
     }
 
-    public static float ValueSKillUpgradeProductOffline(int level)
+    public static float ValueSKillUpgradeProductOffline(this int level)
     {
         return 25 * Mathf.Pow(Mathf.FloorToInt(level / 5), 2) + 100 + (level * 10);
     }
@@ -490,12 +490,12 @@ public static class DALVEREX_FormulaSystem
 
     #region SkillOfflineProductTime
 
-    public static float CostSkillOfflineTime(int level)
+    public static float CostSkillOfflineTime(this int level)
     {
         return Mathf.Pow(level, 2) * 500;
     }
 
-    public static int ValueSkillOfflineTime(int level)
+    public static int ValueSkillOfflineTime(this int level)
     {
         return DALVEREX_BaseGameDataMethodExtension.GetOfflineTimeBase() + level;
     }
@@ -504,12 +504,12 @@ public static class DALVEREX_FormulaSystem
 
     #region SkillHappyTimeCoinValue
 
-    public static float CostSkillHappyTimeCoinValue(int level)
+    public static float CostSkillHappyTimeCoinValue(this int level)
     {
         return level * 250f;
     }
 
-    public static float ValueSkillHappyTimeCoinValue(int level)
+    public static float ValueSkillHappyTimeCoinValue(this int level)
     {
         return level * 0.1f * 100 + 100;
     }
@@ -518,12 +518,12 @@ public static class DALVEREX_FormulaSystem
 
     #region SkillProfductClick
 
-    public static float CostSkillTapDamage(int level)
+    public static float CostSkillTapDamage(this int level)
     {
         return level * 1500;
     }
 
-    public static float ValueSkillTapDamage(int level)
+    public static float ValueSkillTapDamage(this int level)
     {
         return level * 20 + 100;
     }
@@ -532,12 +532,12 @@ public static class DALVEREX_FormulaSystem
 
     #region SkillDamageManager
 
-    public static float CostSkillDamageManager(int level)
+    public static float CostSkillDamageManager(this int level)
     {
         return Mathf.FloorToInt(level * 500f * Mathf.Pow(1.05f, level - 1) / 2f);
     }
 
-    public static float ValueSKillDamageManager(int level)
+    public static float ValueSKillDamageManager(this int level)
     {
         return level * 5 + 100;
     }
@@ -546,12 +546,12 @@ public static class DALVEREX_FormulaSystem
 
     #region SkillHpManage
 
-    public static float CostSkillHpManager(int level)
+    public static float CostSkillHpManager(this int level)
     {
         return level * 250;
     }
 
-    public static float ValueSkillHpManager(int level)
+    public static float ValueSkillHpManager(this int level)
     {
         return level * 5 + 100;
     }
@@ -560,12 +560,12 @@ public static class DALVEREX_FormulaSystem
 
     #region IncPrisonValue
 
-    public static float CostSkillIncPrisonValue(int level)
+    public static float CostSkillIncPrisonValue(this int level)
     {
         return level * level * 5000;
     }
 
-    public static float ValueSKillIncPrisonValue(int level)
+    public static float ValueSKillIncPrisonValue(this int level)
     {
         return 100 + level * 100 * 0.1f;
     }

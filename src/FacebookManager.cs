@@ -39,24 +39,32 @@ public class FacebookManager : MonoBehaviour
 
     public void OnLoginClick()
     {
-
+        if (FB.IsInitialized)
+            InitCallback();
+        else
+            FB.Init(InitCallback);
     }
 
     void InitCallback()
     {
-        
+        if (FB.IsLoggedIn)
+            OnFacebookLoggedIn();
+        else
+            FacebookLogin();
     }
 
     //LOGIN--------------------
     void FacebookLogin()
     {
-        
+        FB.LogInWithReadPermissions(new List<string>() { "public_profile", "email", "user_friends" }, AuthCallback);
     }
 
     void AuthCallback(ILoginResult result)
     {
-        
-       
+        if (FB.IsLoggedIn)
+            OnFacebookLoggedIn();
+        else
+            Debug.Log("Facebook login cancelled");
     }
 
     void OnFacebookLoggedIn()
@@ -79,7 +87,7 @@ public class FacebookManager : MonoBehaviour
 
     public void GetPlayerInfo()
     {
-        
+        FB.API("/me?fields=id,first_name,email", HttpMethod.GET, GetPlayerInfoCallback);
     }
 
     void GetPlayerInfoCallback(IGraphResult result)
@@ -110,7 +118,7 @@ public class FacebookManager : MonoBehaviour
     //GETFRIENDS--------------
     public void GetFriends()
     {
-        
+        FB.API("/me/friends?fields=id,first_name", HttpMethod.GET, GetFriendsCallback);
     }
 
     void GetFriendsCallback(IGraphResult result)
@@ -158,7 +166,7 @@ public class FacebookManager : MonoBehaviour
 
     public static void GetScores()
     {
-        
+        FB.API("/app/scores?fields=score,user", HttpMethod.GET, GetScoresCallback);
     }
 
     static void GetScoresCallback(IGraphResult result)
@@ -203,6 +211,7 @@ public class FacebookManager : MonoBehaviour
 
     public static void LoadImgFromID(string userID, Action<Texture> callback)
     {
+        FB.API(userID + "/picture?type=square&height=128&width=128", HttpMethod.GET, result => callback(result.Texture));
     }
 
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FIMSpace.FLook;
 using UnityEngine.SceneManagement;
 
 

@@ -988,6 +988,15 @@ public class GameManager : MonoBehaviour
         X50,
         MAX
     }
+    public enum BUTTON_SPRITE
+    {
+        BOX_GRAY = 0,
+        CIRCLE_GRAY,
+        BOX_GREEN,
+        CIRCLE_GREEN,
+        BOX_YELLOW,
+        CIRCLE_YELLOW
+    }
 
     private UPGRADE_TYPE upgradeType;
 

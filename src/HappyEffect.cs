@@ -4,9 +4,6 @@
  * spawns a tap effect and returns to the UI pool. Init resets all state, so reused objects start
  * fresh.
  */
-using DG.Tweening;
-using RENVOVELUtils;
-using Unity.Collections;
 using UnityEngine;
 using UnityEngine.Networking;
 

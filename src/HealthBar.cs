@@ -2,7 +2,6 @@
  * Shows health either by stretching a sprite's x scale or by an Image fill, whichever reference is
  * set.
  */
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -463,7 +463,7 @@ public class ManagerData
     public ManagerData(TYPE pType, int star)
     {
         type = pType;
-        name = GameData.GetInstance().randomName.Generate(Sex.Male);
+        name = GameData.GetInstance().randomName.Generate(Sex.MALE);
         level = 1;
         exp = 0;
         roomIndex = -1;
@@ -591,7 +591,7 @@ public class ManagerData
     public ManagerData(TYPE pType, CardSetting cardSetting = null)
     {
         type = pType;
-        name = GameData.GetInstance().randomName.Generate(Sex.Male);
+        name = GameData.GetInstance().randomName.Generate(Sex.MALE);
         level = 1;
         exp = 0;
         roomIndex = -1;

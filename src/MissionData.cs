@@ -46,7 +46,7 @@ public class MissionData {
 			mainID.ToString ()), new Parameter ("action", "claim") };
 		Constant.LogFirebaseEvent("mission", paramennt);
 
-		if (misionType == DALVEREX_BaseGameData.MissionType.Daily) {
+		if (misionType == DALVEREX_BaseGameData.MissionType.DAILY_MISSION) {
 			Constant.LogUserProperty ("mission", mainID.ToString ()); //log user property
 		}
 	}

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Boom;
 using UnityEngine.SceneManagement;
 public class MonsterEvent
 {

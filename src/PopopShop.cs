@@ -3,7 +3,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 
 public class PopopShop : MonoBehaviour
 {

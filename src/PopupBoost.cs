@@ -1,5 +1,4 @@
 using Firebase.Analytics;
-using GameUtil;
 using UnityEngine;
 using UnityEngine.UI;
 

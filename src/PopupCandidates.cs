@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Firebase.Analytics;
-using GameUtil;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -53,8 +52,8 @@ public class PopupCandidates : MonoBehaviour
 
     private void CheckAds()
     {
-        ADS_TIME_MAX = AdManager.GetLimitedAdsUse(DALVEREX_BaseGameData.TypeADSPosition.RECRUIT_SYSTEM);
-        ADS_TIME_REMAIN = AdManager.GetTimeReset(DALVEREX_BaseGameData.TypeADSPosition.RECRUIT_SYSTEM);
+        ADS_TIME_MAX = DALVEREX_BaseGameDataMethodExtension.GetLimitedAdsUse(DALVEREX_BaseGameData.TypeADSPosition.RECRUIT_SYSTEM);
+        ADS_TIME_REMAIN = DALVEREX_BaseGameDataMethodExtension.GetTimeReset(DALVEREX_BaseGameData.TypeADSPosition.RECRUIT_SYSTEM);
         if (adsCount >= ADS_TIME_MAX)
         {
             timeVideo = GetTimeAds();

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameUtil;
 using Firebase.Analytics;
 using System.Collections.Generic;
 

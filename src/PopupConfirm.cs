@@ -9,7 +9,7 @@ public class PopupConfirm : MonoBehaviour
     private Action yes;
     private Action no;
 
-    public void Init(string title, string mess, Action OnYes, Action OnNo)
+    public void Init(string title, string mess, Action OnYes, Action OnNo = null)
     {
         SoundManager.PlaySound("popup");
         gameObject.SetActive(true);

@@ -339,11 +339,11 @@ public class PopupOpenChest : MonoBehaviour
 		// Each point of manage adds 21 units of width to the star strip, so a value of 3 gives 63.
 		this.stars.sizeDelta = new Vector2(21 * aManager.manage, this.stars.sizeDelta.y);
 		this.textAbility.text = string.Empty;
-		if (aManager.abilityType != ManagerData.ABILITY.None)
+		if (aManager.abilityType != ManagerData.TYPE_ABILITY.NONE)
 		{
 			this.textAbility.text += aManager.GetAbilityDes(aManager.abilityType, aManager.abilityRate);
 		}
-		if (aManager.abilityType1 != ManagerData.ABILITY.None)
+		if (aManager.abilityType1 != ManagerData.TYPE_ABILITY.NONE)
 		{
 			Text text = this.textAbility;
 			text.text = text.text + "\n" + aManager.GetAbilityDes(aManager.abilityType1, aManager.abilityRate1);

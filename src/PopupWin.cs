@@ -28,7 +28,7 @@ public class PopupWin : PopupLose
             , GameManager.instance.GetCurrentMineIncome(),
             GameManager.CurrentMineIndex);
         huychuongValue = DALVEREX_FormulaSystem.DayEventBonusResetValue(pDay, GameManager.CurrentMineIndex);
-        int maxDay = Constant.GetIntPref($"MaxDay_{GameManager.CurrentMineIndex}",Constant.GetIntPref("MaxDay"));
+        int maxDay = Constant.GetIntPref($"MaxDay_{GameManager.CurrentMineIndex}",Constant.GetIntPref("MaxDay", 0));
         if (maxDay < pDay)
         {
             maxDay = pDay;

@@ -2,7 +2,6 @@ using UnityEngine.Purchasing;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Facebook.MiniJSON;
 using TMPro;
 
 public class ShopItem : MonoBehaviour

@@ -1,0 +1,15 @@
+/*
+ * The "Loading" scene: callers set targetScene, load this scene, and it loads the target.
+ */
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class Loading : MonoBehaviour
+{
+    public static string targetScene = "SampleScene";
+
+    void Start()
+    {
+        SceneManager.LoadScene(targetScene);
+    }
+}

@@ -1,0 +1,8 @@
+/*
+ * Which first-name list RandomName draws from.
+ */
+public enum Sex
+{
+    MALE,
+    FEMALE
+}

@@ -1,0 +1,53 @@
+/*
+ * Stand-in for EasyTouch (HedgehogTeam's touch-gesture plug-in): its settings and the gesture
+ * events src/ subscribes to. Finger and ECamera are in src/HedgehogTeam. Host side: the start
+ * raises a gesture with EasyTouch.RaiseSimpleTap / RaiseTouchDown / RaisePinch(Gesture).
+ */
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace HedgehogTeam.EasyTouch
+{
+    public class BaseFinger
+    {
+        public Vector2 position;
+        public Vector2 deltaPosition;
+    }
+
+    public class Gesture : BaseFinger
+    {
+        public float deltaPinch;
+    }
+
+    public class EasyTouch : MonoBehaviour
+    {
+        public enum GestureType { Tap, Drag, Swipe, None, LongTap, Pinch, Twist, Cancel, Acquisition }
+        public enum SwipeDirection { None, Left, Right, Up, Down, UpLeft, UpRight, DownLeft, DownRight, Other, All }
+
+        public delegate void TouchDownHandler(Gesture gesture);
+        public delegate void SimpleTapHandler(Gesture gesture);
+        public delegate void PinchHandler(Gesture gesture);
+        public static event TouchDownHandler On_TouchDown;
+        public static event SimpleTapHandler On_SimpleTap;
+        public static event PinchHandler On_Pinch;
+
+        static readonly List<Camera> touchCameras = new List<Camera>(); // ECamera is in src, so cameras only
+        static LayerMask pickableLayers3D = 1;
+        static bool autoSelect = true, autoUpdatePickedObject = true;
+
+        public static void AddCamera(Camera cam, bool guiCam = false)
+        {
+            if (!touchCameras.Contains(cam)) touchCameras.Add(cam);
+        }
+        public static void RemoveCamera(Camera cam) => touchCameras.Remove(cam);
+        public static void SetEnableAutoSelect(bool enable) => autoSelect = enable;
+        public static void SetAutoUpdatePickedObject(bool value) => autoUpdatePickedObject = value;
+        public static LayerMask Get3DPickableLayer() => pickableLayers3D;
+        public static void Set3DPickableLayer(LayerMask mask) => pickableLayers3D = mask;
+
+        // Host side: what the plug-in raises on a recognised gesture.
+        public static void RaiseTouchDown(Gesture g) => On_TouchDown?.Invoke(g);
+        public static void RaiseSimpleTap(Gesture g) => On_SimpleTap?.Invoke(g);
+        public static void RaisePinch(Gesture g) => On_Pinch?.Invoke(g);
+    }
+}

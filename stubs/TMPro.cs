@@ -1,0 +1,11 @@
+/*
+ * Stand-in for TextMesh Pro: a TextMeshPro label keeps its text (color comes from Graphic);
+ * nothing is drawn.
+ */
+namespace TMPro
+{
+    public class TextMeshPro : UnityEngine.UI.MaskableGraphic
+    {
+        public string text { get; set; }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace Game.Tests
+{
+    // Runs the start (Play.dll) as a player would, feeding it commands; each run keeps its saved
+    // game in its own prefs file, so a later launch of the same run sees what the first saved.
+    public class GameRun
+    {
+        public readonly string Prefs = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".json");
+
+        public string Play(params string[] commands)
+        {
+            var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Play.dll"))
+            {
+                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+                WorkingDirectory = AppContext.BaseDirectory,
+            };
+            info.Environment["GAME_PREFS"] = Prefs;
+            using (Process process = Process.Start(info))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                foreach (string command in commands)
+                    process.StandardInput.WriteLine(command);
+                process.StandardInput.Close();
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output + error.Result;
+            }
+        }
+    }
+}
