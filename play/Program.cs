@@ -13,6 +13,11 @@ public static class Program
 {
     public static void Main()
     {
+        EngineHost.Host(Start);
+    }
+
+    static void Start()
+    {
         // The iOS review dialog's "__Internal" import goes to its device stand-in.
         NativeLibrary.SetDllImportResolver(typeof(LorriTro.RateInsideAppiOS).Assembly, (name, assembly, path) =>
             name == "__Internal" ? NativeLibrary.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "lib__Internal.so")) : IntPtr.Zero);

@@ -12,6 +12,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -112,6 +113,7 @@ namespace UnityEngine
         // Runs one frame of dt real seconds (Time.deltaTime = dt * Time.timeScale).
         public static void Frame(float dt)
         {
+            mainThread.RunWaiting();
             Time.Advance(dt);
             Input.Advance();
             foreach (var b in behaviours.ToArray())
@@ -176,6 +178,28 @@ namespace UnityEngine
 
         // Set by Application.Quit.
         public static bool QuitRequested { get; set; }
+
+        // Runs the host's loop as Unity's main thread: task continuations that game code starts
+        // there (ContinueWith) run on it between frames, not on a pool thread beside the frames.
+        public static void Host(Action main)
+        {
+            Task task = Task.Factory.StartNew(main, CancellationToken.None, TaskCreationOptions.None, mainThread);
+            while (!task.IsCompleted) mainThread.Run();
+            task.GetAwaiter().GetResult();
+        }
+
+        static readonly MainThread mainThread = new MainThread();
+
+        class MainThread : TaskScheduler
+        {
+            readonly System.Collections.Concurrent.BlockingCollection<Task> queue = new System.Collections.Concurrent.BlockingCollection<Task>();
+            protected override void QueueTask(Task task) => queue.Add(task);
+            protected override bool TryExecuteTaskInline(Task task, bool queued) => false;
+            protected override IEnumerable<Task> GetScheduledTasks() => queue.ToArray();
+            // Runs one waiting task (waiting for one if none), or, from inside a frame, all that wait.
+            internal void Run() { if (queue.TryTake(out var task, 100)) TryExecuteTask(task); }
+            internal void RunWaiting() { while (queue.TryTake(out var task)) TryExecuteTask(task); }
+        }
 
         // Live scene objects (roots and children), in creation order.
         public static IEnumerable<GameObject> SceneObjects => objects.Where(g => g.InScene);

@@ -10,6 +10,13 @@ namespace Game.Tests
     {
         public readonly string Prefs = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".json");
 
+        // A saved game to start from (the prefs file's JSON), e.g. one whose story was seen.
+        public GameRun(string prefs = null)
+        {
+            if (prefs != null)
+                File.WriteAllText(Prefs, prefs);
+        }
+
         public string Play(params string[] commands)
         {
             var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Play.dll"))
