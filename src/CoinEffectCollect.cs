@@ -1,6 +1,7 @@
 /*
  * A coin that bursts out, then glides to the coin counter and credits its value on arrival (or
- * when it is switched off before it gets there). MedalEffect is its twin.
+ * when it is switched off before it gets there). MedalEffect is its twin; TienEffectCollect its
+ * cash form.
  */
 using UnityEngine;
 
@@ -10,7 +11,7 @@ public class CoinEffectCollect : MonoBehaviour
     private Vector2 firstVelocity;
     private float velocity;
     private float tmp;
-    private double value;
+    protected double value;
 
     private bool isCollect = true;
 
@@ -39,7 +40,7 @@ public class CoinEffectCollect : MonoBehaviour
             transform.position = Vector3.Lerp(transform.position, point, Time.deltaTime * 3);
             if (Vector3.Distance(transform.position, point) < 0.1f)
             {
-                VangManager.GetInstance().AddVangInstance(value);
+                Credit();
                 GameManager.instance.AddTapEffect(point);
                 Deactive();
             }
@@ -50,9 +51,14 @@ public class CoinEffectCollect : MonoBehaviour
     {
         if (!isCollect)
         {
-            VangManager.GetInstance().AddVangInstance(value);
+            Credit();
             Deactive();
         }
+    }
+
+    protected virtual void Credit()
+    {
+        VangManager.GetInstance().AddVangInstance(value);
     }
 
     private void Deactive()

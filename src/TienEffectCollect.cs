@@ -1,63 +1,18 @@
 /*
  * A cash note that bursts out, then glides to the cash counter and credits its cash on arrival (or
- * when it is switched off before it gets there). MedalEffect is its twin.
+ * when it is switched off before it gets there).
  */
 using UnityEngine;
 
-public class TienEffectCollect : MonoBehaviour
+public class TienEffectCollect : CoinEffectCollect
 {
-    private Vector3 point;
-    private Vector2 firstVelocity;
-    private float velocity;
-    private float tmp;
-    private int value;
-
-    private bool isCollect = true;
-
-    public void Init(Vector3 point, int value)
+    public void Init(Vector3 point, int cash)
     {
-        this.point = point;
-        firstVelocity = new Vector2(Random.Range(-1, 1.0f), Random.Range(-1, 1.0f)).normalized;
-        velocity = Random.Range(3f, 6f);
-        tmp = Random.Range(0.5f, 1.0f);
-        transform.localScale = Vector3.zero;
-        this.value = value;
-        isCollect = false;
+        base.Init(point, cash);
     }
 
-    private void Update()
+    protected override void Credit()
     {
-        if (tmp > 0)
-        {
-            tmp -= Time.deltaTime;
-            Vector2 newPos = firstVelocity * Time.deltaTime * velocity * tmp;
-            transform.position += new Vector3(newPos.x, newPos.y, 0);
-            transform.localScale = Vector3.Lerp(transform.localScale, Vector3.one, Time.deltaTime * 6);
-        }
-        else
-        {
-            transform.position = Vector3.Lerp(transform.position, point, Time.deltaTime * 3);
-            if (Vector3.Distance(transform.position, point) < 0.1f)
-            {
-                VangManager.GetInstance().TotalTien += value;
-                GameManager.instance.AddTapEffect(point);
-                Deactive();
-            }
-        }
-    }
-
-    private void OnDisable()
-    {
-        if (!isCollect)
-        {
-            VangManager.GetInstance().TotalTien += value;
-            Deactive();
-        }
-    }
-
-    private void Deactive()
-    {
-        isCollect = true;
-        MyPool.DespawnObj("UI", transform);
+        VangManager.GetInstance().TotalTien += (int) value;
     }
 }
