@@ -1,12 +1,13 @@
 /*
  * The start: registers the scenes, loads the first one and reads commands, one a line, from
- * standard input (see README): tap, touch, key, wait, show, quit.
+ * standard input (see README): tap, touch, drag, pinch, key, wait, show, quit.
  */
 using System;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using HedgehogTeam.EasyTouch;
 using UnityEngine;
 
 public static class Program
@@ -54,8 +55,18 @@ public static class Program
                 Tap(words[1], words.Skip(2).ToArray());
                 EngineHost.Run(0.1f);
                 break;
-            case "touch":
-                EngineHost.Touch();
+            case "touch": // a tap, also EasyTouch's simple tap, at a screen point
+                Vector2 at = words.Length > 2 ? new Vector2(Number(words[1]), Number(words[2])) : Vector2.zero;
+                EngineHost.Touch(at);
+                EasyTouch.RaiseSimpleTap(new Gesture { position = at });
+                EngineHost.Run(0.1f);
+                break;
+            case "drag": // a finger held down and moved
+                EasyTouch.RaiseTouchDown(new Gesture { deltaPosition = new Vector2(Number(words[1]), Number(words[2])) });
+                EngineHost.Run(0.1f);
+                break;
+            case "pinch":
+                EasyTouch.RaisePinch(new Gesture { deltaPinch = Number(words[1]) });
                 EngineHost.Run(0.1f);
                 break;
             case "key":
@@ -72,6 +83,11 @@ public static class Program
                 Console.WriteLine("error: unknown command " + words[0]);
                 break;
         }
+    }
+
+    static float Number(string word)
+    {
+        return float.Parse(word, CultureInfo.InvariantCulture);
     }
 
     // "Type[.n]": the n-th live component of that type (n from 0).

@@ -67,7 +67,8 @@ public static class Scenes
         gm.iconSkill = Sprites((int)ManagerData.TYPE_ABILITY.MAX);
 
         // The mine: a scroll view (a canvas of 1920 pixels over the camera's 10 units) whose content
-        // holds the saved mine's rooms, 263 pixels apart; four of them sit behind a barrier.
+        // holds the saved mine's rooms, 263 pixels apart; a barrier stands before each group of four
+        // rooms after the first (three a mine, as SaveGameData keeps them).
         ScrollRect view = Make<ScrollRect>("MineView");
         view.transform.localScale = Vector3.one * 10 / 1920f;
         RoomManager mine = Make<RoomManager>("Mine", Make<Transform>("Content", view.transform));
@@ -78,10 +79,10 @@ public static class Scenes
             rooms[i].transform.localPosition = new Vector3(0, -263 * i, 0);
             rooms[i].roomModel = Make<Transform>("RoomModel", rooms[i].transform);
         }
-        var barriers = new Barrier[4];
+        var barriers = new Barrier[3];
         for (int b = 0; b < barriers.Length; b++)
         {
-            RoomController room = rooms[4 + 3 * b];
+            RoomController room = rooms[4 + 4 * b];
             barriers[b] = Make<Barrier>("Barrier", room.transform);
             barriers[b].index = b;
             barriers[b].target = room;
@@ -144,7 +145,7 @@ public static class Scenes
         reset.prisonView = Make<RectTransform>("Prisoners", reset.transform).gameObject;
         Make<HandConfirm>("HandConfirm", reset.transform);
 
-        TutorialView tutorial = Make<TutorialView>("TutorialView", ui);
+        TutorialView tutorial = Make<TutorialView>("TutorialView", ui, false); // PopupMission.Start turns it on
         tutorial.gameObject.AddComponent<Image>();
         tutorial.btReset = tabs[(int)TAB.RESET];
         tutorial.btRecuitment = recruit.transform;
@@ -173,6 +174,8 @@ public static class Scenes
         trial.starterView = Item(ShopItem.ItemType.START_PACK, trial.transform).gameObject;
         trial.dogView = Item(ShopItem.ItemType.DOG_PACK, trial.transform).gameObject;
         trial.gunView = Item(ShopItem.ItemType.AUTO_PACK, trial.transform).gameObject;
+        trial.btFree = Make<Text>("btFree", trial.transform).gameObject; // the buttons' labels
+        trial.btTrial = Make<Text>("btTrial", trial.transform).gameObject;
 
         PopupDailyReward daily = gm.popupDailyReward = Make<PopupDailyReward>("PopupDailyReward", ui);
         int[] rewards = { 10, 20, 1, 35, 50, 10, 1, 10, 20, 35, 1, 10, 20, 1 };
@@ -183,16 +186,18 @@ public static class Scenes
             daily.listDayItem[i].value = rewards[i];
         }
 
-        Setting setting = Make<Setting>("Setting", ui, false);
+        Setting setting = Make<Setting>("Setting", ui); // active: its backup and restore requests run while enabled
         foreach (string key in new[] { "Music", "Sound", "Language" }) Label(key, setting.transform);
-        Make<PopupScore>("PopupScore", ui); // active: it hears the sign-in while enabled
+        PopupScore score = Make<PopupScore>("PopupScore", ui); // active: it hears the sign-in while enabled
         Make<PopupNoel>("PopupNoel", ui, false).iconEvent = noel.gameObject;
         Make<MultiCameraUI>("MultiCameraUI", ui);
         Make<MultiLayerUI>("MultiLayerUI", ui);
         Make<RateTest>("RateTest", ui);
 
         EngineHost.Wire(new[] { gm.gameObject, ui.gameObject }.Concat(barriers.Select(b => b.gameObject)).ToArray());
+        score.playerScore.spritePosition = Sprites(3); // the top three
 
+        Label("Update", gm.popupUpdate.transform); // the update prompt's title
         foreach (PopupLose popup in new[] { gm.popupLose, gm.popupWin })
         {
             popup.btShop = tabs[(int)TAB.CHEST];

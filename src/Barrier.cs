@@ -155,7 +155,7 @@ public class Barrier : MonoBehaviour
 
         gameObject.SetActive(true);
         status = Constant.GetIntPref("barrier_status" + index + "_" + GameManager.CurrentMineIndex, 0);
-        // Any room state other than OPEN or CLOSE marks the barrier removed, which sends Init to
+        // Any room state other than LOCK or CLOSE marks the barrier removed, which sends Init to
         // the last branch and hides it.
         if (target.State != RoomController.ROOM_STATE.LOCK && target.State != RoomController.ROOM_STATE.CLOSE)
         {

@@ -1,7 +1,7 @@
 /*
  * A coin a prisoner drops in happy mode, showing its value. Tapping the room collects it (a room
  * with a guardian collects it by itself a second later): it flies to the coin counter as a
- * CoinEffectCollect, which credits it, and counts for the happy-mode coin missions.
+ * CoinEffectCollect, which credits it.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,7 +33,6 @@ public class CoinEffect : MonoBehaviour
         Transform coin = MyPool.SpawnObj("UI", "CoinEffectCollect", GameManager.instance.textView);
         coin.position = transform.position;
         coin.GetComponent<CoinEffectCollect>().Init(GameManager.instance.coinIcon.transform.position, value);
-        Mission.CollectHappyCoin(value);
         MyPool.DespawnObj("UI", transform);
     }
 }

@@ -394,7 +394,7 @@ public class GameManager : MonoBehaviour
     private void Awake()
     {
         instance = this;
-        HightQuality = true;
+        HightQuality = Constant.GetBoolPref("_quality", true);
         isDogPack =Constant.GetBoolPref("dog_pack", false);
         isStartPack =Constant.GetBoolPref("start_pack", false);
         isAdvancePack =Constant.GetBoolPref("advance_pack", false);

@@ -79,6 +79,7 @@ public class MineItem : MonoBehaviour {
 		}
 
 		VangManager.OnVangChanged += OnVangChanged;
+		GameManager.OnUpgradeResetSkill += OnUpgradeResetSkill;
 	}
 
 	void OnUpgradeResetSkill(Constant.SKILL_TYPE skillType) {
@@ -104,10 +105,12 @@ public class MineItem : MonoBehaviour {
 
 	void OnDisable() {
 		VangManager.OnVangChanged -= OnVangChanged;
+		GameManager.OnUpgradeResetSkill -= OnUpgradeResetSkill;
 	}
 
 	void OnDestroy() {
 		VangManager.OnVangChanged -= OnVangChanged;
+		GameManager.OnUpgradeResetSkill -= OnUpgradeResetSkill;
 	}
 
 	public void Unlock() {

@@ -99,11 +99,6 @@ public class Mission : MonoBehaviour
         Count(Condition.COLLECT_MINE_COIN, GameManager.CurrentMineIndex, value);
     }
 
-    public static void CollectHappyCoin(double value)
-    {
-        Count(Condition.COLLECT_HAPPY_COIN, GameManager.CurrentMineIndex, value);
-    }
-
     public static void CoinVelocity(double total)
     {
         UpdateMissions(Condition.COIN_VELOCITY, m => true, m => Math.Max(m.GetCurrentProcess(), m.conditionIndex == -1
@@ -144,10 +139,6 @@ public class Mission : MonoBehaviour
         int level = Constant.GetSkill_CurrentUpgradeTime(skill);
         UpdateMissions(Condition.BUILD_HOUSE, m => m.conditionIndex == -1 || m.conditionIndex == (int)skill,
             m => Math.Max(m.GetCurrentProcess(), level));
-        int buildings = 0;
-        for (int i = 0; i < (int)Constant.SKILL_TYPE.MAX; i++)
-            if (Constant.GetSkill_CurrentUpgradeTime((Constant.SKILL_TYPE)i) > 0) buildings++;
-        UpdateMissions(Condition.BUILD_CITY, m => true, m => buildings);
     }
 
     public static void FightBoss(int mine, int day)

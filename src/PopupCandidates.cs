@@ -285,6 +285,7 @@ public class PopupCandidates : MonoBehaviour
 
         listData.Clear();
         listCan.Clear();
+        Save();
     }
 
     public void OnRemoveCandidate(Candidate aCan)

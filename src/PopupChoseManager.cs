@@ -175,6 +175,7 @@ public class PopupChoseManager : MonoBehaviour
         {
             GameManager.OnRemoveManager(man.roomIndex);
             man.roomIndex = -1;
+            GameData.GetInstance().SaveManager();
             UpdateInfo();
         }
     }

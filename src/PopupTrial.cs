@@ -92,6 +92,8 @@ public class PopupTrial : MonoBehaviour
     {
         ADS_TIME_MAX = DALVEREX_BaseGameDataMethodExtension.GetLimitedAdsUse(DALVEREX_BaseGameData.TypeADSPosition.TRY_DOG);
         boostType = pType;
+        CheckDay(pType);
+        GetBoostTime(pType);
         gameObject.SetActive(true);
         starterView.SetActive(false);
         dogView.SetActive(false);

@@ -38,7 +38,7 @@ public class PopupWin : PopupLose
 
             card = 1;
             
-            Constant.SetIntPref($"MaxDay_{GameManager.CurrentMineIndex}",maxDay);
+            Constant.SetIntPref("MaxDay", maxDay);
 
             Constant.LogUserProperty("max_day", maxDay.ToString());
         }

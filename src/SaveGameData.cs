@@ -183,8 +183,8 @@ public class SaveGameData
         Constant.SetStringPref("TotalVang", vangValue.ToString());
         vangValue= VangManager.GetInstance().GetVang();
 
-        VangManager.GetInstance().TotalTien = tienValue;
-        VangManager.GetInstance().TotalHuyChuong = huyChuongValue;
+        Constant.SetIntPref("TotalTien", tienValue);
+        Constant.SetStringPref("TotalHuyChuong", huyChuongValue.ToString());
 
 
         //slot

@@ -241,6 +241,7 @@ public class Setting : MonoBehaviour
 
     private void OnEnable()
     {
+        FacebookManager.onGetPlayerData += FacebookManager_onGetPlayerData;
         btLogin.SetActive(false);
         btBackUp.SetActive(false);
         btRestore.SetActive(false);

@@ -62,7 +62,7 @@ public class VangManager : MonoBehaviour {
         _instance = this;
         string v = Constant.GetStringPref("TotalVang", "75");
         string p = Constant.GetStringPref("TotalProfit", "0");
-        TotalHuyChuong = Convert.ToDouble(Constant.GetStringPref("TotalHuyChuong", "0"));
+        totalHuyChuong = Convert.ToDouble(Constant.GetStringPref("TotalHuyChuong", "0"));
         allHuyChuong = Convert.ToDouble(Constant.GetStringPref("AllHuyChuong", "0"));
         TotalTien = Constant.GetIntPref("TotalTien", 0);
 

@@ -1,7 +1,8 @@
 /*
  * Stand-in for EasyTouch (HedgehogTeam's touch-gesture plug-in): its settings and the gesture
  * events src/ subscribes to. Finger and ECamera are in src/HedgehogTeam. Host side: the start
- * raises a gesture with EasyTouch.RaiseSimpleTap / RaiseTouchDown / RaisePinch(Gesture).
+ * raises a gesture with EasyTouch.RaiseSimpleTap / RaiseTouchDown / RaisePinch(Gesture); changes
+ * of the cameras and pick settings print.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -35,15 +36,21 @@ namespace HedgehogTeam.EasyTouch
         static LayerMask pickableLayers3D = 1;
         static bool autoSelect = true, autoUpdatePickedObject = true;
 
+        // Each change of the settings prints the new state.
         public static void AddCamera(Camera cam, bool guiCam = false)
         {
             if (!touchCameras.Contains(cam)) touchCameras.Add(cam);
+            Debug.Log("EasyTouch cameras: " + string.Join(", ", touchCameras.ConvertAll(c => c.name)));
         }
-        public static void RemoveCamera(Camera cam) => touchCameras.Remove(cam);
-        public static void SetEnableAutoSelect(bool enable) => autoSelect = enable;
-        public static void SetAutoUpdatePickedObject(bool value) => autoUpdatePickedObject = value;
+        public static void RemoveCamera(Camera cam)
+        {
+            touchCameras.Remove(cam);
+            Debug.Log("EasyTouch cameras: " + string.Join(", ", touchCameras.ConvertAll(c => c.name)));
+        }
+        public static void SetEnableAutoSelect(bool enable) => Debug.Log("EasyTouch auto-select: " + (autoSelect = enable));
+        public static void SetAutoUpdatePickedObject(bool value) => Debug.Log("EasyTouch auto-update picked object: " + (autoUpdatePickedObject = value));
         public static LayerMask Get3DPickableLayer() => pickableLayers3D;
-        public static void Set3DPickableLayer(LayerMask mask) => pickableLayers3D = mask;
+        public static void Set3DPickableLayer(LayerMask mask) => Debug.Log("EasyTouch 3D pickable layers: " + System.Convert.ToString(pickableLayers3D = mask, 2));
 
         // Host side: what the plug-in raises on a recognised gesture.
         public static void RaiseTouchDown(Gesture g) => On_TouchDown?.Invoke(g);

@@ -80,14 +80,13 @@ namespace PathologicalGames
             return false;
         }
 
-        // Deactivates the instance and keeps it under the pool for the next Spawn.
+        // Deactivates the instance, where it is, and keeps it for the next Spawn.
         public void Despawn(Transform instance)
         {
             foreach (PrefabPool pp in prefabPools.Values)
             {
                 if (!pp.spawned.Remove(instance)) continue;
                 instance.gameObject.SetActive(false);
-                instance.SetParent(transform, false);
                 pp.despawned.Add(instance);
                 return;
             }

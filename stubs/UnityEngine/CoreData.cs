@@ -66,6 +66,14 @@ namespace UnityEngine
                 return fields;
             }
 
+            // A type without a parameterless constructor is made bare, then its fields are filled.
+            protected override JsonObjectContract CreateObjectContract(Type type)
+            {
+                var c = base.CreateObjectContract(type);
+                c.DefaultCreator ??= () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+                return c;
+            }
+
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
             {
                 var p = base.CreateProperty(member, memberSerialization);

@@ -39,7 +39,7 @@ namespace UnityEngine
         internal static void Enqueue(bool mouse, KeyCode key) { events.Enqueue((mouse, key, true)); events.Enqueue((mouse, key, false)); }
         internal static void Advance() => current = events.Count > 0 ? events.Dequeue() : ((bool, KeyCode, bool)?)null;
 
-        public static Vector3 mousePosition => default;
+        public static Vector3 mousePosition { get; internal set; } // where the last touch was
         public static bool GetMouseButtonDown(int button) => button == 0 && current is { mouse: true, down: true };
         public static bool GetMouseButtonUp(int button) => button == 0 && current is { mouse: true, down: false };
         public static bool GetMouseButton(int button) => GetMouseButtonDown(button);

@@ -159,9 +159,13 @@ namespace UnityEngine
             }
         }
 
-        // Input the start feeds: a tap anywhere (mouse button 0 down in one frame, up in the next),
-        // a key press (down, then up).
-        public static void Touch() => Input.Enqueue(true, KeyCode.None);
+        // Input the start feeds: a tap at a screen point (mouse button 0 down in one frame, up in the
+        // next), a key press (down, then up).
+        public static void Touch(Vector2 at = default)
+        {
+            Input.mousePosition = at;
+            Input.Enqueue(true, KeyCode.None);
+        }
         public static void Key(KeyCode key) => Input.Enqueue(false, key);
 
         // The player leaves the game (true) or comes back (false): OnApplicationPause(bool).

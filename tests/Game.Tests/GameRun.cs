@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
@@ -9,6 +10,8 @@ namespace Game.Tests
     public class GameRun
     {
         public readonly string Prefs = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".json");
+        // Settings for this run's launches only (e.g. GAME_SERVER at a closed port).
+        public readonly Dictionary<string, string> Env = new Dictionary<string, string>();
 
         // A saved game to start from (the prefs file's JSON), e.g. one whose story was seen.
         public GameRun(string prefs = null)
@@ -25,6 +28,7 @@ namespace Game.Tests
                 WorkingDirectory = AppContext.BaseDirectory,
             };
             info.Environment["GAME_PREFS"] = Prefs;
+            foreach (var setting in Env) info.Environment[setting.Key] = setting.Value;
             using (Process process = Process.Start(info))
             {
                 var error = process.StandardError.ReadToEndAsync();
