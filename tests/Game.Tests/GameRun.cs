@@ -13,6 +13,9 @@ namespace Game.Tests
         // Settings for this run's launches only (e.g. GAME_SERVER at a closed port).
         public readonly Dictionary<string, string> Env = new Dictionary<string, string>();
 
+        // A saved game's prefs past the story and the tutorials (more keys may follow a comma).
+        public const string Played = "\"story1\":1,\"tutorial_index\":2,\"boost_tut\":1,\"manager_tut\":1,\"monster_tut\":1,\"reset_tut\":1";
+
         // A saved game to start from (the prefs file's JSON), e.g. one whose story was seen.
         public GameRun(string prefs = null)
         {

@@ -8,7 +8,7 @@ namespace Game.Tests
     public class GuardianTests
     {
         // A saved game past the story and the tutorials; the rest of the JSON follows.
-        const string Saved = "{\"story1\":1,\"tutorial_index\":2,\"boost_tut\":1,\"manager_tut\":1,\"monster_tut\":1,\"reset_tut\":1,";
+        const string Saved = "{" + GameRun.Played + ",";
 
         // A saved guardian (ManagerData's JSON, quoted inside the "listManager" string).
         static string Guardian(string name, int type, int ability, int level, int exp, int room)

@@ -7,7 +7,7 @@ namespace Game.Tests
     // names, and the local player's sign-in.
     public class OnlineTests
     {
-        const string Played = "{\"story1\":1,\"tutorial_index\":2,\"boost_tut\":1,\"manager_tut\":1,\"monster_tut\":1,\"reset_tut\":1";
+        const string Played = "{" + GameRun.Played;
 
         [Fact]
         public void DailyRewardOpensWithServerTimeAndCreditsDayOneOnce()

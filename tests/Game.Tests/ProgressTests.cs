@@ -9,7 +9,7 @@ namespace Game.Tests
     // Chests, missions, the reset for medals and the world map's skill houses.
     public class ProgressTests
     {
-        const string Tutored = "\"story1\":1,\"tutorial_index\":2,\"boost_tut\":1,\"manager_tut\":1,\"monster_tut\":1,\"reset_tut\":1";
+        const string Tutored = GameRun.Played;
 
         // What the n-th run of that command printed, up to the next command.
         static string Printed(string output, string command, int n = 0)

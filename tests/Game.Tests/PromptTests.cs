@@ -9,7 +9,7 @@ namespace Game.Tests
     public class PromptTests
     {
         // A saved game past the story and the tutorial.
-        const string Saved = "\"story1\":1,\"tutorial_index\":2,\"boost_tut\":1,\"manager_tut\":1,\"monster_tut\":1,\"reset_tut\":1";
+        const string Saved = GameRun.Played;
 
         static string[] Lines(string output, string start) => output.Split('\n').Where(l => l.StartsWith(start)).ToArray();
 

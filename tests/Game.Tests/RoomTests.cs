@@ -8,7 +8,7 @@ namespace Game.Tests
     public class RoomTests
     {
         // A saved game past the story and the tutorials; the rest of the JSON follows.
-        const string Saved = "{\"story1\":1,\"tutorial_index\":2,\"boost_tut\":1,\"manager_tut\":1,\"monster_tut\":1,\"reset_tut\":1,";
+        const string Saved = "{" + GameRun.Played + ",";
         // ... with its first cell open (and asleep: it has no guardian).
         const string Cell0 = Saved + "\"RoomState0\":3,\"IsUnLock0\":1,";
 
@@ -117,8 +117,8 @@ namespace Game.Tests
         public void PrisonerGiftPaysCoinsAndHappinessAndTheDogCollectsItDuringTheDogBoost()
         {
             var run = new GameRun(Cell0 + "\"TotalVang\":\"100\"}");
-            string output = run.Play("wait 0.5", "tap PrisonerRequest.0.OnCollect", "tap RoomUI.0.RoomClick", "wait 0.5",
-                "tap PrisonerRequest.0.OnCollect", "wait 3", "show GameManager");
+            string output = run.Play("wait 0.5", "tap PrisonerRequest.0.OnCollect", "tap RoomUI.0.RoomClick", "wait 1.5",
+                "tap PrisonerRequest.0.OnCollect", "wait 3", "show GameManager", "wait 3");
             Assert.Contains("error: no live PrisonerRequest.0", output);           // sleeping prisoners ask for nothing
             Assert.InRange(Coins(output)[0], 130, 133);                            // 30 times the cell's income of 1/s
             string prefs = File.ReadAllText(run.Prefs);
@@ -126,7 +126,7 @@ namespace Game.Tests
             Assert.Contains("\"RequestIndex0\": 1", prefs);                        // the next gift waits for 50% happiness
 
             var dog = new GameRun(Cell0 + "\"TotalVang\":\"100\",\"boost_DOG\":1,\"boost_time_DOG\":300}");
-            output = dog.Play("wait 0.5", "tap RoomUI.0.RoomClick", "wait 9", "show GameManager");
+            output = dog.Play("wait 0.5", "tap RoomUI.0.RoomClick", "wait 9", "show GameManager", "wait 2");
             Assert.InRange(Coins(output)[0], 130, 139);                            // the gift, no tap; plus income
             Assert.Contains("\"happy0\": 35.0", File.ReadAllText(dog.Prefs));
         }

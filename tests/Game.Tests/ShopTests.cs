@@ -7,7 +7,7 @@ namespace Game.Tests
     public class ShopTests
     {
         // A saved game past the story and the tutorials, its first cell open, with 600 cash.
-        const string Saved = "{\"story1\":1,\"tutorial_index\":2,\"boost_tut\":1,\"manager_tut\":1,\"monster_tut\":1,\"reset_tut\":1,\"RoomState0\":3,\"TotalTien\":600";
+        const string Saved = "{" + GameRun.Played + ",\"RoomState0\":3,\"TotalTien\":600";
 
         [Fact]
         public void ShopSellsCoinsForCashGivesFreeCashAndTheDogAfterItsAdsButNoUnpaidPack()
