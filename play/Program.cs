@@ -74,7 +74,7 @@ public static class Program
                 EngineHost.Run(0.1f);
                 break;
             case "wait":
-                EngineHost.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+                EngineHost.Run(Number(words[1]));
                 break;
             case "show":
                 Show(words.Length > 1 ? words[1] : null);

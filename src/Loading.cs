@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 
 public class Loading : MonoBehaviour
 {
-    public static string targetScene = "SampleScene";
+    public static string targetScene;
 
     void Start()
     {

@@ -25,9 +25,9 @@ public class Miner : MonoBehaviour
     protected double animationSpeed = 1;
     protected float timeMove;
 
-    protected float yBase = 0.33f;
+    private float yBase = 0.33f;
     protected float zBase = -0.02f;
-    protected float angelBase = 30;
+    private float angelBase = 30;
 
     public Animator anim;
     public Transform top;

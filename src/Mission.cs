@@ -1,9 +1,10 @@
 /*
  * Two parts. The static hooks are called where the game does an action; each moves the unclaimed
  * MissionData rows of its ConditionType (all groups but the main-story rows, which PopupMission
- * moves itself). conditionIndex -1 means any mine, else mine number + 1; counters add one, reached
- * values (levels, income, unlocks) are set. The component is the pooled "Mission" row that
- * PopupMission lists: it shows its row's progress and, once complete, claims it and hands it back.
+ * moves itself). conditionIndex is mostly the mine: -1 any mine, else mine number + 1 (for cells
+ * the room index, for houses the skill). Counters add one (coins their amount); reached values
+ * (levels, income, cell unlocks) are set. The component is the pooled "Mission" row that PopupMission
+ * lists: it shows its row's progress and, once complete, claims it and hands it back.
  */
 using System;
 using System.Collections.Generic;
@@ -35,6 +36,7 @@ public class Mission : MonoBehaviour
 
     void ShowProcess()
     {
+        // Loads the saved progress that GetProcess and GetTextProcess show.
         data.GetCurrentProcess();
         imgProcess.fillAmount = data.GetProcess();
         textProcess.text = data.GetTextProcess();
@@ -129,8 +131,8 @@ public class Mission : MonoBehaviour
     public static void GuardianLevelUp()
     {
         int level = 0;
-        for (int i = 0; i < Guardians().Count; i++)
-            level = Mathf.Max(level, Guardians()[i].level);
+        foreach (ManagerData g in Guardians())
+            level = Mathf.Max(level, g.level);
         UpdateMissions(Condition.GUARDIAN_LEVEL, m => true, m => level);
     }
 
@@ -149,7 +151,7 @@ public class Mission : MonoBehaviour
 
     public static void FightMonster(int day)
     {
-        UpdateMissions(Condition.FIGHT_MONSTER, m => m.conditionIndex == -1 || day >= m.conditionIndex, m => m.GetCurrentProcess() + 1);
+        UpdateMissions(Condition.FIGHT_MONSTER, m => day >= m.conditionIndex, m => m.GetCurrentProcess() + 1);
     }
 
     public static void HelpGuardian()

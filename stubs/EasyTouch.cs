@@ -22,8 +22,8 @@ namespace HedgehogTeam.EasyTouch
 
     public class EasyTouch : MonoBehaviour
     {
-        public enum GestureType { Tap, Drag, Swipe, None, LongTap, Pinch, Twist, Cancel, Acquisition }
-        public enum SwipeDirection { None, Left, Right, Up, Down, UpLeft, UpRight, DownLeft, DownRight, Other, All }
+        public enum GestureType { }
+        public enum SwipeDirection { }
 
         public delegate void TouchDownHandler(Gesture gesture);
         public delegate void SimpleTapHandler(Gesture gesture);
@@ -34,7 +34,6 @@ namespace HedgehogTeam.EasyTouch
 
         static readonly List<Camera> touchCameras = new List<Camera>(); // ECamera is in src, so cameras only
         static LayerMask pickableLayers3D = 1;
-        static bool autoSelect = true, autoUpdatePickedObject = true;
 
         // Each change of the settings prints the new state.
         public static void AddCamera(Camera cam, bool guiCam = false)
@@ -47,8 +46,8 @@ namespace HedgehogTeam.EasyTouch
             touchCameras.Remove(cam);
             Debug.Log("EasyTouch cameras: " + string.Join(", ", touchCameras.ConvertAll(c => c.name)));
         }
-        public static void SetEnableAutoSelect(bool enable) => Debug.Log("EasyTouch auto-select: " + (autoSelect = enable));
-        public static void SetAutoUpdatePickedObject(bool value) => Debug.Log("EasyTouch auto-update picked object: " + (autoUpdatePickedObject = value));
+        public static void SetEnableAutoSelect(bool enable) => Debug.Log("EasyTouch auto-select: " + enable);
+        public static void SetAutoUpdatePickedObject(bool value) => Debug.Log("EasyTouch auto-update picked object: " + value);
         public static LayerMask Get3DPickableLayer() => pickableLayers3D;
         public static void Set3DPickableLayer(LayerMask mask) => Debug.Log("EasyTouch 3D pickable layers: " + System.Convert.ToString(pickableLayers3D = mask, 2));
 

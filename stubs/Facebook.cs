@@ -13,9 +13,8 @@ using UnityEngine;
 namespace Facebook.Unity
 {
     public delegate void InitDelegate();
-    public delegate void HideUnityDelegate(bool isUnityShown);
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
-    public enum HttpMethod { GET, POST, DELETE }
+    public enum HttpMethod { GET }
 
     public interface IResult
     {
@@ -23,7 +22,7 @@ namespace Facebook.Unity
         IDictionary<string, object> ResultDictionary { get; }
         string RawResult { get; }
     }
-    public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
+    public interface ILoginResult : IResult { }
     public interface IGraphResult : IResult { Texture2D Texture { get; } }
 
     class Result : ILoginResult, IGraphResult
@@ -37,7 +36,6 @@ namespace Facebook.Unity
         public IDictionary<string, object> ResultDictionary { get; }
         public string RawResult { get; }
         public Texture2D Texture { get; }
-        public AccessToken AccessToken => AccessToken.CurrentAccessToken;
     }
 
     public class AccessToken
@@ -54,7 +52,7 @@ namespace Facebook.Unity
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
 
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        public static void Init(InitDelegate onInitComplete = null)
         {
             IsInitialized = true;
             onInitComplete?.Invoke();
@@ -63,12 +61,12 @@ namespace Facebook.Unity
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
             AccessToken.CurrentAccessToken = new AccessToken(Environment.GetEnvironmentVariable("GAME_FB_ID") ?? "1001");
-            callback?.Invoke(new Result(null, new Dictionary<string, object> { ["user_id"] = AccessToken.CurrentAccessToken.UserId }));
+            callback?.Invoke(new Result(null, null));
         }
 
         // query: "path?fields=a,b"; "me" answers the asked fields the player has, "<id>/picture" a
         // blank texture, anything else (friends, scores) an empty "data" list.
-        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null)
         {
             if (!IsLoggedIn) { callback?.Invoke(new Result("Not logged in", null)); return; }
             string[] parts = query.Split('?');

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace Firebase
 {
-    public enum DependencyStatus { Available, UnavailableOther }
+    public enum DependencyStatus { Available }
 
     public class FirebaseApp
     {
@@ -24,7 +24,6 @@ namespace Firebase.Analytics
     {
         public Parameter(string parameterName, string parameterValue) { }
         public Parameter(string parameterName, long parameterValue) { }
-        public Parameter(string parameterName, double parameterValue) { }
     }
 }
 
@@ -61,15 +60,12 @@ namespace Firebase.RemoteConfig
 
         public static void SetDefaults(IDictionary<string, object> d)
         {
-            lock (defaults)
-            {
-                defaults.Clear();
-                foreach (KeyValuePair<string, object> kv in d) defaults[kv.Key] = Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
-            }
+            defaults.Clear();
+            foreach (KeyValuePair<string, object> kv in d) defaults[kv.Key] = Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
         }
 
         public static Task FetchAsync(TimeSpan cacheExpiration) => Task.CompletedTask;
         public static bool ActivateFetched() => false;
-        public static ConfigValue GetValue(string key) { lock (defaults) return new ConfigValue { value = defaults.GetValueOrDefault(key) }; }
+        public static ConfigValue GetValue(string key) => new ConfigValue { value = defaults.GetValueOrDefault(key) };
     }
 }

@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum LeanTweenType { notUsed, linear, easeOutCubic, easeInOutCubic, easeInOutQuad }
+public enum LeanTweenType { linear, easeOutCubic, easeInOutCubic, easeInOutQuad }
 
 public class LTDescr
 {

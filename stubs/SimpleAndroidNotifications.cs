@@ -10,8 +10,8 @@ using UnityEngine;
 namespace Assets.SimpleAndroidNotifications.Enums
 {
     public enum NotificationIcon { Coin, Diamond, Heart, Skull }
-    public enum NotificationExecuteMode { Inexact, Exact, ExactAndAllowWhileIdle }
-    public enum NotificationImportance { Default, High, Low, Max, Min }
+    public enum NotificationExecuteMode { Inexact }
+    public enum NotificationImportance { Max }
 }
 
 namespace Assets.SimpleAndroidNotifications.Data
@@ -32,7 +32,6 @@ namespace Assets.SimpleAndroidNotifications.Data
 
     public class NotificationCallback
     {
-        public int Id;
         public string Data;
     }
 }

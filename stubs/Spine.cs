@@ -1,8 +1,7 @@
 /*
  * Stand-in for the Spine runtime and Spine-Unity (skeleton animation): a SkeletonGraphic remembers
- * its data asset and the animation last set per track; a non-looping animation completes on the
- * next frame, firing AnimationState.Complete. A SkeletonMecanim's Skeleton remembers the
- * attachment set per slot. Nothing is drawn.
+ * the animation last set per track; a non-looping animation completes on the next frame, firing
+ * AnimationState.Complete. Nothing is drawn.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -17,17 +16,14 @@ namespace Spine
 
     public class TrackEntry
     {
-        internal int frame;
-        internal bool done;
-        public int TrackIndex { get; internal set; }
+        internal int frame, track;
+        internal bool done, loop;
         public Animation Animation { get; internal set; }
-        public bool Loop { get; internal set; }
     }
 
     public class Skeleton
     {
-        public readonly Dictionary<string, string> attachments = new Dictionary<string, string>();
-        public void SetAttachment(string slotName, string attachmentName) => attachments[slotName] = attachmentName;
+        public void SetAttachment(string slotName, string attachmentName) { }
     }
 
     public class AnimationState
@@ -38,7 +34,7 @@ namespace Spine
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            TrackEntry e = new TrackEntry { TrackIndex = trackIndex, Animation = new Animation(animationName), Loop = loop, frame = Time.frameCount };
+            TrackEntry e = new TrackEntry { track = trackIndex, Animation = new Animation(animationName), loop = loop, frame = Time.frameCount };
             tracks[trackIndex] = e;
             return e;
         }
@@ -48,7 +44,7 @@ namespace Spine
         {
             foreach (TrackEntry e in new List<TrackEntry>(tracks.Values))
             {
-                if (e.Loop || e.done || e.frame >= Time.frameCount || tracks[e.TrackIndex] != e) continue;
+                if (e.loop || e.done || e.frame >= Time.frameCount || tracks[e.track] != e) continue;
                 e.done = true; // the entry stays current, holding its last pose
                 Complete?.Invoke(e);
             }
@@ -58,23 +54,21 @@ namespace Spine
 
 namespace Spine.Unity
 {
-    public class SkeletonDataAsset : ScriptableObject { }
+    public class SkeletonDataAsset : Object { }
 
     public class SkeletonMecanim : MonoBehaviour
     {
-        Skeleton skeleton;
-        public Skeleton Skeleton => skeleton ?? (skeleton = new Skeleton());
+        public Skeleton Skeleton { get; } = new Skeleton();
     }
 
-    public class SkeletonGraphic : UnityEngine.UI.MaskableGraphic
+    public class SkeletonGraphic : UnityEngine.UI.Graphic
     {
-        public SkeletonDataAsset skeletonDataAsset;
         AnimationState state;
 
         public AnimationState AnimationState => state ?? (state = new AnimationState());
 
-        // Sets the data asset and starts over with a fresh state (Complete handlers are dropped).
-        public void SetSkeletonDataAsset(SkeletonDataAsset asset) { skeletonDataAsset = asset; state = null; }
+        // A new data asset starts over with a fresh state (Complete handlers are dropped).
+        public void SetSkeletonDataAsset(SkeletonDataAsset asset) { state = null; }
 
         public void Initialize(bool overwrite) { if (overwrite) state = null; }
 

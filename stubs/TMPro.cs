@@ -4,7 +4,7 @@
  */
 namespace TMPro
 {
-    public class TextMeshPro : UnityEngine.UI.MaskableGraphic
+    public class TextMeshPro : UnityEngine.UI.Graphic
     {
         public string text { get; set; }
     }

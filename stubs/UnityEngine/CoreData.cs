@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
@@ -103,12 +102,8 @@ namespace UnityEngine
             DateParseHandling = DateParseHandling.None,
         };
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint)
-            => obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
+        public static string ToJson(object obj) => obj == null ? "" : JsonConvert.SerializeObject(obj, settings);
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, settings);
-        public static object FromJson(string json, Type type) => JsonConvert.DeserializeObject(json, type, settings);
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, settings);
     }
 
     public static class Resources
@@ -118,22 +113,15 @@ namespace UnityEngine
         public static Object Load(string path)
         {
             if (files.TryGetValue(path, out var asset)) return asset;
-            var dir = Path.Combine(AppContext.BaseDirectory, "Resources");
-            foreach (var ext in new[] { ".json", ".txt", ".xml", ".csv", "" })
-                if (File.Exists(Path.Combine(dir, path + ext)))
-                    return files[path] = new TextAsset(File.ReadAllText(Path.Combine(dir, path + ext))) { name = Path.GetFileName(path) };
+            var file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
+            if (File.Exists(file)) return files[path] = new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
             return EngineHost.resources.TryGetValue(path, out var o) ? o : null;
         }
-
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
     }
 
     public class TextAsset : Object
     {
-        readonly string content = "";
-        public TextAsset() { }
-        public TextAsset(string text) { content = text; }
-        public string text => content;
-        public byte[] bytes => Encoding.UTF8.GetBytes(content);
+        public TextAsset(string text) { this.text = text; }
+        public string text { get; }
     }
 }

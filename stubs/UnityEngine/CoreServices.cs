@@ -47,20 +47,16 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => current is { mouse: false, down: false } e && e.key == key;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { }
 
     public enum KeyCode
     {
-        None = 0, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
+        None = 0, Escape = 27, Space = 32, Alpha1 = 49, Alpha2, A = 97, D = 100, F = 102, S = 115
     }
 
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogFormat(string format, params object[] args) => Console.WriteLine(format, args);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception.ToString().Replace(Environment.NewLine, " | "));
     }
@@ -102,11 +98,6 @@ namespace UnityEngine.SceneManagement
         {
             if (EngineHost.scenes.Exists(s => s.name == sceneName)) EngineHost.pendingScene = sceneName;
             else Debug.LogError($"Scene '{sceneName}' couldn't be loaded because it has not been added to the build settings.");
-        }
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            if (sceneBuildIndex >= 0 && sceneBuildIndex < EngineHost.scenes.Count) LoadScene(EngineHost.scenes[sceneBuildIndex].name);
-            else Debug.LogError($"Scene with build index {sceneBuildIndex} couldn't be loaded.");
         }
     }
 }

@@ -22,14 +22,14 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
-        internal static readonly List<(Object obj, double at)> doomed = new List<(Object, double)>();
+        internal static readonly List<Object> doomed = new List<Object>();
         internal static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
         internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
         internal static string activeScene = "", pendingScene;
         // Above zero while a scene is built (or a copy made): Awake/OnEnable wait until it is done.
         internal static int hold;
 
-        internal class Invocation { internal MonoBehaviour owner; internal string method; internal double at; internal float repeat; }
+        internal class Invocation { internal MonoBehaviour owner; internal string method; internal double at; }
 
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
@@ -131,7 +131,7 @@ namespace UnityEngine
                 if (!invokes.Contains(i)) continue;
                 if (i.owner.destroyed) { invokes.Remove(i); continue; }
                 if (Time.now < i.at || !i.owner.go.activeInHierarchy) continue;
-                if (i.repeat < 0) invokes.Remove(i); else i.at += i.repeat;
+                invokes.Remove(i);
                 if (Method(i.owner.GetType(), i.method, 0) == null) Debug.LogError($"Trying to Invoke method: {i.owner.GetType().Name}.{i.method} couldn't be called.");
                 else Call(i.owner, i.method);
             }
@@ -308,9 +308,9 @@ namespace UnityEngine
         // Destroy's work at the end of the frame.
         static void Reap()
         {
-            var due = doomed.Where(d => d.at <= Time.now).ToList();
-            doomed.RemoveAll(d => d.at <= Time.now);
-            foreach (var d in due) DestroyNow(d.obj);
+            var due = doomed.ToList();
+            doomed.Clear();
+            foreach (var d in due) DestroyNow(d);
             Compact();
         }
 
@@ -342,11 +342,9 @@ namespace UnityEngine
         {
             switch (c.wait)
             {
-                case null: return true;
                 case WaitForSeconds _: return Time.now >= c.until;
                 case WaitForSecondsRealtime _: return Time.real >= c.until;
-                case Coroutine k: return k.done;
-                default: return !(c.wait.GetType().GetProperty("isDone")?.GetValue(c.wait) is false);
+                default: return true;
             }
         }
 
@@ -373,16 +371,10 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static Object Clone(Object original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            var src = original as GameObject ?? (original as Component)?.go;
-            if (src == null)
-            {
-                var copy = original.Copy();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
+            var src = original as GameObject ?? ((Component)original).go;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject root;
             hold++;
@@ -390,8 +382,7 @@ namespace UnityEngine
             {
                 root = Make(src, map);
                 root.name = src.name + "(Clone)";
-                if (parent != null) root.transform.SetParent(parent, worldStays);
-                if (pos != null) { root.transform.position = pos.Value; root.transform.rotation = rot.Value; }
+                if (parent != null) root.transform.SetParent(parent, false);
                 foreach (var (s, d) in map.ToArray())
                     if (s is Component sc)
                     {
@@ -406,7 +397,7 @@ namespace UnityEngine
 
         static GameObject Make(GameObject s, Dictionary<object, object> map)
         {
-            var g = new GameObject(s.name) { self = s.self, tag = s.tag, layer = s.layer };
+            var g = new GameObject(s.name) { self = s.self, tag = s.tag };
             map[s] = g;
             foreach (var c in s.components) map[c] = g.AddComponent(c.GetType());
             g.transform.CopyLocal(s.transform);

@@ -43,14 +43,10 @@ namespace UnityEngine
             return new Vector3((w.x - c.x) / unitsPerPixel + Screen.width / 2f, (w.y - c.y) / unitsPerPixel + Screen.height / 2f, w.z - c.z);
         }
 
-        public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), Vector3.forward);
+        public Ray ScreenPointToRay(Vector3 p) => new Ray();
     }
 
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-    }
+    public struct Ray { }
 
     // A bare 3D collider has no shape here (no shaped 3D colliders are stood in for).
     public class Collider : Component
@@ -117,5 +113,5 @@ namespace UnityEngine
     }
 
     // Unity's numbering.
-    public enum SystemLanguage { English = 10, Vietnamese = 39, Unknown = 42 }
+    public enum SystemLanguage { English = 10, Vietnamese = 39 }
 }

@@ -2,7 +2,6 @@
  * Stand-in for UnityEngine.MonoBehaviour and the coroutine yield types: coroutines, Invoke by
  * method name, print. EngineHost runs the lifecycle messages and steps the coroutines each frame.
  */
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -22,7 +21,7 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{name}' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = this, root = routine };
+            var c = new Coroutine { owner = this };
             c.stack.Push(routine);
             routines.Add(c);
             EngineHost.coroutines.Add(c);
@@ -31,30 +30,21 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine) => Stop(c => c.root == routine);
-        // By name: the compiler names an iterator method's enumerator "<Method>d__N".
-        public void StopCoroutine(string methodName) => Stop(c => c.root.GetType().Name.StartsWith("<" + methodName + ">"));
-        public void StopAllCoroutines() => Stop(c => true);
-        void Stop(Predicate<Coroutine> which)
+        public void StopAllCoroutines()
         {
-            foreach (var c in routines) if (which(c)) c.done = true;
-            routines.RemoveAll(c => c.done);
+            foreach (var c in routines) c.done = true;
+            routines.Clear();
         }
 
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1);
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-            => EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, at = Time.now + time, repeat = repeatRate });
+        public void Invoke(string methodName, float time)
+            => EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, at = Time.now + time });
         public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
         public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
-        public bool IsInvoking(string methodName) => EngineHost.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.method == methodName);
     }
 
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal double until;
@@ -62,17 +52,15 @@ namespace UnityEngine
         internal bool done;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class WaitForSecondsRealtime : YieldInstruction
+    public class WaitForSecondsRealtime
     {
         internal readonly float seconds;
         public WaitForSecondsRealtime(float time) { seconds = time; }
     }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 }

@@ -19,10 +19,9 @@ namespace UnityEngine
     }
 
     // Finished when its HTTP exchange is; a coroutine yielding it waits (MoveNext is true until done).
-    public class AsyncOperation : YieldInstruction, IEnumerator
+    public class AsyncOperation : IEnumerator
     {
         internal volatile bool done;
-        public bool isDone => done;
         object IEnumerator.Current => null;
         bool IEnumerator.MoveNext() => !done;
         void IEnumerator.Reset() { }
@@ -74,8 +73,8 @@ namespace UnityEngine
     {
         readonly HttpExchange exchange = new HttpExchange();
         public WWW(string url, WWWForm form) { exchange.Start(url, form, this); }
-        public string text => isDone ? exchange.text ?? "" : "";
-        public string error => isDone ? exchange.error : null;
+        public string text => done ? exchange.text ?? "" : "";
+        public string error => done ? exchange.error : null;
     }
 }
 
@@ -113,7 +112,7 @@ namespace UnityEngine.Networking
             return operation;
         }
 
-        bool done => operation != null && operation.isDone;
+        bool done => operation != null && operation.done;
         public bool isNetworkError => done && exchange.networkError;
         public bool isHttpError => done && exchange.httpError;
         public string error => done ? exchange.error : null;

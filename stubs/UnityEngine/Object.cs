@@ -11,8 +11,6 @@ namespace UnityEngine
 {
     public class Object
     {
-        static int lastId;
-        int id = ++lastId;
         string objName;
         internal bool destroyed;
 
@@ -22,8 +20,6 @@ namespace UnityEngine
             set { if (this is Component c && c.go != null) c.go.objName = value; else objName = value; }
         }
 
-        public int GetInstanceID() => id;
-        internal Object Copy() { var o = (Object)MemberwiseClone(); o.id = ++lastId; return o; }
         public override string ToString() => $"{name} ({GetType().FullName})";
 
         // Unity's fake null: a destroyed object equals null and is false.
@@ -32,10 +28,9 @@ namespace UnityEngine
         public static bool operator ==(Object a, Object b) => Alive(a) || Alive(b) ? ReferenceEquals(a, b) : true;
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object other) => other is Object o ? this == o : other == null && !Alive(this);
-        public override int GetHashCode() => id;
+        public override int GetHashCode() => base.GetHashCode();
 
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t) { if (Alive(obj)) EngineHost.doomed.Add((obj, Time.now + t)); }
+        public static void Destroy(Object obj) { if (Alive(obj)) EngineHost.doomed.Add(obj); }
         public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
@@ -44,15 +39,8 @@ namespace UnityEngine
             if (g != null) g.transform.root.gameObject.keep = true;
         }
 
-        public static Object Instantiate(Object original) => EngineHost.Clone(original, null, false, null, null);
-        public static T Instantiate<T>(T original) where T : Object => (T)EngineHost.Clone(original, null, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-            => (T)EngineHost.Clone(original, parent, worldPositionStays, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-            => (T)EngineHost.Clone(original, null, false, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-            => (T)EngineHost.Clone(original, parent, false, position, rotation);
+        public static T Instantiate<T>(T original) where T : Object => (T)EngineHost.Clone(original, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)EngineHost.Clone(original, parent);
 
         // Components on active scene objects (disabled ones included), in creation order.
         static IEnumerable<Component> Live(Type type) => EngineHost.SceneObjects.Where(g => g.activeInHierarchy)
@@ -70,11 +58,7 @@ namespace UnityEngine
         public string tag { get => go.tag; set => go.tag = value; }
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component
@@ -116,7 +100,6 @@ namespace UnityEngine
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
 
         // Out of the scene while under a prefab root (EngineHost.Prefab).
         internal bool InScene => !destroyed && !transform.root.gameObject.prefab;
@@ -154,7 +137,6 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
@@ -166,12 +148,6 @@ namespace UnityEngine
             }
             Walk(this);
             return list.ToArray();
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent)
-                if (t.gameObject.activeInHierarchy && t.gameObject.GetComponent<T>() is T found) return found;
-            return default;
         }
     }
 }

@@ -1,6 +1,6 @@
 /*
  * Stand-in for Unity's art and rendering objects: blank placeholders (Sprite, Texture, Texture2D,
- * Material, ScriptableObject assets, UnityEngine.U2D.SpriteAtlas), the renderer components
+ * Material, UnityEngine.U2D.SpriteAtlas), the renderer components
  * (SpriteRenderer, MeshRenderer, ParticleSystem, Animator, Animation) keeping the state the game
  * sets, and the UnityEngine.Rendering namespace. Nothing is drawn.
  */
@@ -19,8 +19,6 @@ namespace UnityEngine
     {
         public Texture2D(int width, int height) { }
     }
-
-    public class ScriptableObject : Object { }
 
     public class Material : Object
     {
@@ -51,14 +49,13 @@ namespace UnityEngine
         public void Stop() { isPlaying = false; }
     }
 
-    // State: the state last played; Bools: the bool parameters set.
+    // State: the state last played.
     public class Animator : Behaviour
     {
         public string State;
         public float speed = 1;
-        public readonly Dictionary<string, bool> Bools = new Dictionary<string, bool>();
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { State = stateName; }
-        public void SetBool(string name, bool value) { Bools[name] = value; }
+        public void SetBool(string name, bool value) { }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(State);
     }
 
@@ -89,5 +86,5 @@ namespace UnityEngine.U2D
 // The game only imports this namespace (RoomController); one of its real types makes it exist.
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public enum ShadowCastingMode { Off }
 }

@@ -4,13 +4,12 @@
  * rotation about Z only (the game is 2D); other axes' angles just add up.
  */
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform up;
         internal readonly List<Transform> children = new List<Transform>();
@@ -20,7 +19,6 @@ namespace UnityEngine
         public Transform root => up == null ? this : up.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         public Transform Find(string n)
         {
             var t = this;
@@ -37,7 +35,6 @@ namespace UnityEngine
         }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (ReferenceEquals(p, up)) return;

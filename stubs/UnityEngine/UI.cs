@@ -27,14 +27,12 @@ namespace UnityEngine.UI
         public Material material => ownMaterial ?? (ownMaterial = new Material());
     }
 
-    public class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text = "";
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite;
         public float fillAmount = 1;
@@ -43,7 +41,7 @@ namespace UnityEngine.UI
         public float pixelsPerUnit => 1;
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         public Texture texture;
     }
