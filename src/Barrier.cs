@@ -1,6 +1,6 @@
 /*
  * Runs one obstacle that blocks a room: it shows a coin price, starts a timed wait once the player
- * can afford it, and lets the wait be cut by rewarded ads or finished with cash. A status number
+ * pays it, and lets the wait be cut by rewarded ads or finished with cash. A status number
  * drives everything. It is saved in player prefs per barrier index and current mine: 0 shows the
  * price, 1 counts down, 2 shows the open button and 3 hides the barrier. Init reads that status
  * and builds the view, Update drives the countdown and skip costs, and the click handlers move the
@@ -386,9 +386,9 @@ public class Barrier : MonoBehaviour
 
     public void OnUnlockClick()
     {
-        // The wait only starts when coins cover the price. The end time is saved so the countdown
-        // resumes after a reload.
-        if (coinPrice <= VangManager.GetInstance().GetVang())
+        // The wait only starts once the price is paid in coins. The end time is saved so the
+        // countdown resumes after a reload.
+        if (VangManager.GetInstance().SpendVang(coinPrice))
         {
             SetStatus(1);
             processView.SetActive(true);

@@ -136,7 +136,7 @@ public class PopupChoseManager : MonoBehaviour
             else
             {
                 skill1.gameObject.SetActive(true);
-                skill1.sprite = GameManager.instance.iconSkill[3 - (int) man.abilityType];
+                skill1.sprite = GameManager.instance.iconSkill[(int) man.abilityType];
             }
 
             if (man.abilityType1 == ManagerData.TYPE_ABILITY.NONE)
@@ -144,7 +144,7 @@ public class PopupChoseManager : MonoBehaviour
             else
             {
                 skill2.gameObject.SetActive(true);
-                skill2.sprite = GameManager.instance.iconSkill[3 - (int) man.abilityType1];
+                skill2.sprite = GameManager.instance.iconSkill[(int) man.abilityType1];
             }
 
             btEmpty.SetActive(false);

@@ -263,11 +263,12 @@ public class PopupMission : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the popup by moving it back to the origin rather than toggling its GameObject. It also
-    /// clears the badge and logs a view event that flags early sessions (session below 2).
+    /// Shows the popup by moving it back to the origin, its GameObject on again in case the back key
+    /// turned it off. It also clears the badge and logs a view event that flags early sessions (session below 2).
     /// </summary>
     public void OnActive()
     {
+        gameObject.SetActive(true);
         transform.localPosition = Vector3.zero;
         noti.SetActive(false);
         GameManager.instance.SetPopup(gameObject);

@@ -11,9 +11,9 @@ namespace Game.Tests
         const string Saved = "{" + GameRun.Played + ",";
 
         // A saved guardian (ManagerData's JSON, quoted inside the "listManager" string).
-        static string Guardian(string name, int type, int ability, int level, int exp, int room)
+        static string Guardian(string name, int type, int ability, int level, int exp, int room, int ability1 = 0)
         {
-            return $"{{\\\"type\\\":{type},\\\"name\\\":\\\"{name}\\\",\\\"healthBase\\\":20,\\\"controlBase\\\":10,\\\"manage\\\":2,\\\"abilityType\\\":{ability},"
+            return $"{{\\\"type\\\":{type},\\\"name\\\":\\\"{name}\\\",\\\"healthBase\\\":20,\\\"controlBase\\\":10,\\\"manage\\\":2,\\\"abilityType\\\":{ability},\\\"abilityType1\\\":{ability1},"
                 + $"\\\"abilityRate\\\":0.5,\\\"level\\\":{level},\\\"exp\\\":{exp},\\\"expMax\\\":10,\\\"roomIndex\\\":{room},\\\"lastRoomIndex\\\":-1}}";
         }
 
@@ -61,9 +61,9 @@ namespace Game.Tests
         [Fact]
         public void AssignedGuardianRaisesItsCellsIncomeUntilRemovedAndGuardianSlotsGrow()
         {
-            // Cell 1 open and asleep; two guardians, one raising a cell's income by half.
+            // Cell 1 open and asleep; two guardians, one raising a cell's income by half (and bringing gifts: a high ability type).
             var run = new GameRun(Saved + "\"RoomState0\":3,\"TotalTien\":200,"
-                + Guardians(Guardian("Ada Stone", 80, 1, 1, 0, -1), Guardian("Bo Reed", 0, 0, 3, 0, -1)) + "}");
+                + Guardians(Guardian("Ada Stone", 80, 1, 1, 0, -1, (int)ManagerData.TYPE_ABILITY.AUTO_GIFT), Guardian("Bo Reed", 0, 0, 3, 0, -1)) + "}");
             string output = run.Play("wait 1", "tap RoomUI.0.OnChoseManager", "show PopupChoseManager", "tap ButtonManager.1.OnClickDetail",
                 "show PopupManagerDetail", "tap PopupManagerDetail.Assign", "show PopupChoseManager", "show RoomUI.0",
                 "tap PopupChoseManager.RemoveManager", "show PopupChoseManager", "tap PopupChoseManager.Deactive",

@@ -73,7 +73,8 @@ namespace Game.Tests
                 "tap RoomUI.1.OnUnlockClick", "wait 0.3", "show PopupMission",
                 "tap GameManager.OnChangeUpgradeTypeClick", "tap GameManager.OnChangeUpgradeTypeClick", "tap GameManager.OnChangeUpgradeTypeClick",
                 "tap RoomUI.0.OnUpgradeClick", "wait 0.3", "show PopupMission",
-                "tap PopupMission.OnClaim", "wait 2", "show GameManager", "tap PopupMission.OnBack", "tap PopupMission.OnActive", "tap PopupMission.OnClose");
+                "tap PopupMission.OnClaim", "wait 2", "show GameManager", "tap PopupMission.OnBack", "tap PopupMission.OnActive",
+                "key Escape", "tap PopupMission.OnActive", "show PopupMission", "tap PopupMission.OnClose");
             Assert.DoesNotContain("error:", output);
             // No listed mission recruits: nothing is pinned.
             string start = Printed(output, "show PopupMission");
@@ -94,6 +95,7 @@ namespace Game.Tests
             Assert.Contains("GameManager/textTotalTien: 10", claimed);
             Assert.Contains("Mission(Clone)/textName: Recruit 1 guardian", claimed);
             Assert.Contains("popupMission/textProcess: 0/3", claimed);
+            Assert.Contains("popupMission/textProcess: 0/3", Printed(output, "show PopupMission", 4));   // reopened after Escape
             string prefs = File.ReadAllText(run.Prefs);
             Assert.Contains("\"CurrentMissionGroup\": 2", prefs);
             Assert.Contains("\"isClaim_104\": 1", prefs);

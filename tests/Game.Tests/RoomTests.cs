@@ -90,10 +90,16 @@ namespace Game.Tests
             Assert.Contains("Room4/Barrier/textGemSkip: 19", barrier[3]);
             Assert.Contains("GameManager/textTotalTien: 25\n", output);
             Assert.Contains("GameManager/textTotalTien: 6\n", output);
-            Assert.Contains("GameManager/textTotalVang: 5.814K", output);                 // the cell: 24.19K
+            Assert.Contains("GameManager/textTotalVang: 28.39K", output);                // the wait's 1.612K paid
+            Assert.Contains("GameManager/textTotalVang: 4.202K", output);                 // the cell: 24.19K
             string prefs = File.ReadAllText(run.Prefs);
             Assert.Contains("\"barrier_status0_0\": 3", prefs);
             Assert.Contains("\"RoomState4\": 3", prefs);
+
+            var poor = new GameRun(Saved + "\"TotalVang\":\"1000\",\"RoomState0\":3,\"RoomState1\":3,\"RoomState2\":3,\"RoomState3\":3}");
+            output = poor.Play("wait 0.5", "tap Barrier.0.OnUnlockClick", "show Barrier.0", "show GameManager");
+            Assert.Contains("Room4/Barrier/textProcess: \n", output);                    // no wait started
+            Assert.Contains("GameManager/textTotalVang: 1K\n", output);
         }
 
         [Fact]
