@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using PathologicalGames;
 using Spine.Unity;
 using UnityEngine;
@@ -167,6 +168,7 @@ public static class Scenes
         Item(ShopItem.ItemType.START_PACK, shop.listItem);
         AutoPackItem gun = Make<AutoPackItem>("AUTO_PACK", shop.listItem);
         gun.itemType = ShopItem.ItemType.AUTO_PACK;
+        Named(gun);
         gun.gunPackDataAssets = new SkeletonDataAsset[3]; // per gun level
         shop.itemPrefabs = packs;
 
@@ -178,17 +180,19 @@ public static class Scenes
         trial.btTrial = Make<Text>("btTrial", trial.transform).gameObject;
 
         PopupDailyReward daily = gm.popupDailyReward = Make<PopupDailyReward>("PopupDailyReward", ui);
+        daily.rewardView = Make<RectTransform>("rewardView", daily.transform).gameObject;
+        daily.textCountDown = Make<Text>("textCountDown", daily.rewardView.transform);
         int[] rewards = { 10, 20, 1, 35, 50, 10, 1, 10, 20, 35, 1, 10, 20, 1 };
-        daily.listDayItem = Many<DayItem>(rewards.Length, "Day", daily.transform);
+        daily.listDayItem = Many<DayItem>(rewards.Length, "Day", daily.rewardView.transform);
         for (int i = 0; i < rewards.Length; i++)
         {
             daily.listDayItem[i].dayIndex = i + 1;
             daily.listDayItem[i].value = rewards[i];
         }
 
-        Setting setting = Make<Setting>("Setting", ui); // active: its backup and restore requests run while enabled
+        Setting setting = Make<Setting>("Setting", ui, false);
         foreach (string key in new[] { "Music", "Sound", "Language" }) Label(key, setting.transform);
-        PopupScore score = Make<PopupScore>("PopupScore", ui); // active: it hears the sign-in while enabled
+        PopupScore score = Make<PopupScore>("PopupScore", ui, false);
         Make<PopupNoel>("PopupNoel", ui, false).iconEvent = noel.gameObject;
         Make<MultiCameraUI>("MultiCameraUI", ui);
         Make<MultiLayerUI>("MultiLayerUI", ui);
@@ -299,7 +303,7 @@ public static class Scenes
         }
         minePrefabs = Wired(mine.ToArray());
         packs = Wired(new[] { ShopItem.ItemType.ADVANCE_PACK, ShopItem.ItemType.GIRL_PACK1, ShopItem.ItemType.GIRL_PACK2, ShopItem.ItemType.GIRL_PACK3 }
-            .Select(t => { ShopItem p = Prefab<ShopItem>(t.ToString()); p.itemType = t; return p; }).ToArray());
+            .Select(t => { ShopItem p = Prefab<ShopItem>(t.ToString()); p.itemType = t; return Named(p); }).ToArray());
     }
 
     static void Pool(string name, Component[] prefabs)
@@ -321,6 +325,14 @@ public static class Scenes
     {
         ShopItem item = Make<ShopItem>(type.ToString(), parent);
         item.itemType = type;
+        return Named(item);
+    }
+
+    // A pack's name label, as its prefab holds it: COIN_PACK1 -> "Coin Pack 1".
+    static T Named<T>(T item) where T : ShopItem
+    {
+        item.textName = Make<Text>("textName", item.transform);
+        item.textName.text = string.Join(" ", Regex.Replace(item.itemType.ToString(), @"\d", "_$0").Split('_').Select(w => w[0] + w.Substring(1).ToLower()));
         return item;
     }
 

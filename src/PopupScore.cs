@@ -17,6 +17,9 @@ public class PopupScore : MonoBehaviour
 
     public void Active()
     {
+        gameObject.SetActive(true);
+        GameManager.instance.SetPopup(gameObject);
+        SoundManager.PlaySound("popup");
     }
 
     public void OnBack()

@@ -26,6 +26,9 @@ public class Setting : MonoBehaviour
     public GameObject buttonView;
     public void Active()
     {
+        gameObject.SetActive(true);
+        GameManager.instance.SetPopup(gameObject);
+        SoundManager.PlaySound("popup");
     }
 
     private void Start()

@@ -20,6 +20,7 @@ namespace Game.Tests
             // The same day: it no longer opens by itself; opened, it counts down to the next reward.
             string later = run.Play("wait 2", "tap PopupDailyReward.AutoActive", "show PopupDailyReward", "tap PopupDailyReward.Active", "wait 1.5",
                 "show PopupDailyReward", "tap PopupDailyReward.OnClose", "show GameManager");
+            Assert.DoesNotContain("textDay", later.Substring(0, later.IndexOf("> tap PopupDailyReward.Active")));   // the view stays closed
             Assert.Matches("textCountDown: Next reward in \\d+:\\d\\d:\\d\\d", later);
             Assert.Contains("GameManager/textTotalTien: 10", later);
         }
@@ -27,7 +28,7 @@ namespace Game.Tests
         [Fact]
         public void SignInBacksUpTheProgressAndRestoresItAfterItChanged()
         {
-            string output = new GameRun(Played + ",\"TotalTien\":10}").Play("wait 1", "tap Setting.OnLogin", "wait 0.5", "tap Setting.OnSaveGame", "wait 0.5",
+            string output = new GameRun(Played + ",\"TotalTien\":10}").Play("wait 1", "tap Setting.Active", "tap Setting.OnLogin", "wait 0.5", "tap Setting.OnSaveGame", "wait 0.5",
                 "show GameManager", "tap RoomUI.OnUnlockClick", "show GameManager", "tap Setting.OnRestore", "wait 1", "show PopupConfirm",
                 "tap PopupConfirm.OnYesClick", "wait 4", "show GameManager", "show RoomUI");
             Assert.Contains("textDisplay: Backup succeeded", output);
@@ -44,7 +45,7 @@ namespace Game.Tests
         [Fact]
         public void LeaderboardPostsTheMedalScoreAndListsTheRows()
         {
-            string output = new GameRun(Played + ",\"TotalHuyChuong\":\"40\",\"AllHuyChuong\":\"250\"}").Play("wait 1", "tap PopupScore.OnClickLogin", "wait 1",
+            string output = new GameRun(Played + ",\"TotalHuyChuong\":\"40\",\"AllHuyChuong\":\"250\"}").Play("wait 1", "tap PopupScore.Active", "tap PopupScore.OnClickLogin", "wait 1",
                 "show PopupScore", "tap PopupScore.OnBack", "show PopupScore");
             Assert.Contains("On Get Player Data", output);
             Assert.Contains("On Logged In", output);
@@ -59,8 +60,8 @@ namespace Game.Tests
         {
             var run = new GameRun(Played + "}");
             run.Env["GAME_SERVER"] = "http://127.0.0.1:1";
-            string output = run.Play("wait 1", "tap PopupDailyReward.Active", "show GameManager", "tap Setting.OnLogin", "tap Setting.OnSaveGame", "wait 0.3",
-                "show GameManager", "tap Setting.OnRestore", "wait 0.3", "show GameManager", "tap PopupScore.OnClickLogin", "wait 0.3",
+            string output = run.Play("wait 1", "tap PopupDailyReward.Active", "show GameManager", "tap Setting.Active", "tap Setting.OnLogin", "tap Setting.OnSaveGame", "wait 0.3",
+                "show GameManager", "tap Setting.OnRestore", "wait 0.3", "show GameManager", "tap PopupScore.Active", "tap PopupScore.OnClickLogin", "wait 0.3",
                 "tap RoomUI.OnUnlockClick", "show GameManager");
             Assert.Contains("textDisplay: Please connect to internet", output);
             Assert.Contains("textDisplay: Backup Failed", output);

@@ -22,7 +22,7 @@ namespace Game.Tests
                 "tap ShopItem.12.OnWatchAds", "wait 0.5", "show ShopItem.12", "tap ShopItem.12.OnWatchAds", "show PopupPurchaseComplete",
                 "tap PopupPurchaseComplete.OnClose", "tap ShopItem.0.OnShowReview girl1", "show PopupManagerDetail");
             Assert.Contains("COIN_PACK1/textValue: +9K", output);
-            Assert.Contains("popupConfirm/textTitle: Confirmation", output);
+            Assert.Contains("popupConfirm/textMess: Do you want to buy Coin Pack 1\n", output);
             Assert.Contains("GameManager/textTotalTien: 50\n", output);        // 600 - 50 - 500
             Assert.Matches("textTotalVang: 189(\\.\\d)?K", output);              // 75 + 9K + 180K
             Assert.Contains("textDisplay: Not enough cash", output);           // the 250 pack
@@ -68,17 +68,17 @@ namespace Game.Tests
         public void SettingsSwitchesAreSavedAndObeyedAndTheLanguageRelabelsTheScene()
         {
             var run = new GameRun(Saved + "}");
-            string first = run.Play("wait 1", "show Setting", "tap Setting.OnSwitchMusic", "tap Setting.OnSwitchSound",
+            string first = run.Play("wait 1", "tap Setting.Active", "show Setting", "tap Setting.OnSwitchMusic", "tap Setting.OnSwitchSound",
                 "tap Setting.OnSwitchQuality", "tap RoomUI.0.OnUpgradeClick", "show GameManager", "tap Setting.OnSwitchLanguage",
-                "tap Setting.OnSelectLanguage Vietnamese", "wait 1", "show", "tap Setting.OnBackLanguage", "tap Setting.OnBack");
+                "tap Setting.OnSelectLanguage Vietnamese", "wait 1", "tap Setting.Active", "show", "tap Setting.OnBackLanguage", "tap Setting.OnBack");
             Assert.Contains("Canvas/Setting/Music: Music", first);
             Assert.Contains("MasterAudio: stop everything", first);
             Assert.DoesNotContain("play upgrade", first);
             Assert.DoesNotContain("Level +1", first);
             Assert.Contains("Canvas/Hud/Settings: Cài đặt", first);
             Assert.Contains("Canvas/Setting/Music: Âm nhạc", first);
-            string later = run.Play("wait 1", "show Setting", "tap RoomUI.0.OnUpgradeClick", "show GameManager", "tap Setting.OnBackUpClick",
-                "tap Setting.OnSwitchMusic", "tap Setting.OnSwitchSound", "tap Setting.OnSwitchQuality", "tap RoomUI.0.OnUpgradeClick", "show GameManager");
+            string later = run.Play("wait 1", "tap Setting.Active", "show Setting", "tap RoomUI.0.OnUpgradeClick", "show GameManager", "tap Setting.OnBackUpClick",
+                "tap Setting.OnSwitchMusic", "tap Setting.OnSwitchSound", "tap Setting.OnSwitchQuality", "tap RoomUI.0.OnUpgradeClick", "show GameManager", "key Escape", "show");
             string[] parts = later.Split("> tap Setting.OnSwitchMusic");
             Assert.DoesNotContain("MasterAudio: play", parts[0]);               // music, sounds and effects stay off
             Assert.DoesNotContain("Level +1", parts[0]);
@@ -86,6 +86,9 @@ namespace Game.Tests
             Assert.Contains("MasterAudio: play Bg", parts[1]);                  // switched on again
             Assert.Contains("MasterAudio: play upgrade", parts[1]);
             Assert.Contains("textDisplay: Level +1", parts[1]);
+            string closed = later.Substring(later.IndexOf("> key Escape"));
+            Assert.DoesNotContain("Canvas/Setting/", closed);                   // the back key closed the settings, not the game
+            Assert.DoesNotContain("Quit the game?", closed);
         }
     }
 }
