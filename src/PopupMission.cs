@@ -264,7 +264,8 @@ public class PopupMission : MonoBehaviour
 
     /// <summary>
     /// Shows the popup by moving it back to the origin, its GameObject on again in case the back key
-    /// turned it off. It also clears the badge and logs a view event that flags early sessions (session below 2).
+    /// turned it off. It also clears the badge and logs a view event that flags early sessions
+    /// (session below 2).
     /// </summary>
     public void OnActive()
     {
