@@ -84,7 +84,7 @@ public class RemoteConfigController : MonoBehaviour
                 print("google rc failed");
                 // Firebase Unity SDK is not safe to use here.
             }
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
 
         DontDestroyOnLoad(gameObject);
     }
@@ -141,7 +141,7 @@ public class RemoteConfigController : MonoBehaviour
             {
                 OnFetchDone();
             }
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
     public static ConfigValue GetValue(string key)
     {

@@ -1,8 +1,8 @@
 /*
  * Stand-in for UnityEngine's PlayerPrefs (a JSON file named by the GAME_PREFS environment variable,
- * default prefs.json in the working folder), JsonUtility (Unity's field rules over Newtonsoft.Json),
- * Resources (TextAssets from the Resources folder beside the program, else what the start
- * registered) and TextAsset.
+ * default prefs.json in the working folder; main thread only, as in Unity), JsonUtility (Unity's
+ * field rules over Newtonsoft.Json), Resources (TextAssets from the Resources folder beside the
+ * program, else what the start registered) and TextAsset.
  */
 using System;
 using System.Collections.Generic;
@@ -24,6 +24,8 @@ namespace UnityEngine
         {
             get
             {
+                if (EngineHost.MainThreadId != 0 && Environment.CurrentManagedThreadId != EngineHost.MainThreadId)
+                    throw new InvalidOperationException("PlayerPrefs can only be called from the main thread.");
                 if (prefs != null) return prefs;
                 path = Environment.GetEnvironmentVariable("GAME_PREFS") is { Length: > 0 } p ? p : "prefs.json";
                 prefs = new Dictionary<string, object>();

@@ -12,7 +12,6 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -183,26 +182,27 @@ namespace UnityEngine
         // Set by Application.Quit.
         public static bool QuitRequested { get; set; }
 
-        // Runs the host's loop as Unity's main thread: task continuations that game code starts
-        // there (ContinueWith) run on it between frames, not on a pool thread beside the frames.
+        // Runs the host's loop as Unity's main thread. As Unity does, it sets a SynchronizationContext
+        // there whose Post runs the callback on it between frames; a plain ContinueWith runs on a pool
+        // thread beside the frames.
         public static void Host(Action main)
         {
-            Task task = Task.Factory.StartNew(main, CancellationToken.None, TaskCreationOptions.None, mainThread);
-            while (!task.IsCompleted) mainThread.Run();
-            task.GetAwaiter().GetResult();
+            MainThreadId = Environment.CurrentManagedThreadId;
+            SynchronizationContext.SetSynchronizationContext(mainThread);
+            main();
         }
+
+        // The thread that Host runs on (0 before it starts).
+        internal static int MainThreadId;
 
         static readonly MainThread mainThread = new MainThread();
 
-        class MainThread : TaskScheduler
+        class MainThread : SynchronizationContext
         {
-            readonly System.Collections.Concurrent.BlockingCollection<Task> queue = new System.Collections.Concurrent.BlockingCollection<Task>();
-            protected override void QueueTask(Task task) => queue.Add(task);
-            protected override bool TryExecuteTaskInline(Task task, bool queued) => false;
-            protected override IEnumerable<Task> GetScheduledTasks() => queue.ToArray();
-            // Runs one waiting task (waiting for one if none), or, from inside a frame, all that wait.
-            internal void Run() { if (queue.TryTake(out var task, 100)) TryExecuteTask(task); }
-            internal void RunWaiting() { while (queue.TryTake(out var task)) TryExecuteTask(task); }
+            readonly System.Collections.Concurrent.ConcurrentQueue<(SendOrPostCallback call, object state)> queue = new System.Collections.Concurrent.ConcurrentQueue<(SendOrPostCallback, object)>();
+            public override void Post(SendOrPostCallback d, object state) => queue.Enqueue((d, state));
+            // Runs all that wait, from inside a frame.
+            internal void RunWaiting() { while (queue.TryDequeue(out var p)) p.call(p.state); }
         }
 
         // Live scene objects (roots and children), in creation order.

@@ -25,6 +25,7 @@ namespace Game.Tests
             string prefs = File.ReadAllText(run.Prefs);
             Assert.Contains("\"rateCount\": 2", prefs);
             Assert.DoesNotContain("IsRate", prefs);                          // two low ratings do not end the asking
+            Assert.Contains("\"version_code\": 55", prefs);                 // the fetched remote config is kept
 
             var newer = new GameRun("{" + Saved + ",\"version_code\":56}");
             string later = newer.Play("wait 1", "tap PopupRate.Active", "tap PopupRate.FiveStars",
