@@ -113,7 +113,7 @@ public class Setting : MonoBehaviour
         }
         else
         {
-            string url = "http://backup.example/service/prison_backup.php";
+            string url = "https://backup.example/service/prison_backup.php";
             WWWForm form = new WWWForm();
             form.AddField("userID", FacebookManager.player.userID);
             form.AddField("data", data);
@@ -184,7 +184,7 @@ public class Setting : MonoBehaviour
     IEnumerator RestoreData()
     {
         loading.SetActive(true);
-        string url = "http://backup.example/service/prison_restore.php";
+        string url = "https://backup.example/service/prison_restore.php";
         WWWForm form = new WWWForm();
         form.AddField("userID", FacebookManager.player.userID);
         using (UnityWebRequest www = UnityWebRequest.Post(url, form))
