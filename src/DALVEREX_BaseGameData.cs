@@ -118,6 +118,7 @@ public class DALVEREX_BaseGameData : MonoBehaviour
         else
         {
             _instance = this;
+            InitialData();
             StartCoroutine(RemoteConfigLoadData());
             DontDestroyOnLoad(this.gameObject);
         }
@@ -140,6 +141,10 @@ public class DALVEREX_BaseGameData : MonoBehaviour
             {
                 break;
             }
+        }
+        if (listRandomGuardianApply.Count == 0)
+        {
+            listRandomGuardianApply.Add(listValidateGuarianApplyPriority[0]);
         }
         DALVEREX_GuardianApplyPiority guardianApplyPiority = listRandomGuardianApply[UnityEngine.Random.Range(0, listRandomGuardianApply.Count)];
         return new KeyValuePair<ManagerData.TYPE, int>(guardianApplyPiority.typeManager, guardianApplyPiority.tier);

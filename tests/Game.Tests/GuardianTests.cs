@@ -29,7 +29,7 @@ namespace Game.Tests
             string since = System.DateTime.Now.AddHours(-10).ToString();
             var run = new GameRun(Saved + "\"TotalTien\":150,\"timeNew\":\"" + since + "\","
                 + Guardians(Enumerable.Range(1, 9).Select(i => Guardian("Old" + i, 0, 0, 1, 0, -1)).ToArray()) + "}");
-            string output = run.Play("wait 3", "tap PopupCandidates.OnActive", "wait 0.5", "show PopupCandidates",
+            string output = run.Play("wait 1", "tap PopupCandidates.OnActive", "wait 0.5", "show PopupCandidates",
                 "tap Candidate.1.OnReject", "tap PopupCandidates.OnWatchAds", "wait 0.3", "show PopupCandidates", "show GameManager",
                 "tap PopupCandidates.OnMoreSlotClick", "tap PopupMoreCandidate.OnBuyClick", "show PopupCandidates",
                 "tap PopupCandidates.OnMoreSlotClick", "tap PopupMoreCandidate.OnBuyClick", "show GameManager", "tap PopupMoreCandidate.Deactive",
