@@ -149,7 +149,7 @@ public static class DALVEREX_FormulaSystem
         {
             float mutipleCostInCurentTier = MutipleCostInc(mutipleCost, mutipleInc, tier);
             result += TotalCostNatureFormula(baseCost, mutipleCostInCurentTier, fromLevel) - TotalCostNatureFormula(baseCost, mutipleCostInCurentTier, tier * 100);
-            fromLevel -= fromLevel % 100;
+            fromLevel = tier * 100;
         }
         return result;
     }

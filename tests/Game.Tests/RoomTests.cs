@@ -55,6 +55,9 @@ namespace Game.Tests
             Assert.Contains("GameManager/textUpgradeType: X1\n", output);          // MAX wraps round
             Assert.Equal(new[] { 831, 65 }, Coins(output));                        // 1000 - 10.7 - 158.x, X50 spent nothing, - 765.x
             Assert.Contains("\"RoomUpgradeTime_0\": 30", File.ReadAllText(run.Prefs));
+            // X10 from level 195 crosses into the third hundred: each level at its own tier's price.
+            string tiers = new GameRun(Cell0 + "\"RoomUpgradeTime_0\":195}").Play("wait 0.5", "tap GameManager.OnChangeUpgradeTypeClick", "show RoomUI.0");
+            Assert.Contains("textUpgradePrice: 37.42B\n", tiers);
         }
 
         [Fact]
