@@ -32,8 +32,8 @@ public class Languagemanager : MonoBehaviour
 					break;
 			}
 			Constant.SetStringPref("language", DEFAULT_LANGUAGE);
-			CustomLocalization.language = DEFAULT_LANGUAGE;
 		}
+		CustomLocalization.language = DEFAULT_LANGUAGE;
 	}
 
 	public static void SetDefaultLanguage(string newLanguage)
