@@ -205,12 +205,12 @@ public static class DALVEREX_BaseGameDataMethodExtension
 
     /// <summary>
     /// Fills the caller's rewardList with the guardians granted on a day-event day. The list is
-    /// cleared first, so any day that isn't a multiple of 5 leaves it empty.
+    /// cleared first, so day zero or below, or any day that isn't a multiple of 5, leaves it empty.
     /// </summary>
     public static void DayEventGuardianReward(int day, List<KeyValuePair<ManagerData.TYPE, int>> rewardList)
     {
         rewardList.Clear();
-        if (day % 5 != 0) return;
+        if (day <= 0 || day % 5 != 0) return;
         // Every fifth day maps to the next reward row: day 5 to index 0, day 10 to index 1. Days
         // past the table keep reusing its last row; with 3 rows, day 40 (index 7) gets row 2.
         var index = day / 5 - 1;
