@@ -78,9 +78,10 @@ public class AdManager : MonoBehaviour
     }
     void InitAds()
     {
-        IronSource.Agent.init(adsID, IronSourceAdUnits.REWARDED_VIDEO);
+        IronSource.Agent.init(adsID, IronSourceAdUnits.REWARDED_VIDEO, IronSourceAdUnits.INTERSTITIAL);
         IronSource.Agent.shouldTrackNetworkState(true);
         IronSource.Agent.validateIntegration();
+        InitInter();
     }
     void InitInter()
     {
@@ -102,6 +103,7 @@ public class AdManager : MonoBehaviour
     }
     void InterstitialAdClosedEvent()
     {
+        InitInter();
     }
     void InterstitialAdReadyEvent()
     {

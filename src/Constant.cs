@@ -199,7 +199,7 @@ public class Constant
     {
         int suffixIndex = -1;
 
-        while (pValue >= 1000)
+        while (pValue >= 1000 && suffixIndex < (int)SUFFIX.zz)
         {
             pValue /= 1000;
             suffixIndex++;

@@ -258,6 +258,7 @@ public class DALVEREX_BaseGameData : MonoBehaviour
         XMLOp.Serialize(listAbilitiesConfigGuardian, typeof(AbilityConfigGuardian).ToString() + ".xml");
         XMLOp.Serialize(mineUnlockConfig, typeof(DALVEREX_MineUnlockConfig).ToString() + ".xml");
         XMLOp.Serialize(listMissionData, typeof(DALVEREX_MissionData).ToString() + ".xml");
+        XMLOp.Serialize(adsLimitedData, typeof(DALVEREX_AdsLimitedData).ToString() + ".xml");
         XMLOp.Serialize(noelEventData, typeof(DALVEREX_NoelEvent).ToString() + ".xml");
     }
 

@@ -156,6 +156,7 @@ public class FacebookManager : MonoBehaviour
 
             string id = dataEntry["id"] as string;
             friend.userID = id;
+            friendID[i] = id;
 
             playerFriends.Add(friend);
         }

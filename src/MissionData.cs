@@ -89,7 +89,7 @@ public class MissionData {
 			finalText = Constant.ToDoubleString (currentProcess) + "/" + Constant.ToDoubleString (require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.FIGHT_BOSS:
-			finalText = "0/1";
+			finalText = currentProcess.ToString ("N0") + "/1";
 			break;
 		default:
 			finalText = currentProcess.ToString ("N0") + "/" + require.ToString ("N0");
@@ -212,7 +212,7 @@ public class MissionData {
 			} else {
 				min = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Remove barrier {0} in {1}", min, require);
+			description = string.Format("Remove barrier {1} in {0}", min, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.UNLOCK_MINE:
 			if (conditionIndex == -1) {

@@ -153,7 +153,7 @@ public class SaveGameData
             Constant.SetIntPref("barrier_status" + i % 3 + "_" + i / 3, barrierUnlock[i] ? 3 : 0);
         }
 
-        for (int i = 0; i < missionClaim.Length; i++)
+        for (int i = 0; i < missionClaim.Length && i < DALVEREX_BaseGameData.Instance.listMissionData.Count; i++)
         {
             Constant.SetBoolPref("isClaim_" + DALVEREX_BaseGameData.Instance.listMissionData[i].id, missionClaim[i]);
             MissionData.SetProcess(DALVEREX_BaseGameData.Instance.listMissionData[i].id, missionProcess[i]);

@@ -85,6 +85,7 @@ public class TimeController:MonoBehaviour
             }
 
         }
+        www.Dispose();
     }
 
     void OnApplicationPause(bool pauseStatus)

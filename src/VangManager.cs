@@ -82,7 +82,8 @@ public class VangManager : MonoBehaviour {
     public void ResetVang() {
         totalVang = totalVang * 0.1f;
         vangPerSec = GameManager.UpdateVangPerSecond();
-        OnVangChanged();
+        if (OnVangChanged != null)
+            OnVangChanged();
         SaveVang();
     }
     IEnumerator ChangeCount()

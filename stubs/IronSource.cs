@@ -10,6 +10,7 @@ using UnityEngine;
 public class IronSourceAdUnits
 {
     public const string REWARDED_VIDEO = "rewardedvideo";
+    public const string INTERSTITIAL = "interstitial";
 }
 
 public class IronSourceError { }

@@ -69,12 +69,13 @@ namespace UnityEngine
         }
     }
 
-    public class WWW : AsyncOperation
+    public class WWW : AsyncOperation, IDisposable
     {
         readonly HttpExchange exchange = new HttpExchange();
         public WWW(string url, WWWForm form) { exchange.Start(url, form, this); }
         public string text => done ? exchange.text ?? "" : "";
         public string error => done ? exchange.error : null;
+        public void Dispose() { }
     }
 }
 
