@@ -35,6 +35,7 @@ public class PopupMoreCandidate : MonoBehaviour
 			popupCandidate.ResetSlot();
 
             gameObject.SetActive(false);
+            GameManager.instance.RemovePopup(gameObject);
 			Parameter[] paramater = {
 				new Parameter ("cash_number", price),
 				new Parameter ("type_items", buyTime + 3),

@@ -45,6 +45,7 @@ public class PopupMoreSlot : MonoBehaviour
             GameManager.instance.popupManager.ResetSlot();
 
             gameObject.SetActive(false);
+            GameManager.instance.RemovePopup(gameObject);
 			Parameter[] paramater = {
 				new Parameter ("cash_number", 150),
 				new Parameter ("type_items", PopupManager.GetMaxManagerSlot()),
@@ -77,6 +78,7 @@ public class PopupMoreSlot : MonoBehaviour
         GameManager.instance.popupManager.ResetSlot();
 
         gameObject.SetActive(false);
+        GameManager.instance.RemovePopup(gameObject);
 
         Constant.LogFirebaseEvent("Ads_MoreManagerSlot");
     }

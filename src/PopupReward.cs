@@ -144,7 +144,8 @@ public class PopupReward : MonoBehaviour
         boostCoin.SetActive(rewardType == BoostManager.BoostType.COIN);
         boostCash.SetActive(rewardType == BoostManager.BoostType.CASH);
         boostDamage.SetActive(rewardType == BoostManager.BoostType.DAMAGE);
-        GameManager.instance.SetPopup(gameObject);
+        if (gameObject.activeSelf)
+            GameManager.instance.SetPopup(gameObject);
     }
 
     public void OnWatchVideo()

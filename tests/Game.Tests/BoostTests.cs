@@ -52,13 +52,15 @@ namespace Game.Tests
             string output = run.Play("tap RoomUI.RoomClick", "tap BoostManager.StartChicken 0", "wait 0.3",
                 "tap RewardMoving.OnClick", "tap PopupReward.Onback", "show BoostManager", "show RoomUI",
                 "tap RewardMoving.OnClick", "tap PopupReward.OnWatchVideo", "wait 1.2", "show BoostManager", "show RoomUI",
-                "tap RewardMoving.OnClick");
+                "tap RewardMoving.OnClick", "tap PopupDailyReward.OnClose", "tap BoostManager.StartChicken 0", "wait 0.3",
+                "tap RewardMoving.OnClick", "key Escape", "show PopupConfirm");
             Assert.Contains("BoostManager/textCoinTime: \n", output);           // declined: no boost
             Assert.Contains("RoomUI(Clone)/textCoinValue: 3\n", output);
             Assert.Contains("+++ ShowRewardVideo: chicken_COIN", output);
             Assert.Contains("BoostManager/textCoinTime: 00:5", output);
             Assert.Contains("RoomUI(Clone)/textCoinValue: 120\n", output);    // x40
-            Assert.Equal(2, Regex.Matches(output, "MasterAudio: play chicken").Count); // a done chicken ignores taps
+            Assert.Equal(3, Regex.Matches(output, "MasterAudio: play chicken").Count); // a done chicken ignores taps; then a new one
+            Assert.Contains("popupConfirm/textTitle: Quit the game?", output);   // all boosts on: it offers none and stays off the back key
             Assert.Contains("\"boost_COIN\": 1", File.ReadAllText(run.Prefs));
         }
 

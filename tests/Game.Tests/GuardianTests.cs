@@ -56,6 +56,12 @@ namespace Game.Tests
             string rejected = run.Play("wait 1", "tap PopupCandidates.OnActive", "wait 0.5", "tap PopupCandidates.OnRejectAllClick", "show PopupCandidates");
             Assert.DoesNotContain("Candidate(Clone)", rejected);
             Assert.DoesNotContain(names[2], File.ReadAllText(run.Prefs));
+
+            // A bought slot closes its popup for the back key too: the second press asks to quit.
+            string later = System.DateTime.Now.AddHours(1).ToString();
+            string bought = new GameRun(Saved + "\"TotalTien\":100,\"timeNew\":\"" + later + "\"}").Play("wait 1", "tap PopupDailyReward.OnClose",
+                "tap PopupCandidates.OnActive", "tap PopupCandidates.OnMoreSlotClick", "tap PopupMoreCandidate.OnBuyClick", "key Escape", "key Escape", "show PopupConfirm");
+            Assert.Contains("popupConfirm/textTitle: Quit the game?", bought);
         }
 
         [Fact]
@@ -64,12 +70,13 @@ namespace Game.Tests
             // Cell 1 open and asleep; two guardians, one raising a cell's income by half (and bringing gifts: a high ability type).
             var run = new GameRun(Saved + "\"RoomState0\":3,\"TotalTien\":200,"
                 + Guardians(Guardian("Ada Stone", 80, 1, 1, 0, -1, (int)ManagerData.TYPE_ABILITY.AUTO_GIFT), Guardian("Bo Reed", 0, 0, 3, 0, -1)) + "}");
-            string output = run.Play("wait 1", "tap RoomUI.0.OnChoseManager", "show PopupChoseManager", "tap ButtonManager.1.OnClickDetail",
+            string output = run.Play("wait 1", "tap PopupDailyReward.OnClose", "tap RoomUI.0.OnChoseManager", "show PopupChoseManager", "tap ButtonManager.1.OnClickDetail",
                 "show PopupManagerDetail", "tap PopupManagerDetail.Assign", "show PopupChoseManager", "show RoomUI.0",
                 "tap PopupChoseManager.RemoveManager", "show PopupChoseManager", "tap PopupChoseManager.Deactive",
                 "tap BottomButton.0.OnClick", "wait 1", "show PopupManager", "tap PopupManager.OnSort", "show PopupManager",
                 "tap PopupManager.OnMoreSlot", "tap PopupMoreSlot.OnBuyClick", "tap PopupManager.OnMoreSlot", "tap PopupMoreSlot.OnVideoClick",
-                "wait 0.3", "tap PopupManager.OnMoreSlot", "tap PopupMoreSlot.OnBuyClick", "show PopupManager", "show GameManager");
+                "wait 0.3", "tap PopupManager.OnMoreSlot", "tap PopupMoreSlot.OnBuyClick", "show PopupManager", "show GameManager",
+                "key Escape", "key Escape", "show PopupConfirm");
             string[] cell = output.Split("> show PopupChoseManager");
             Assert.Contains("textRoomName: Cell 1-1\n", cell[1]);
             Assert.Contains("textValue: 3\n", cell[1]);
@@ -87,6 +94,7 @@ namespace Game.Tests
             Assert.Contains("popupManager/totalCount: 2/16\n", output);             // 150 cash for five slots, an ad for one
             Assert.Contains("textDisplay: Not enough cash\n", output);
             Assert.Contains("GameManager/textTotalTien: 50\n", output);
+            Assert.Contains("popupConfirm/textTitle: Quit the game?", output);     // the slots bought closed for the back key
             string prefs = File.ReadAllText(run.Prefs);
             Assert.Contains("\"buy_slot\": 1", prefs);
             Assert.Contains("\"free_slot\": 1", prefs);
