@@ -135,6 +135,8 @@ public class PopupMission : MonoBehaviour
         isTutMonster = Constant.GetBoolPref("monster_tut", false);
         // The badge needs both a completed mission and the monster_tut flag already set.
         noti.SetActive(needNoti && isTutMonster);
+        // Past the last group there is no main mission left to show or claim.
+        if (currentMissionGroup > listGroup.Count) return;
         // Either the claim button or the progress bar is shown, never both.
         if (mainMission.IsComplete())
         {
@@ -300,6 +302,7 @@ public class PopupMission : MonoBehaviour
         {
             OnRemoveMission(listMissionPrefabs[0]);
         }
+        missionDetail = null;
         transform.localPosition = Vector3.right * -3000;
         GameManager.instance.RemovePopup(gameObject);
     }

@@ -99,6 +99,10 @@ namespace Game.Tests
             string prefs = File.ReadAllText(run.Prefs);
             Assert.Contains("\"CurrentMissionGroup\": 2", prefs);
             Assert.Contains("\"isClaim_104\": 1", prefs);
+
+            // Past the last of the five groups there is nothing left to claim.
+            string past = new GameRun("{" + Tutored + ",\"CurrentMissionGroup\":6}").Play("wait 1", "tap PopupMission.OnActive");
+            Assert.DoesNotContain("Exception", past);
         }
 
         [Fact]
