@@ -280,8 +280,8 @@ public class PopupCandidates : MonoBehaviour
             Constant.SetStringPref("timeNew", timeSpawn.ToString());
         }
 
-        for (int i = 0; i < grid.childCount; i++)
-            MyPool.DespawnObj("UI", grid.GetChild(i));
+        for (int i = 0; i < listCan.Count; i++)
+            MyPool.DespawnObj("UI", listCan[i].transform);
 
         listData.Clear();
         listCan.Clear();
