@@ -56,7 +56,7 @@ public class PopupDailyReward : MonoBehaviour
             else
             {
                 DateTime t = Convert.ToDateTime(stringTmp);
-                saveDay = t.Day;
+                saveDay = t.Date == TimeController.GetInstance().GetCurrentTime().Date ? t.Day : -1;
             }
          
             if (saveDay != TimeController.GetInstance().GetCurrentTime().Day)
@@ -89,6 +89,7 @@ public class PopupDailyReward : MonoBehaviour
                 }
             }
         }
+#if UNITY_EDITOR
         if (Input.GetKeyDown(KeyCode.Space))
         {
             saveDay--;
@@ -101,6 +102,7 @@ public class PopupDailyReward : MonoBehaviour
                 canCollect = false;
             }
         }
+#endif
     }
 
     private void OnInternetCollect()

@@ -76,7 +76,7 @@ public class PopupNoel : MonoBehaviour
                 socks = Constant.GetIntPref("sock", 0);
                 textSock.text = socks + "/" + DALVEREX_BaseGameDataMethodExtension.GetCostNoelEvent();
                 // Picks the button sprite pair by comparing the sock count with the event cost.
-                if (socks <= DALVEREX_BaseGameDataMethodExtension.GetCostNoelEvent())
+                if (socks < DALVEREX_BaseGameDataMethodExtension.GetCostNoelEvent())
                 {
                     btImg.sprite = GameManager.instance.buttonGray[0];
                     btImg1.sprite = GameManager.instance.buttonGray[1];

@@ -74,7 +74,7 @@ public class PopupOffline : MonoBehaviour
             obj.transform.position = transform.position;
             obj.GetComponent<CoinEffectCollect>().Init(GameManager.instance.coinIcon.transform.position, value / 5);
         }
-        Mission.MineCoin(value * 5);
+        Mission.MineCoin(value * 3);
         gameObject.SetActive(false);
         iapView.SetActive(true);
         GameManager.instance.popupDailyReward.AutoActive();

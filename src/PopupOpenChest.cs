@@ -398,6 +398,9 @@ public class PopupOpenChest : MonoBehaviour
 	{
 		this.isDayReward = false;
 		this.valueVang = pvangValue;
+		this.valueGem = 0;
+		this.valueHuyChuong = 0.0;
+		this.doubleVang = false;
 		// Coins are credited before anything is revealed, so closing early still keeps them.
 		VangManager.GetInstance().AddVang(this.valueVang);
 		base.gameObject.SetActive(true);

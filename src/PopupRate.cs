@@ -34,7 +34,8 @@ public class PopupRate : MonoBehaviour
         {
             Constant.SetBoolPref("IsRate", true);
         }
-        OnBack();
+        gameObject.SetActive(false);
+        GameManager.instance.RemovePopup(gameObject);
         Parameter[] p =
         {
             new Parameter("button_click", "1_4stars")
@@ -46,7 +47,8 @@ public class PopupRate : MonoBehaviour
     {
         Application.OpenURL("market://details?id=com.razyaxidleycoonbasketballgames");
         Constant.SetBoolPref("IsRate", true);
-        OnBack();
+        gameObject.SetActive(false);
+        GameManager.instance.RemovePopup(gameObject);
         Parameter[] p =
         {
             new Parameter("button_click", "5stars")

@@ -67,6 +67,8 @@ public class PopupScore : MonoBehaviour
             if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log(www.error);
+                loadingView.SetActive(false);
+                scoreView.SetActive(true);
             }
             else
             {
@@ -89,6 +91,8 @@ public class PopupScore : MonoBehaviour
             if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log(www.error);
+                loadingView.SetActive(false);
+                scoreView.SetActive(true);
             }
             else
             {
@@ -119,6 +123,11 @@ public class PopupScore : MonoBehaviour
                 listScoreItem[i].Init(items[i]["userID"].Value, items[i]["name"].Value, Constant.ToDoubleString(items[i]["score"].AsDouble),
                     items[i]["position"].AsInt, items[i]["country"].Value);
             }
+        }
+        while (listScoreItem.Count > items.Count)
+        {
+            MyPool.DespawnObj("UI", listScoreItem[items.Count].transform);
+            listScoreItem.RemoveAt(items.Count);
         }
 
         JSONNode pItems = N["current_player"];
