@@ -79,7 +79,7 @@ public class PopupChoseManager : MonoBehaviour
             listManager.Clear();
         }
 
-        for (int i = 0; i < grid.childCount; i++)
+        for (int i = grid.childCount - 1; i >= 0; i--)
             MyPool.DespawnObj("UI", grid.GetChild(i));
 
         data = GameData.GetInstance().listManagerData;

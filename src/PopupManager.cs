@@ -25,7 +25,7 @@ public class PopupManager : MonoBehaviour
         }
         else listManager.Clear();
 
-        for (int i = 0; i < grid.childCount; i++)
+        for (int i = grid.childCount - 1; i >= 0; i--)
         {
             MyPool.DespawnObj("UI", grid.GetChild(i));
         }

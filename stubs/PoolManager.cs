@@ -1,9 +1,9 @@
 /*
  * Stand-in for PoolManager (PathologicalGames' object pooling): PoolManager.Pools[name] spawns
  * copies of the prefabs registered in that pool, reusing despawned ones (reactivated), and
- * despawns by deactivating. Host side: the start makes a pool with PoolManager.Pools.Create(name)
- * and registers each prefab (an EngineHost.Prefab) with CreatePrefabPool(new PrefabPool(prefab)),
- * under prefab.name.
+ * despawns by deactivating and moving the copy back under the pool's object. Host side: the
+ * start makes a pool with PoolManager.Pools.Create(name) and registers each prefab (an
+ * EngineHost.Prefab) with CreatePrefabPool(new PrefabPool(prefab)), under prefab.name.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -80,13 +80,14 @@ namespace PathologicalGames
             return false;
         }
 
-        // Deactivates the instance, where it is, and keeps it for the next Spawn.
+        // Deactivates the instance, moves it under the pool's object and keeps it for the next Spawn.
         public void Despawn(Transform instance)
         {
             foreach (PrefabPool pp in prefabPools.Values)
             {
                 if (!pp.spawned.Remove(instance)) continue;
                 instance.gameObject.SetActive(false);
+                instance.SetParent(transform, false);
                 pp.despawned.Add(instance);
                 return;
             }

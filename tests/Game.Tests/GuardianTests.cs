@@ -56,6 +56,9 @@ namespace Game.Tests
             string rejected = run.Play("wait 1", "tap PopupCandidates.OnActive", "wait 0.5", "tap PopupCandidates.OnRejectAllClick", "show PopupCandidates");
             Assert.DoesNotContain("Candidate(Clone)", rejected);
             Assert.DoesNotContain(names[2], File.ReadAllText(run.Prefs));
+            string three = new GameRun(Saved + "\"timeNew\":\"" + since + "\"}").Play("wait 1", "tap PopupCandidates.OnActive", "wait 0.5",
+                "tap PopupCandidates.OnRejectAllClick", "show PopupCandidates");
+            Assert.DoesNotContain("Candidate(Clone)", three);                       // every one of three goes
 
             // A bought slot closes its popup for the back key too: the second press asks to quit.
             string later = System.DateTime.Now.AddHours(1).ToString();
@@ -73,6 +76,7 @@ namespace Game.Tests
             string output = run.Play("wait 1", "tap PopupDailyReward.OnClose", "tap RoomUI.0.OnChoseManager", "show PopupChoseManager", "tap ButtonManager.1.OnClickDetail",
                 "show PopupManagerDetail", "tap PopupManagerDetail.Assign", "show PopupChoseManager", "show RoomUI.0",
                 "tap PopupChoseManager.RemoveManager", "show PopupChoseManager", "tap PopupChoseManager.Deactive",
+                "tap RoomUI.0.OnChoseManager", "show PopupChoseManager", "tap PopupChoseManager.Deactive",
                 "tap BottomButton.0.OnClick", "wait 1", "show PopupManager", "tap PopupManager.OnSort", "show PopupManager",
                 "tap PopupManager.OnMoreSlot", "tap PopupMoreSlot.OnBuyClick", "tap PopupManager.OnMoreSlot", "tap PopupMoreSlot.OnVideoClick",
                 "wait 0.3", "tap PopupManager.OnMoreSlot", "tap PopupMoreSlot.OnBuyClick", "show PopupManager", "show GameManager",
@@ -88,6 +92,7 @@ namespace Game.Tests
             Assert.Contains("Room0/RoomUI(Clone)/textCoinValue: 4\n", output);
             Assert.Contains("textValue: 3\n", cell[3]);                              // removed again
             Assert.Contains("textHp: 0\n", cell[3]);
+            Assert.Equal(2, Regex.Matches(cell[4], "popupChoseManager/grid/ManagerPrefab\\(Clone\\)/textName").Count);  // reopened: each guardian once
             Assert.Contains("popupManager/textSort: Sort By RARE\n", output);
             Assert.Contains("popupManager/textSort: Sort By STATUS\n", output);
             Assert.Contains("popupManager/totalCount: 2/10\n", output);
