@@ -29,6 +29,7 @@ public class BoostManager : MonoBehaviour
 
 	public bool[] _isBoosts;
 	private int[] _boostTime;
+	private Coroutine[] _boostCountdowns;
 
 	public static bool IsBoost(BoostType pType)
 	{
@@ -39,6 +40,9 @@ public class BoostManager : MonoBehaviour
 	{
 		Constant.SetBoolPref("boost_" + pType.ToString(), true);
 		_isBoosts[(int)pType] = true;
+		// A boost granted again while on restarts its countdown instead of running a second one.
+		if (_boostCountdowns[(int)pType] != null)
+			StopCoroutine(_boostCountdowns[(int)pType]);
 
         switch (pType)
         {
@@ -47,12 +51,12 @@ public class BoostManager : MonoBehaviour
                 VangManager.GetInstance().TotalTien += 15;
                 GameManager.instance.ShowMessage("Cash +15.");
                 Constant.SetIntPref("boost_time_" + pType.ToString(), 4 * 60 * 60);
-                StartCoroutine(CheckBoost(pType, 4 * 60 * 60));
+                _boostCountdowns[(int)pType] = StartCoroutine(CheckBoost(pType, 4 * 60 * 60));
                 break;
             case BoostType.COIN:
                 Constant.SetIntPref("boost_time_" + pType.ToString(), 60);
                 GameManager.instance.ShowMessage("Boost actived. Your revenue will x40 times during 60s.");
-                StartCoroutine(CheckBoost(pType, 60));
+                _boostCountdowns[(int)pType] = StartCoroutine(CheckBoost(pType, 60));
                 // Room revenue is recomputed now that the flag is on, and the timer calls the same
                 // event again when the boost ends.
                 if (GameManager.OnUpdateRoomValue != null)
@@ -68,7 +72,7 @@ public class BoostManager : MonoBehaviour
             case BoostType.DOG:
                 Constant.SetIntPref("boost_time_" + pType.ToString(), 5 * 60);
                 GameManager.instance.ShowMessage("You are hiring dogs in 5 minutes.");
-                StartCoroutine(CheckBoost(pType, 5 * 60));
+                _boostCountdowns[(int)pType] = StartCoroutine(CheckBoost(pType, 5 * 60));
                 boostDog.SetActive(true);
                 break;
             case BoostType.AUTO_TAP:
@@ -105,6 +109,7 @@ public class BoostManager : MonoBehaviour
 		// length, so new boost types must go before MAX.
 		_isBoosts = new bool[(int)BoostType.MAX];
 		_boostTime = new int[(int)BoostType.MAX];
+		_boostCountdowns = new Coroutine[(int)BoostType.MAX];
 	}
 
 	public void ActiveBoughtDog()
@@ -129,7 +134,7 @@ public class BoostManager : MonoBehaviour
 					// 0, the loop never runs and the flag stays on until EndBoostDamage.
 					_boostTime[i] = Constant.GetIntPref("boost_time_" + type.ToString(), 0);
 					// remind time
-					StartCoroutine(CheckBoost(type, _boostTime[i]));
+					_boostCountdowns[i] = StartCoroutine(CheckBoost(type, _boostTime[i]));
 				}
 
 				if (type == BoostType.COIN)

@@ -40,12 +40,13 @@ namespace Game.Tests
         [Fact]
         public void TrialsSwitchTheDogOrGunBoostOnUpToTheDailyLimitAndBuyingStaysUnpaid()
         {
-            var run = new GameRun(Saved + ",\"BoostTimeDog\":2,\"saveAdsDayDOG\":" + DateTime.Now.Day + "}");
+            // A dog boost left from the last game with 3 s to go: granted again, its old countdown must not end it.
+            var run = new GameRun(Saved + ",\"BoostTimeDog\":2,\"saveAdsDayDOG\":" + DateTime.Now.Day + ",\"boost_DOG\":1,\"boost_time_DOG\":3}");
             string output = run.Play("wait 1", "tap PopupTrial.OnDogClick", "show PopupTrial", "tap PopupTrial.OnFreeClick", "wait 1.5",
                 "show BoostManager", "tap PopupTrial.OnDogClick", "show PopupTrial", "tap PopupTrial.OnTrialClick", "wait 0.5",
                 "tap PopupTrial.OnDogClick", "show PopupTrial", "tap PopupTrial.OnBuyClick", "tap PopupTrial.OnBack",
                 "tap PopupTrial.OnGunClick", "tap PopupTrial.OnFreeClick", "show GameManager",
-                "tap PopupTrial.OnStarterClick", "tap PopupTrial.OnBuyClick", "tap PopupTrial.OnBack", "show GameManager");
+                "tap PopupTrial.OnStarterClick", "tap PopupTrial.OnBuyClick", "tap PopupTrial.OnBack", "show GameManager", "wait 1");
             string[] shown = output.Split("> show PopupTrial");
             Assert.Contains("PopupTrial/btFree", shown[1]);                     // first the free try
             Assert.DoesNotContain("PopupTrial/btTrial", shown[1]);
