@@ -35,7 +35,7 @@ public class RoomController : MonoBehaviour
     public int index;
     public Barrier barrier;
     private Transform floorObj;
-    private DateTime _datetimeUnlock;
+    private DateTime _datetimeUnlock = DateTime.Now;
     List<CoinEffect> listDropCoin;
     List<Miner> listMiner;
     public List<Miner> ListMiner
@@ -740,8 +740,8 @@ public class RoomController : MonoBehaviour
         if (state == ROOM_STATE.UNLOCKING)
         {
             string date = Constant.GetStringPref("UnlockTime" + index, string.Empty);
-            DateTime oldDate = System.Convert.ToDateTime(date);
-            tmpTime = (float)(System.DateTime.Now - oldDate).TotalSeconds;
+            _datetimeUnlock = System.Convert.ToDateTime(date);
+            tmpTime = (float)(System.DateTime.Now - _datetimeUnlock).TotalSeconds;
         }
         aManager = null;
         for (int i = 0; i < GameData.GetInstance().listManagerData.listManager.Count; i++)

@@ -62,11 +62,12 @@ namespace Game.Tests
         {
             var run = new GameRun(Saved + "\"TotalVang\":\"50\",\"TotalTien\":25}");
             string output = run.Play("wait 0.5", "tap RoomUI.1.OnUnlockClick", "tap RoomUI.0.OnUnlockClick", "tap RoomUI.1.OnRushClick",
-                "tap RoomUI.2.OnRushClick", "show GameManager", "show RoomUI.1");
+                "tap RoomUI.2.OnRushClick", "tap RoomController.3.OnWatchVideo", "wait 0.3", "show GameManager", "show RoomUI.1");
             Assert.Contains("GameManager/textTotalVang: 11\n", output);            // 50 - 38.7: the 193 of cell 2 was too dear
             Assert.Contains("GameManager/textTotalTien: 5\n", output);             // 25 - 20 minutes of cell 2; cell 3 wants 30
             Assert.Contains("Room1/RoomUI(Clone)/textUpgradeTime: Upgrade x1", output);
             Assert.Contains("MasterAudio: play cell_unlock", output);
+            Assert.Contains("textDisplay: Building -30 minutes", output);            // the rush video on cell 4
             string prefs = File.ReadAllText(run.Prefs);
             Assert.Contains("\"RoomState0\": 3", prefs);
             Assert.Contains("\"RoomState1\": 3", prefs);
