@@ -80,7 +80,7 @@ public class PrisonerRequest : MonoBehaviour
         icon.SetNativeSize();
         transform.localPosition = Vector3.one * 2000;
 
-
+        aDog = null;
         if (GameManager.instance.isDogPack
             || BoostManager._instance._isBoosts[3])
         {
@@ -130,6 +130,7 @@ public class PrisonerRequest : MonoBehaviour
 
     public void Deactive()
     {
+        CancelInvoke("SpawnGif");
         GameManager.instance.listRequest.Remove(this);
         transform.position = new Vector3(2000, 2000, 0);
         miner.EndRequest();
@@ -166,7 +167,7 @@ public class PrisonerRequest : MonoBehaviour
             }
             else
             {
-                roomData.AddHappy(happyGain);
+                roomData.AddHappy(happyGain / 3);
             }
         }
         Mission.FeedPrisoner(GameManager.CurrentMineIndex);
