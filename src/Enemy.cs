@@ -76,6 +76,7 @@ public class Enemy : MonoBehaviour
 
     public void TakeDamage(float damage)
     {
+        if (state == STATE.DIE) return;
         // Damage is scaled by multiple and clamped at zero: hp 100, damage 30 and multiple 1.5
         // give 55, a bar fill of 0.55.
         hp = Mathf.Max(0, hp - damage * multiple);

@@ -21,6 +21,7 @@ public class MonsterEvent
 
     public void Init(int mineID, int day)
     {
+        this.mineID = mineID;
         endFight = false;
         canFight = false;
         tmp = 0;
