@@ -10,7 +10,10 @@ public class HealthBar : MonoBehaviour {
     public Image procesUI;
     public void Init(float maxHP, float currentHp,Color clr) {
         gameObject.SetActive(true);
-        process.color = clr;
+        if (process != null)
+            process.color = clr;
+        if (procesUI != null)
+            procesUI.color = clr;
     }
     public void UpdateHP(float currentHp)
     {
