@@ -230,8 +230,8 @@ public class TutorialView : MonoBehaviour {
                 Step = 7;
                 if (GameManager.instance.listMine[0].listRoom[0].roomUI != null) {
                     hole.gameObject.SetActive(true);
+                    hole.position = GameManager.instance.listMine[0].listRoom[0].roomUI.btUnlock.transform.position;
                 }
-                hole.position = GameManager.instance.listMine[0].listRoom[0].roomUI.btUnlock.transform.position;
                 break;
             case 9:
                 tutIndex = 1;
@@ -294,6 +294,7 @@ public class TutorialView : MonoBehaviour {
                     hole.position = GameManager.instance.listMine[0].listRoom[1].roomUI.btUnlock.transform.position;
                     break;
                 case 9:
+                    Step = 10;
                     StartCoroutine(GuideDisappear(true, delegate
                     {
                         tutIndex = 4;
@@ -554,7 +555,7 @@ public class TutorialView : MonoBehaviour {
                         GetComponent<Image>().enabled = false;
                         Talk(Languagemanager.Get("tutorial2_5"), null);
                         
-                    } else if (GameManager.instance.UpgradeType == GameManager.UPGRADE_TYPE.X10) {
+                    } else if (GameManager.instance.UpgradeType == GameManager.UPGRADE_TYPE.X1) {
                         Talk(Languagemanager.Get("tutorial2_2"), null);
                     } else if (GameManager.instance.UpgradeType == GameManager.UPGRADE_TYPE.X50) {
                         Talk(Languagemanager.Get("tutorial2_3"), null);
