@@ -77,6 +77,7 @@ public class DogController : MonoBehaviour
                 if (transform.localPosition.x < -1)
                 {
                     Deactive();
+                    return;
                 }
             }
         }

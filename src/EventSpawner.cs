@@ -27,12 +27,12 @@ public class EventSpawner : MonoBehaviour
             }
             Transform effect = MyPool.SpawnObj("GamePool", effectWork, transform.parent.parent.parent);
             effect.localScale = Vector3.one * 0.2f;
-            // A negative parent x scale mirrors the model, so the effect's facing flips and its
-            // 1.5 offset goes down instead of up.
+            // A negative parent x scale mirrors the model, so the effect's facing flips; its 1.5
+            // offset stays up.
             if (transform.parent.localScale.x < 0)
             {
                 effect.right = -transform.right;
-                effect.position = transform.position + Vector3.up * -1.5f;
+                effect.position = transform.position + Vector3.up * 1.5f;
             }
             else
             {

@@ -21,13 +21,13 @@ public class GameDesignTools : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Alpha2))
         {
-            Time.timeScale = isSpeedUp ? speepUpTime : 1;
+            Time.timeScale = isSpeedUp ? 1 : speepUpTime;
             isSpeedUp = isSpeedUp ? false : true;
         }
 
         if (Input.GetKeyDown(KeyCode.Alpha1))
         {
-            Time.timeScale = isPause ? 0 : 1;
+            Time.timeScale = isPause ? 1 : 0;
             isPause = isPause ? false : true;
         }
 

@@ -38,6 +38,8 @@ public class Manager : MonoBehaviour
     {
         data = aData;
         controller = pController;
+        canLevelUp = false;
+        levelup.SetActive(false);
         if (anim != null)
         {
             MyPool.DespawnObj("GamePool", anim.transform);

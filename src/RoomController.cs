@@ -1532,7 +1532,7 @@ public class RoomController : MonoBehaviour
             if (IsGunActive())
             {
                 _roomViewModel.gunView.SetActive(true);
-                _roomViewModel.gunParent.localEulerAngles = currentGunRotation * Vector3.right;
+                _roomViewModel.gunParent.localEulerAngles = currentGunRotation * Vector3.forward;
                 _roomViewModel.gun.Play(currentGunAnimation);
             }
             else
