@@ -12,30 +12,30 @@ public class HappyEffect : MonoBehaviour
     private Vector3 point;
     private Vector2 firstVelocity;
     private float velocity;
-    private float tmp;
+    private float burstTime;
     private float value;
     private RoomController roomController;
 
-	public void Init(Vector3 point, float value, RoomController clr)
+	public void Init(Vector3 point, float value, RoomController roomController)
     {
         this.point = point;
         firstVelocity = new Vector2(Random.Range(-1.0f, 1.0f), Random.Range(-1.0f, 1.0f)).normalized;
         velocity = Random.Range(3.0f, 6.0f);
-        tmp = Random.Range(.5f, 1.0f);
+        burstTime = Random.Range(.5f, 1.0f);
         transform.localScale = Vector3.zero;
         this.value = value;
-        this.roomController = clr;
+        this.roomController = roomController;
     }
 
     void Update()
     {
-        if (tmp > 0f)
+        if (burstTime > 0f)
         {
-            tmp -= Time.deltaTime;
-            // Speed fades with the remaining burst time. For example, velocity 5 and tmp 0.784 on
+            burstTime -= Time.deltaTime;
+            // Speed fades with the remaining burst time. For example, velocity 5 and burstTime 0.784 on
             // a 0.016 s frame move about 0.05 units.
-            var tmp1 = firstVelocity * Time.deltaTime * velocity * tmp * 0.8f;
-            transform.position = transform.position + new Vector3(tmp1.x, tmp1.y, 0f);
+            var step = firstVelocity * Time.deltaTime * velocity * burstTime * 0.8f;
+            transform.position = transform.position + new Vector3(step.x, step.y, 0f);
             transform.localScale = Vector3.Lerp(transform.localScale, Vector3.one, Time.deltaTime * 6f);
         }
         else

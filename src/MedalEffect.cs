@@ -5,7 +5,7 @@ public class MedalEffect : MonoBehaviour
     private Vector3 point;
     private Vector2 firstVelocity;
     private float velocity;
-    private float tmp;
+    private float burstTime;
     private int value;
 
     private ResetView controller;
@@ -17,7 +17,7 @@ public class MedalEffect : MonoBehaviour
         this.point = point;
         firstVelocity = new Vector2(Random.Range(-1, 1.0f), Random.Range(-1, 1.0f)).normalized;
         velocity = Random.Range(3f, 6f);
-        tmp = Random.Range(0.5f, 1.0f);
+        burstTime = Random.Range(0.5f, 1.0f);
         transform.localScale = Vector3.zero;
         this.value = value;
         controller = resetView;
@@ -26,10 +26,10 @@ public class MedalEffect : MonoBehaviour
 
     private void Update()
     {
-        if (tmp > 0)
+        if (burstTime > 0)
         {
-            tmp -= Time.deltaTime;
-            Vector2 newPos = firstVelocity * Time.deltaTime * velocity * tmp;
+            burstTime -= Time.deltaTime;
+            Vector2 newPos = firstVelocity * Time.deltaTime * velocity * burstTime;
             transform.position += new Vector3(newPos.x, newPos.y, 0);
             transform.localScale = Vector3.Lerp(transform.localScale, Vector3.one, Time.deltaTime * 6);
         }
