@@ -8,7 +8,7 @@ public class ArrowCheck1 : MonoBehaviour
     public GameObject hand;
     public RoomUI controller;
     private int tutIndex;
-    private bool tmp;
+    private bool showEnabled;
     // Use this for initialization
     void Start()
     {
@@ -29,12 +29,12 @@ public class ArrowCheck1 : MonoBehaviour
     }
     void EnableShow()
     {
-        tmp = true;
+        showEnabled = true;
     }
     // Update is called once per frame
     void Update()
     {
-        if(tmp)
+        if(showEnabled)
         {
             if (controller.Controller.GetUpgradeTime() >= 10 && GameManager.instance.UpgradeType == 0)
             {

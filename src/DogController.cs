@@ -1,7 +1,7 @@
 /*
  * Drives a pooled dog that walks from x = -1 to a prisoner's miner, triggers that request's gift,
  * waits, then walks back off to the left and returns itself to the pool. Init must run before the
- * first Update, since movement reads targetRequest. State is isDone plus the tmp timer. The
+ * first Update, since movement reads targetRequest. State is isDone plus the waitTime timer. The
  * Animator model is spawned and despawned on its own by CheckVisible, so every model access checks
  * for null.
  */
@@ -15,7 +15,7 @@ public class DogController : MonoBehaviour
     PrisonerRequest targetRequest;
     bool isDone = false;
 
-    float tmp = 0;
+    float waitTime = 0;
 
     protected float yBase = 0.33f;
     protected float zBase = -0.02f;
@@ -26,7 +26,7 @@ public class DogController : MonoBehaviour
         targetRequest = pRequest;
         isDone = false;
         FirstAppear();
-        tmp = 0;
+        waitTime = 0;
     }
 
     void FirstAppear()
@@ -59,11 +59,11 @@ public class DogController : MonoBehaviour
         }
         else
         {
-            // Waits 1.6 seconds after arrival before leaving; OnCancel presets tmp to 1.6 to skip
+            // Waits 1.6 seconds after arrival before leaving; OnCancel presets waitTime to 1.6 to skip
             // the wait.
-            if (tmp < 1.6f)
+            if (waitTime < 1.6f)
             {
-                tmp += Time.deltaTime;
+                waitTime += Time.deltaTime;
             }
             else
             {
@@ -145,7 +145,7 @@ public class DogController : MonoBehaviour
         if (!isDone)
         {
             isDone = true;
-            tmp = 1.6f;
+            waitTime = 1.6f;
         }
     }
 

@@ -70,8 +70,7 @@ public class Enemy : MonoBehaviour
 
     public void UpdateHpData()
     {
-        var tmp = hp / hpMax;
-        healthBar.UpdateHpInstance(tmp);
+        healthBar.UpdateHpInstance(hp / hpMax);
     }
 
     public void TakeDamage(float damage)
@@ -86,8 +85,7 @@ public class Enemy : MonoBehaviour
         }
         else
         {
-            var tmp = hp / hpMax;
-            healthBar.UpdateHpInstance(tmp);
+            healthBar.UpdateHpInstance(hp / hpMax);
         }
     }
 
@@ -109,14 +107,13 @@ public class Enemy : MonoBehaviour
 
     public float CaculateY(Vector3 pos)
     {
-        float a = pos.y;
+        float y = pos.y;
         float alpha = angelBase;
         // z = 0.33 + tan(30°) × (−0.02 − y): y = −0.3 gives about 0.33 + 0.577 × 0.28 ≈ 0.49, and
         // y = −0.02 gives 0.33.
-        float b = zBase - a;
-        float c = Mathf.Tan(alpha * Mathf.Deg2Rad) * b;
-        float y = yBase + c;
-        return y;
+        float distance = zBase - y;
+        float rise = Mathf.Tan(alpha * Mathf.Deg2Rad) * distance;
+        return yBase + rise;
     }
 
     public Vector3 Fight()

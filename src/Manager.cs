@@ -255,8 +255,8 @@ public class Manager : MonoBehaviour
     {
         anim.Play("gift");
         yield return new WaitForSeconds(0.3f);
-        int tmp = Random.Range(0, 1000);
-        if (tmp < 500)
+        int roll = Random.Range(0, 1000);
+        if (roll < 500)
         {
             double moneyValue = controller.GetVangPerSecond() * 120;
             for (int i = 0; i < 3; i++)
@@ -280,10 +280,10 @@ public class Manager : MonoBehaviour
     private void LevelUp()
     {
         MyPool.SpawnObj("GamePool", "LevelUp", transform.position, Quaternion.identity);
-        Vector2 tmp = data.LevelUp();
+        Vector2 gain = data.LevelUp();
         levelup.SetActive(false);
         canLevelUp = false;
-        StartCoroutine(SpawnTestLevelUp(tmp));
+        StartCoroutine(SpawnTestLevelUp(gain));
         Mission.GuardianLevelUp();
     }
 

@@ -12,7 +12,7 @@ public class MonsterEvent
     public int roomID;
     int tapDamage;
     int day;
-    float tmp = 0;
+    float endWaitTime = 0;
     int roomFail;
     bool canFight;
     bool endFight;
@@ -24,7 +24,7 @@ public class MonsterEvent
         this.mineID = mineID;
         endFight = false;
         canFight = false;
-        tmp = 0;
+        endWaitTime = 0;
         roomFail = 0;
         {
             Vector2 monsterData = Constant.GetMonsterData(day);
@@ -315,13 +315,13 @@ public class MonsterEvent
             }
             else
             {
-                if (tmp >= 1)
+                if (endWaitTime >= 1)
                 {
                     NextDay();
                 }
                 else
                 {
-                    tmp += Time.deltaTime;
+                    endWaitTime += Time.deltaTime;
                 }
             }
         }

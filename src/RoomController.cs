@@ -784,35 +784,35 @@ public class RoomController : MonoBehaviour
     {
         if (aManager != null)
         {
-            Transform tmp = MyPool.SpawnObj("GamePool", "Manager", roomModel);
-            tmp.localEulerAngles = Vector3.zero;
-            tmp.localScale = Vector3.one;
-            managerModel = tmp.GetComponent<Manager>();
+            Transform managerTransform = MyPool.SpawnObj("GamePool", "Manager", roomModel);
+            managerTransform.localEulerAngles = Vector3.zero;
+            managerTransform.localScale = Vector3.one;
+            managerModel = managerTransform.GetComponent<Manager>();
             managerModel.Init(aManager, this);
         }
     }
     private void SpawnMiner(bool isActive = false)
     {
-        Transform tmp = null;
+        Transform minerTransform = null;
         if (index % 4 == 0)
         {
-            tmp = MyPool.SpawnObj("GamePool", "MinerWorker", roomModel);
+            minerTransform = MyPool.SpawnObj("GamePool", "MinerWorker", roomModel);
         }
         else if (index % 4 == 1)
         {
-            tmp = MyPool.SpawnObj("GamePool", "MinerWorker", roomModel);
+            minerTransform = MyPool.SpawnObj("GamePool", "MinerWorker", roomModel);
         }
         else if (index % 4 == 2)
         {
-            tmp = MyPool.SpawnObj("GamePool", "MinerMoving", roomModel);
+            minerTransform = MyPool.SpawnObj("GamePool", "MinerMoving", roomModel);
         }
         else
         {
-            tmp = MyPool.SpawnObj("GamePool", "MinerKhoan", roomModel);
+            minerTransform = MyPool.SpawnObj("GamePool", "MinerKhoan", roomModel);
         }
-        tmp.localEulerAngles = Vector3.zero;
-        tmp.localScale = Vector3.one;
-        Miner miner = tmp.GetComponent<Miner>();
+        minerTransform.localEulerAngles = Vector3.zero;
+        minerTransform.localScale = Vector3.one;
+        Miner miner = minerTransform.GetComponent<Miner>();
         miner.Init(this);
         listMiner.Add(miner);
 

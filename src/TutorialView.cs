@@ -9,7 +9,7 @@ public class TutorialView : MonoBehaviour {
     public Text textMessage;
     public Transform hole;
     public GameObject hole1;
-    private string mess, tmp;
+    private string mess, shownMess;
     private float tmpTime;
     private int step;
     public PopupCandidates popupCandicate;
@@ -108,8 +108,8 @@ public class TutorialView : MonoBehaviour {
     }
     public void Talk(string messageText, Action onDone = null) {
         mess = messageText;
-        tmp = string.Empty;
-        textMessage.text = tmp;
+        shownMess = string.Empty;
+        textMessage.text = shownMess;
         StartCoroutine(Talking(onDone));
     }
     public void StartTutManager() {
@@ -178,9 +178,9 @@ public class TutorialView : MonoBehaviour {
         
         yield return new WaitForSecondsRealtime(0.3f);
 
-        while (tmp.Length < mess.Length) {
-            tmp = tmp + mess[tmp.Length];
-            textMessage.text = tmp;
+        while (shownMess.Length < mess.Length) {
+            shownMess = shownMess + mess[shownMess.Length];
+            textMessage.text = shownMess;
             yield return new WaitForSecondsRealtime(0.015f);
         }
         yield return new WaitForSecondsRealtime(1f);
@@ -188,8 +188,8 @@ public class TutorialView : MonoBehaviour {
             onDone();
     }
     IEnumerator GuideDisappear(bool deactive = false, Action onDone = null) {
-        tmp = string.Empty;
-        textMessage.text = tmp;
+        shownMess = string.Empty;
+        textMessage.text = shownMess;
         message.Play("CloseMessage", 0, 0f);
         textMessage.text = string.Empty;
         yield return new WaitForSecondsRealtime(0.3f);
@@ -478,9 +478,9 @@ public class TutorialView : MonoBehaviour {
     public void OnSkipText() {
         if (tutIndex == 0 || tutIndex == 3 || startTutBoost) {
             if (Step == 1 || Step == 3 || Step == 5) {
-                if (!tmp.Equals(mess)) {
-                    tmp = mess;
-                    textMessage.text = tmp;
+                if (!shownMess.Equals(mess)) {
+                    shownMess = mess;
+                    textMessage.text = shownMess;
                 } else {
                     Step++;
                 }
@@ -488,18 +488,18 @@ public class TutorialView : MonoBehaviour {
         } else if (tutIndex == 1) {
         } else if (startTutRecuitMent) {
             if (Step == 1) {
-                if (!tmp.Equals(mess)) {
-                    tmp = mess;
-                    textMessage.text = tmp;
+                if (!shownMess.Equals(mess)) {
+                    shownMess = mess;
+                    textMessage.text = shownMess;
                 } else {
                     Step++;
                 }
             }
         } else if (startTutChoseManager) {            
             if (Step == 1 || Step == 3 || Step == 9 || Step == 11 || Step == 13 || Step == 15) {
-                if (!tmp.Equals(mess)) {
-                    tmp = mess;
-                    textMessage.text = tmp;
+                if (!shownMess.Equals(mess)) {
+                    shownMess = mess;
+                    textMessage.text = shownMess;
                 }
                 else {
                     Step++;
@@ -508,9 +508,9 @@ public class TutorialView : MonoBehaviour {
             
         } else if (startTutMonster) {
             if (Step == 1) {
-                if (!tmp.Equals(mess)) {
-                    tmp = mess;
-                    textMessage.text = tmp;
+                if (!shownMess.Equals(mess)) {
+                    shownMess = mess;
+                    textMessage.text = shownMess;
                 }
                 else {
                     Step++;
@@ -522,9 +522,9 @@ public class TutorialView : MonoBehaviour {
     }
     private void OnResetSkip() {
         if (Step == 1 || Step == 3 || Step == 7 || Step == 5) {
-            if (!tmp.Equals(mess)) {
-                tmp = mess;
-                textMessage.text = tmp;
+            if (!shownMess.Equals(mess)) {
+                shownMess = mess;
+                textMessage.text = shownMess;
             }
             else {
                 Step++;
@@ -613,9 +613,9 @@ public class TutorialView : MonoBehaviour {
                 Constant.LogFirebaseEvent("tutorial", new Parameter[] { new Parameter("tut_chose_manager", "tutorial_end") });
                 GameManager.instance.popupMission.SetDetailMission(DALVEREX_BaseGameData.ConditionType.FIGHT_MONSTER);
             }else if (Step == 11 || Step == 13 || Step == 15) {
-                if (!tmp.Equals(mess)) {
-                    tmp = mess;
-                    textMessage.text = tmp;
+                if (!shownMess.Equals(mess)) {
+                    shownMess = mess;
+                    textMessage.text = shownMess;
                 }
                 else {
                     Step++;
