@@ -977,7 +977,7 @@ public class GameManager : MonoBehaviour
     {
         CurrentMineIndex--;
         if (CurrentMineIndex < 0)
-            CurrentMineIndex = (int) listMine.Length - 1;
+            CurrentMineIndex = listMine.Length - 1;
         StartCoroutine(ActiveMine());
     }
     #endregion

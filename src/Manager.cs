@@ -764,7 +764,7 @@ public class ManagerData
         {
             if (roomIndex >= 0)
             {
-                exp = Mathf.Min(expMax, (float)second * CardSetting.EXP_GAIN[manage] + exp);
+                exp = Mathf.Min(expMax, second * CardSetting.EXP_GAIN[manage] + exp);
             }
         }
     }

@@ -116,7 +116,7 @@ public class MonsterEvent
                 Enemy enemy = listEnemy[i];
                 enemy.Init(currentRoom);
 
-                int indexMaster = (int)i / scale;
+                int indexMaster = i / scale;
                 if (indexMaster < currentRoom.ListMiner.Count)
                 {
                     targetPos = currentRoom.ListMiner[indexMaster].Fight((int)currentRoom.damage);

@@ -38,7 +38,7 @@ public class PrisonerRequest : MonoBehaviour
         {
             coinValue = DALVEREX_FormulaSystem.GiftCoinReward(RequestIndex
                 , baseRoomCoinIncome);
-            happyGain = (float)DALVEREX_BaseGameDataMethodExtension.GiftPercentageBonus(RequestIndex);
+            happyGain = DALVEREX_BaseGameDataMethodExtension.GiftPercentageBonus(RequestIndex);
         }
         else
         {
@@ -46,13 +46,13 @@ public class PrisonerRequest : MonoBehaviour
             {
                 coinValue = DALVEREX_FormulaSystem.GiftCoinReward(RequestIndex - 1
                     , baseRoomCoinIncome);
-                happyGain = (float)DALVEREX_BaseGameDataMethodExtension.GiftPercentageBonus(RequestIndex - 1) / 2;
+                happyGain = DALVEREX_BaseGameDataMethodExtension.GiftPercentageBonus(RequestIndex - 1) / 2;
             }
             else
             {
                 coinValue = DALVEREX_FormulaSystem.GiftCoinReward(RequestIndex - 1
                     , baseRoomCoinIncome);
-                happyGain = (float)DALVEREX_BaseGameDataMethodExtension.GiftPercentageBonus(RequestIndex - 1) / 2;
+                happyGain = DALVEREX_BaseGameDataMethodExtension.GiftPercentageBonus(RequestIndex - 1) / 2;
             }
             
         }

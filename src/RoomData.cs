@@ -78,7 +78,7 @@ public class RoomData
         upgradeLevel = Mathf.Min(5, upgradeTime / 100);
         UpdateStats();
         Save();
-        Constant.LogFirebaseEvent("upgrade_room",new Firebase.Analytics.Parameter("room", (long)roomIndex), new Firebase.Analytics.Parameter("upgrade_time", (long)upgradeTime));
+        Constant.LogFirebaseEvent("upgrade_room",new Firebase.Analytics.Parameter("room", roomIndex), new Firebase.Analytics.Parameter("upgrade_time", upgradeTime));
     }
 
     public double CalculateUpgradePrice(GameManager.UPGRADE_TYPE pType)
