@@ -785,8 +785,7 @@ public class GameManager : MonoBehaviour
         {
             boost*= 2f;
         }
-        double result = total*sumTime*boost;
-        return result;
+        return total*sumTime*boost;
     }
     public void CacurlateOfflineTime()
     {

@@ -142,11 +142,10 @@ public class Miner : MonoBehaviour
 
     public float CaculateY(Vector3 pos)
     {
-        var _val1 = pos.y;
-        var _val2 = zBase - _val1;
-        var _val3 = Mathf.Tan(angelBase * Mathf.Deg2Rad) * _val2;
-        var _val4 = yBase + _val3;
-        return _val4;
+        var y = pos.y;
+        var distance = zBase - y;
+        var rise = Mathf.Tan(angelBase * Mathf.Deg2Rad) * distance;
+        return yBase + rise;
     }
 
     public void Angry()

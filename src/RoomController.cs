@@ -1738,8 +1738,7 @@ public class RoomController : MonoBehaviour
         {
             return 0;
         }
-        float number = DALVEREX_FormulaSystem.ResetSystemGeneratorTotalPrisoner(index, roomData.GetUpgradeTime());
-        return (int)number;
+        return DALVEREX_FormulaSystem.ResetSystemGeneratorTotalPrisoner(index, roomData.GetUpgradeTime());
     }
     //boost
     public void OnBoostClick()

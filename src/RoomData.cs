@@ -120,8 +120,7 @@ public class RoomData
 
     public int GetMaxUpgrade()
     {
-        int time = Constant.GetMaxUpgradeTime(roomIndex, upgradeTime);
-        return time;
+        return Constant.GetMaxUpgradeTime(roomIndex, upgradeTime);
     }
 
     void Read()
