@@ -36,8 +36,8 @@ public class Building : MonoBehaviour
     public void FirstUnlock()
     {
         buildingModel.sprite = houseSpr;
-        Transform t = MyPool.SpawnObj("GamePool", "SmokePuff");
-        t.transform.position = colliderCheck.transform.position;
+        Transform smoke = MyPool.SpawnObj("GamePool", "SmokePuff");
+        smoke.position = colliderCheck.transform.position;
     }
 
     void OnHuyChuongChanged()

@@ -13,9 +13,9 @@ public class CameraResize : MonoBehaviour {
 
         // The vertical field of view is 2·atan((10/aspect)/20). For example, aspect 0.5 gives
         // 2·atan(1) = 90 degrees, and wider screens get a smaller angle.
-        float t = centerWidth / thisCam.aspect;
-        float b = t / (centerHeight * 2f);
-        float rad = Mathf.Atan(b) * 2;
+        float height = centerWidth / thisCam.aspect;
+        float tanHalfFov = height / (centerHeight * 2f);
+        float rad = Mathf.Atan(tanHalfFov) * 2;
         float fov = rad / Mathf.Deg2Rad;
         thisCam.fieldOfView = fov;
     }

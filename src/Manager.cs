@@ -171,8 +171,8 @@ public class Manager : MonoBehaviour
         switch (state)
         {
             case STATE.MOVE:
-                Vector3 z = (destination - transform.localPosition).normalized;
-                transform.localPosition += z * Time.deltaTime / 3;
+                Vector3 direction = (destination - transform.localPosition).normalized;
+                transform.localPosition += direction * Time.deltaTime / 3;
                 if (Vector3.Distance(transform.localPosition, destination) < 0.1f)
                 {
                     Idle();
@@ -351,8 +351,8 @@ public class Manager : MonoBehaviour
         }
         else
         {
-            Vector3 z = (destination - transform.localPosition).normalized;
-            transform.localPosition += Vector3.right * z.x * Time.deltaTime / 3;
+            Vector3 direction = (destination - transform.localPosition).normalized;
+            transform.localPosition += Vector3.right * direction.x * Time.deltaTime / 3;
             if (currentAnim != "move") PlayAnimation("move");
         }
     }

@@ -125,10 +125,10 @@ public class Miner : MonoBehaviour
 
     protected void MoveToDes()
     {
-        Vector3 z = destination - transform.localPosition;
+        Vector3 offset = destination - transform.localPosition;
         float step = Time.deltaTime / 3 * (float)animationSpeed;
         // The last step stops on the destination, so a long frame cannot jump past it.
-        transform.localPosition = z.magnitude <= step ? destination : transform.localPosition + z.normalized * step;
+        transform.localPosition = offset.magnitude <= step ? destination : transform.localPosition + offset.normalized * step;
     }
 
     protected void ChangeMovePos(Vector3 des)
@@ -221,8 +221,8 @@ public class Miner : MonoBehaviour
         }
         else
         {
-            Vector3 z = (destination - transform.localPosition).normalized;
-            transform.localPosition += Vector3.right * z.x * Time.deltaTime / 3;
+            Vector3 direction = (destination - transform.localPosition).normalized;
+            transform.localPosition += Vector3.right * direction.x * Time.deltaTime / 3;
             PlayAnimation("move");
         }
     }
