@@ -103,9 +103,9 @@ public class AdBoostController : MonoBehaviour
                 string content = string.Format("{0}:{1:D2}:{2:D2}", time.Hours, time.Minutes, time.Seconds);
                 textCountDown.text = content;
                 textCountDown1.text = content;
-                float prt = (float)time.TotalSeconds / 21600f;
-                prt = Mathf.Clamp(prt, 0, 1);
-                process.fillAmount = prt;
+                float progress = (float)time.TotalSeconds / 21600f;
+                progress = Mathf.Clamp(progress, 0, 1);
+                process.fillAmount = progress;
             }
             else
             {

@@ -96,10 +96,10 @@ public class MyMovingObj : MonoBehaviour
         if (currentIndex < pathData.linePoints.Count)
         {
             // moving
-            Vector3 dirNormalized = pathData.linePoints[currentIndex] - transform.position;
+            Vector3 toPoint = pathData.linePoints[currentIndex] - transform.position;
             // Depth is ignored so the z offset set below does not affect distance or direction.
-            dirNormalized.z = 0;
-            if (dirNormalized.magnitude < 0.05f)
+            toPoint.z = 0;
+            if (toPoint.magnitude < 0.05f)
             {
                 // Within 0.05 units the object does not move this frame; it only targets the next
                 // point.
@@ -107,26 +107,26 @@ public class MyMovingObj : MonoBehaviour
             }
             else
             {
-                Vector3 newPos = transform.position + Time.deltaTime * speed * dirNormalized.normalized;
+                Vector3 newPos = transform.position + Time.deltaTime * speed * toPoint.normalized;
                 // Depth follows height: at y 2 the object gets z -1, at y 4 z 1, so lower objects
                 // get smaller z.
                 newPos.z = newPos.y - 3;
                 transform.position = newPos;
             }
             // check image show
-            if (dirNormalized.x > 0 && dirNormalized.y > 0) // up right
+            if (toPoint.x > 0 && toPoint.y > 0) // up right
             {
                 Position = POSITION.UP_RIGHT;
             }
-            else if (dirNormalized.x > 0 && dirNormalized.y < 0) // down right
+            else if (toPoint.x > 0 && toPoint.y < 0) // down right
             {
                 Position = POSITION.DOWN_RIGHT;
             }
-            else if (dirNormalized.x < 0 && dirNormalized.y > 0) // up left
+            else if (toPoint.x < 0 && toPoint.y > 0) // up left
             {
                 Position = POSITION.UP_LEFT;
             }
-            else if (dirNormalized.x < 0 && dirNormalized.y < 0) // down left
+            else if (toPoint.x < 0 && toPoint.y < 0) // down left
             {
                 Position = POSITION.DOWN_LEFT;
             }

@@ -12,9 +12,8 @@ public class RewardMoving : MonoBehaviour
 
 	public void Init()
 	{
-		base.gameObject.SetActive(value: true);
-		Vector3 localPosition = new Vector3(-400f, Random.Range(200, 600), 0f);
-		base.transform.localPosition = localPosition;
+		gameObject.SetActive(true);
+		transform.localPosition = new Vector3(-400f, Random.Range(200, 600), 0f);
 		velocity = 68f;
 		model.localEulerAngles = Vector3.zero;
 		isDone = false;
@@ -37,13 +36,12 @@ public class RewardMoving : MonoBehaviour
 		{
 			velocity = 200f;
 		}
-		base.transform.localPosition += velocity * Vector3.right * Time.deltaTime;
+		transform.localPosition += velocity * Vector3.right * Time.deltaTime;
 		if (velocity > 0f)
 		{
-			if (base.transform.localPosition.x > 400f)
+			if (transform.localPosition.x > 400f)
 			{
-				Vector3 localPosition = new Vector3(400f, Random.Range(200, 600), 0f);
-				base.transform.localPosition = localPosition;
+				transform.localPosition = new Vector3(400f, Random.Range(200, 600), 0f);
 				velocity = -68f;
 				model.localEulerAngles = Vector3.up * 180f;
 				if (isDone)
@@ -52,7 +50,7 @@ public class RewardMoving : MonoBehaviour
 				}
 			}
 		}
-		else if (base.transform.localPosition.x < -400f)
+		else if (transform.localPosition.x < -400f)
 		{
 			Deactive();
 		}
@@ -70,7 +68,7 @@ public class RewardMoving : MonoBehaviour
 			}
 			else
 			{
-				BoostManager._instance.chickenReward.gameObject.SetActive(value: true);
+				BoostManager._instance.chickenReward.gameObject.SetActive(true);
 			}
 		}
 	}
@@ -82,7 +80,7 @@ public class RewardMoving : MonoBehaviour
 
 	private void Deactive()
 	{
-		base.gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 		BoostManager._instance.StartChicken(120f);
 	}
 }
