@@ -144,7 +144,7 @@ public class MonsterEvent
     }
     public void OnRoomTap(float multi = 1)
     {
-        if (BoostManager._instance._isBoosts[2])
+        if (BoostManager._instance._isBoosts[(int)BoostManager.BoostType.DAMAGE])
         {
             multi *= 1.5f;
         }
@@ -173,7 +173,7 @@ public class MonsterEvent
     }
     public void OnRoomAutoTap(float multi = 1)
     {
-        if (BoostManager._instance._isBoosts[2])
+        if (BoostManager._instance._isBoosts[(int)BoostManager.BoostType.DAMAGE])
         {
             multi *= 1.5f;
         }

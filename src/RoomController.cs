@@ -423,7 +423,7 @@ public class RoomController : MonoBehaviour
             }
         }
         //Boost Vang
-        float vangBoost = BoostManager._instance._isBoosts[0] ? 40 : 1;
+        float vangBoost = BoostManager._instance._isBoosts[(int)BoostManager.BoostType.COIN] ? 40 : 1;
         if (AdBoostController.instance.ActiveEventCount == 1)
         {
             vangBoost += 1.75f;
@@ -979,7 +979,7 @@ public class RoomController : MonoBehaviour
 
     private bool IsGunActive()
     {
-        return GameManager.instance.isAutoPack || BoostManager._instance._isBoosts[4];
+        return GameManager.instance.isAutoPack || BoostManager._instance._isBoosts[(int)BoostManager.BoostType.AUTO_TAP];
     }
 
     private float currentGunRotation = 0;
@@ -1020,7 +1020,7 @@ public class RoomController : MonoBehaviour
             }
         }
         //Boost Vang
-        float vangBoost = BoostManager._instance._isBoosts[0] ? 40 : 1;
+        float vangBoost = BoostManager._instance._isBoosts[(int)BoostManager.BoostType.COIN] ? 40 : 1;
         if (AdBoostController.instance.ActiveEventCount == 1)
         {
             vangBoost += 1.75f;
@@ -1194,7 +1194,7 @@ public class RoomController : MonoBehaviour
                 }
             }
             //Boost Vang
-            float vangBoost = BoostManager._instance._isBoosts[0] ? 40 : 1;
+            float vangBoost = BoostManager._instance._isBoosts[(int)BoostManager.BoostType.COIN] ? 40 : 1;
             if (AdBoostController.instance.ActiveEventCount == 1)
             {
                 vangBoost += 1.75f;
@@ -1370,7 +1370,7 @@ public class RoomController : MonoBehaviour
         CheckCoinValue();
         if(_roomViewModel != null)
         {
-            if (BoostManager._instance._isBoosts[0])
+            if (BoostManager._instance._isBoosts[(int)BoostManager.BoostType.COIN])
             {
                 _roomViewModel.coinBoostEffect.Play();
             }
@@ -1502,7 +1502,7 @@ public class RoomController : MonoBehaviour
         }
         if (_roomViewModel != null)
         {
-            if (BoostManager._instance._isBoosts[0])
+            if (BoostManager._instance._isBoosts[(int)BoostManager.BoostType.COIN])
             {
                 _roomViewModel.coinBoostEffect.Play();
             }
