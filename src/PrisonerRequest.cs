@@ -10,7 +10,7 @@ public class PrisonerRequest : MonoBehaviour
     public Sprite[] listIcon;
 
     public Miner miner;
-    RoomController roomData;
+    RoomController roomController;
     float happyGain;
     double coinValue;
     float tmpTime;
@@ -26,33 +26,33 @@ public class PrisonerRequest : MonoBehaviour
             height = 900;
         }
     }
-    public void Init(Miner aMiner,RoomController pRoomData, int RequestIndex, bool isBonusRequest = false)
+    public void Init(Miner aMiner,RoomController pRoomController, int requestIndex, bool isBonusRequest = false)
     {
         miner = aMiner;
-        roomData = pRoomData;
+        roomController = pRoomController;
 
         float chickenUpgradeValue = Constant.GetSkill_CurrentUpgradeValue(Constant.SKILL_TYPE.VALUE_ONLINE);
-        double baseRoomCoinIncome = roomData.GetVangPerSecond()
+        double baseRoomCoinIncome = roomController.GetVangPerSecond()
                                      * chickenUpgradeValue;
         if (!isBonusRequest)
         {
-            coinValue = DALVEREX_FormulaSystem.GiftCoinReward(RequestIndex
+            coinValue = DALVEREX_FormulaSystem.GiftCoinReward(requestIndex
                 , baseRoomCoinIncome);
-            happyGain = DALVEREX_BaseGameDataMethodExtension.GiftPercentageBonus(RequestIndex);
+            happyGain = DALVEREX_BaseGameDataMethodExtension.GiftPercentageBonus(requestIndex);
         }
         else
         {
-            if (DALVEREX_BaseGameDataMethodExtension.GiftPercentageAppear(RequestIndex) < 0)
+            if (DALVEREX_BaseGameDataMethodExtension.GiftPercentageAppear(requestIndex) < 0)
             {
-                coinValue = DALVEREX_FormulaSystem.GiftCoinReward(RequestIndex - 1
+                coinValue = DALVEREX_FormulaSystem.GiftCoinReward(requestIndex - 1
                     , baseRoomCoinIncome);
-                happyGain = DALVEREX_BaseGameDataMethodExtension.GiftPercentageBonus(RequestIndex - 1) / 2;
+                happyGain = DALVEREX_BaseGameDataMethodExtension.GiftPercentageBonus(requestIndex - 1) / 2;
             }
             else
             {
-                coinValue = DALVEREX_FormulaSystem.GiftCoinReward(RequestIndex - 1
+                coinValue = DALVEREX_FormulaSystem.GiftCoinReward(requestIndex - 1
                     , baseRoomCoinIncome);
-                happyGain = DALVEREX_BaseGameDataMethodExtension.GiftPercentageBonus(RequestIndex - 1) / 2;
+                happyGain = DALVEREX_BaseGameDataMethodExtension.GiftPercentageBonus(requestIndex - 1) / 2;
             }
             
         }
@@ -82,7 +82,7 @@ public class PrisonerRequest : MonoBehaviour
 
         aDog = null;
         if (GameManager.instance.isDogPack
-            || BoostManager._instance._isBoosts[3])
+            || BoostManager._instance._isBoosts[(int)BoostManager.BoostType.DOG])
         {
             Transform dog = MyPool.SpawnObj("GamePool", "Dog", aMiner.transform.parent);
 
@@ -94,12 +94,12 @@ public class PrisonerRequest : MonoBehaviour
 
     void CalculatePosition()
     {
-        Vector3 MinerPos = miner.top.transform.position;
-        Vector3 WorldToScreenPointMinerPos = Camera.main.WorldToScreenPoint(MinerPos);
-        WorldToScreenPointMinerPos.z = 8.7f;
-        Vector3 ScreenToWorldPointMinerPos = Camera.main.ScreenToWorldPoint(WorldToScreenPointMinerPos);
-        ScreenToWorldPointMinerPos.z = -1.3f;
-        transform.position = ScreenToWorldPointMinerPos;
+        Vector3 minerPos = miner.top.transform.position;
+        Vector3 screenPos = Camera.main.WorldToScreenPoint(minerPos);
+        screenPos.z = 8.7f;
+        Vector3 worldPos = Camera.main.ScreenToWorldPoint(screenPos);
+        worldPos.z = -1.3f;
+        transform.position = worldPos;
 
         process.transform.localScale = Vector3.one;
         if (transform.localPosition.y < -height / 2 + 110)
@@ -152,29 +152,29 @@ public class PrisonerRequest : MonoBehaviour
     {
         for (int i = 0; i < 3; i++)
         {
-            Transform obj = MyPool.SpawnObj("UI", "CoinEffectCollect", GameManager.instance.textView);
-            obj.transform.position = transform.position;
-            CoinEffectCollect coinEffectCollect = obj.GetComponent<CoinEffectCollect>();
+            Transform effect = MyPool.SpawnObj("UI", "CoinEffectCollect", GameManager.instance.textView);
+            effect.position = transform.position;
+            CoinEffectCollect coinEffectCollect = effect.GetComponent<CoinEffectCollect>();
             coinEffectCollect.Init(GameManager.instance.coinIcon.transform.position,
                 coinValue / 3);
 
-            if (roomData.roomUI != null)
+            if (roomController.roomUI != null)
             {
-                obj = MyPool.SpawnObj("UI", "HappyEffect", roomData.roomUI.roomView.transform);
-                obj.transform.position = transform.position;
-                HappyEffect happyEffect = obj.GetComponent<HappyEffect>();
-                happyEffect.Init(roomData.roomUI.happy.transform.localPosition, happyGain / 3, roomData);
+                effect = MyPool.SpawnObj("UI", "HappyEffect", roomController.roomUI.roomView.transform);
+                effect.position = transform.position;
+                HappyEffect happyEffect = effect.GetComponent<HappyEffect>();
+                happyEffect.Init(roomController.roomUI.happy.transform.localPosition, happyGain / 3, roomController);
             }
             else
             {
-                roomData.AddHappy(happyGain / 3);
+                roomController.AddHappy(happyGain / 3);
             }
         }
         Mission.FeedPrisoner(GameManager.CurrentMineIndex);
         Deactive();
         Constant.LogFirebaseEvent("collect_gift", new Parameter[] {
-            new Parameter("room", roomData.index),
-            new Parameter("has_guardian", roomData.GetManager ==null? 0 : 1)
+            new Parameter("room", roomController.index),
+            new Parameter("has_guardian", roomController.GetManager ==null? 0 : 1)
         });
     }
 }

@@ -17,7 +17,7 @@ public class RoomManager : MonoBehaviour
             listRoom = new List<RoomController>();
             for (int i = 0; i < transform.childCount; ++i)
             {
-                RoomController controller = (transform.GetChild(i).GetComponent<RoomController>());
+                RoomController controller = transform.GetChild(i).GetComponent<RoomController>();
                 if (controller != null)
                 {
                     controller.Init(i + Constant.START_ROOM[mineID]);
@@ -127,23 +127,23 @@ public class RoomManager : MonoBehaviour
 
     public void MoveToRoomIndex(int index)
     {
-        ScrollRect listRoom = GameManager.instance.listMineView[0].GetComponent<ScrollRect>();
-        listRoom.StopMovement();
-        listRoom.vertical = false;
+        ScrollRect scrollRect = GameManager.instance.listMineView[0].GetComponent<ScrollRect>();
+        scrollRect.StopMovement();
+        scrollRect.vertical = false;
         LeanTween.moveLocalY(this.transform.parent.gameObject, index*263 , .5f).setIgnoreTimeScale(true);
         Invoke("OnEnableScroll",.5f);
     }
 
     void OnEnableScroll()
     {
-        ScrollRect listRoom = GameManager.instance.listMineView[0].GetComponent<ScrollRect>();
-        listRoom.vertical = true;
+        ScrollRect scrollRect = GameManager.instance.listMineView[0].GetComponent<ScrollRect>();
+        scrollRect.vertical = true;
     }
     public void MoveToTop()
     {
-        ScrollRect listRoom = GameManager.instance.listMineView[0].GetComponent<ScrollRect>();
-        listRoom.StopMovement();
-        listRoom.vertical = false;
+        ScrollRect scrollRect = GameManager.instance.listMineView[0].GetComponent<ScrollRect>();
+        scrollRect.StopMovement();
+        scrollRect.vertical = false;
         LeanTween.moveLocalY(this.transform.parent.gameObject, 0 , .5f).setIgnoreTimeScale(true);
         Invoke("OnEnableScroll", .5f);
     }
