@@ -27,7 +27,7 @@ public class AdBoostController : MonoBehaviour
     }
     public void __OnShowBoost()
     {
-        if(!GameManager.instance.tutorialView.isTutReset && RoomController.GetRoomState(2) == 0)
+        if(!GameManager.instance.tutorialView.isTutReset && RoomController.GetRoomState(2) == (int)RoomController.ROOM_STATE.LOCK)
             boostButton.SetActive(false);
         else
             boostButton.SetActive(true);
@@ -45,7 +45,7 @@ public class AdBoostController : MonoBehaviour
     void Awake()
     {
         bool isShowTut = Constant.GetBoolPref("reset_tut", false);
-        if (!isShowTut && RoomController.GetRoomState(2) == 0)
+        if (!isShowTut && RoomController.GetRoomState(2) == (int)RoomController.ROOM_STATE.LOCK)
         {
             bottomView.anchoredPosition = new Vector2(0, -120);
         }

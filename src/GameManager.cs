@@ -156,7 +156,7 @@ public class GameManager : MonoBehaviour
     public void OnChangeUpgradeTypeClick()
     {
         upgradeType = (UPGRADE_TYPE) ((int) upgradeType + 1);
-        if ((int) UpgradeType > 3)
+        if (UpgradeType > UPGRADE_TYPE.MAX)
             upgradeType = UPGRADE_TYPE.X1;
         textUpgradeType.text = UpgradeType.ToString();
         if (OnChangUpgradeType != null)
@@ -169,15 +169,15 @@ public class GameManager : MonoBehaviour
     {
         if (monsterEvent != null)
             monsterEvent.DoUpdate();
-        if (tmpTimeCount > 0)
-            tmpTimeCount -= Time.deltaTime;
+        if (messageDelay > 0)
+            messageDelay -= Time.deltaTime;
         else if (listMess != null && listMess.Count > 0)
         {
             Transform newText = MyPool.SpawnObj("UI", "TextDisplay", textView);
             newText.position = listMess[0].pos;
             newText.GetComponent<TextDamage>().InitUpgrade(listMess[0].mess, new Color32(255, 216, 70, 255));
             listMess.RemoveAt(0);
-            tmpTimeCount = 0.3f;
+            messageDelay = 0.3f;
         }
 
         if (Input.GetKeyUp(KeyCode.Escape))
@@ -409,7 +409,7 @@ public class GameManager : MonoBehaviour
         GameObject mine = Instantiate(Resources.Load("PoolMine" + CurrentMineIndex)) as GameObject;
         MineAsset assets = mine.GetComponent<MineAsset>();
 
-        imgMine.sprite = (assets.imgMine);
+        imgMine.sprite = assets.imgMine;
         imgMine.SetNativeSize();
         bgTree.sprite = assets.imgTree;
         bgTree.SetNativeSize();
@@ -422,7 +422,7 @@ public class GameManager : MonoBehaviour
         textDay.text = "Day " + Day;
         textUpgradeType.text = UpgradeType.ToString();
         int state = RoomController.GetRoomState(3 + Constant.START_ROOM[currentMineIndex]);
-        CanActiveEvent = state > 2;
+        CanActiveEvent = state > (int)RoomController.ROOM_STATE.CLOSE;
         if (CanActiveEvent)
             EventCoundownProcess();
         currentView = listMineView[0].gameObject;
@@ -568,8 +568,7 @@ public class GameManager : MonoBehaviour
     {
         if (listMess == null)
             listMess =new List<MessageGame>();
-        MessageGame ms = new MessageGame(message, canvasPosition);
-        listMess.Add(ms);
+        listMess.Add(new MessageGame(message, canvasPosition));
     }
 
     public void ShowMessage(string message)
@@ -585,9 +584,9 @@ public class GameManager : MonoBehaviour
             return;
         var pos = Input.mousePosition;
         pos.z = 8.7f;
-        var pos1 = Camera.main.ScreenToWorldPoint(pos);
-        pos1.z = -1.3f;
-        AddTapEffect(pos1);
+        var worldPos = Camera.main.ScreenToWorldPoint(pos);
+        worldPos.z = -1.3f;
+        AddTapEffect(worldPos);
     }
     
      public void AddTapEffect(Vector3 pos)
@@ -611,9 +610,9 @@ public class GameManager : MonoBehaviour
              return;
          var pos = Input.mousePosition;
          pos.z = 8.7f;
-         var pos1 = Camera.main.ScreenToWorldPoint(pos);
-         pos1.z = -1.3f;
-         AddTapEffect1(pos1);
+         var worldPos = Camera.main.ScreenToWorldPoint(pos);
+         worldPos.z = -1.3f;
+         AddTapEffect1(worldPos);
      }
 
 
@@ -1017,7 +1016,7 @@ public class GameManager : MonoBehaviour
     [HideInInspector]
     public int dayStatus = 0;
 
-    private float tmpTimeCount;
+    private float messageDelay;
     private int testcount;
     [HideInInspector]
     public bool canStartEvent;
