@@ -1070,9 +1070,9 @@ public class RoomController : MonoBehaviour
             if (roomUI != null)
                 roomUI.arrowAngry.SetActive(true);
         }
-        float percent1 = totalAngry / 100f;
+        float angryFill = totalAngry / 100f;
         if (roomUI != null)     
-            roomUI.imgAngry.transform.localPosition = Vector3.Lerp(roomUI.imgAngry.transform.localPosition, Vector3.up * percent1 * 114, Time.deltaTime * 5);
+            roomUI.imgAngry.transform.localPosition = Vector3.Lerp(roomUI.imgAngry.transform.localPosition, Vector3.up * angryFill * 114, Time.deltaTime * 5);
         if (totalAngry <= 0)
         {
             totalAngry = 100;
@@ -1102,9 +1102,7 @@ public class RoomController : MonoBehaviour
     
     public static bool IsUnlock(int roomIndex)
     {
-        bool result = Constant.GetBoolPref("IsUnLock" + roomIndex, false);
-
-        return result;
+        return Constant.GetBoolPref("IsUnLock" + roomIndex, false);
     }
     void OnUnlockRoom()
     {
@@ -1205,15 +1203,15 @@ public class RoomController : MonoBehaviour
             }
             if (time > 1)
             {
-                double value1 = roomData.coinValue * value * vangBoost;
-                VangManager.GetInstance().AddVangInstance(value1);
-                Mission.MineCoin(value1);
+                double earned = roomData.coinValue * value * vangBoost;
+                VangManager.GetInstance().AddVangInstance(earned);
+                Mission.MineCoin(earned);
             }
             else
             {
-                double value2 = roomData.vangPerSecond * value * vangBoost;
-                VangManager.GetInstance().AddVang(value2);
-                Mission.MineCoin(value2);
+                double earned = roomData.vangPerSecond * value * vangBoost;
+                VangManager.GetInstance().AddVang(earned);
+                Mission.MineCoin(earned);
             }
         }
     }
@@ -1769,7 +1767,7 @@ public class RoomController : MonoBehaviour
             }
         }
     }
-    private float tmpBosstTime = 0;
+    private float boostCoinTimer = 0;
     void OnBoostUpdate()
     {
         UpdateCoinValue();
@@ -1781,10 +1779,10 @@ public class RoomController : MonoBehaviour
         }
         if(timeBoost > 0)
         {
-            tmpBosstTime += Time.deltaTime;
-            if(tmpBosstTime > 1)
+            boostCoinTimer += Time.deltaTime;
+            if(boostCoinTimer > 1)
             {
-                tmpBosstTime = 0;
+                boostCoinTimer = 0;
                 SpawnCoin();
             }
         }
@@ -1792,9 +1790,9 @@ public class RoomController : MonoBehaviour
         {
             State = ROOM_STATE.NORMAL;
             totalHappy = 25;
-            float percent1 = totalHappy / 100f;
+            float happyFill = totalHappy / 100f;
             if (roomUI != null)
-                roomUI.imgHappy.transform.localPosition = Vector3.Lerp(roomUI.imgHappy.transform.localPosition, Vector3.up * percent1 * 114, Time.deltaTime * 5);
+                roomUI.imgHappy.transform.localPosition = Vector3.Lerp(roomUI.imgHappy.transform.localPosition, Vector3.up * happyFill * 114, Time.deltaTime * 5);
             UpdateHappyEmotion();
             Constant.SetFloatPref("happy" + index, totalHappy);
         }
