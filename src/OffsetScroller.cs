@@ -17,8 +17,8 @@ public class OffsetScroller : MonoBehaviour {
     // Update is called once per frame
     void Update () {
         // Wraps into 0 to 1: with scrollSpeed 0.25, at 5 seconds the offset is -0.25 on both axes.
-        float speed = Mathf.Repeat(Time.time * scrollSpeed, 1.0f);
-        Vector2 offset = new Vector2(-speed, -speed);
+        float shift = Mathf.Repeat(Time.time * scrollSpeed, 1.0f);
+        Vector2 offset = new Vector2(-shift, -shift);
         GetComponent<Image>().material.SetTextureOffset("_MainTex", offset);
     }
 

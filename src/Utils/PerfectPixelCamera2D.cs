@@ -62,8 +62,8 @@ namespace Utils
         {
             // Finds the height that keeps the reference width fully visible: 1280 on a 1920x1080
             // screen gives 720 and size 3.6; on 2340x1080 it gives about 591 and size about 2.95.
-            float width = ((float)baseWidth) * Screen.height / Screen.width;
-            pixelCamera.orthographicSize = (((float)width) / 2) / pixelPerUnit;
+            float height = ((float)baseWidth) * Screen.height / Screen.width;
+            pixelCamera.orthographicSize = (height / 2) / pixelPerUnit;
         }
     }
 }
