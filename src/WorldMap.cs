@@ -177,10 +177,10 @@ public class WorldMap : MonoBehaviour
         // Scaled by 1/100 and subtracted, so a positive deltaPinch lowers the size. Example: size
         // 8 with deltaPinch 50 becomes 7.5, then is clamped to 6..9.8.
         float pinch = gesture.deltaPinch / 100;
-        float preOrthographicSize = this.mapCamera.orthographicSize;
-        preOrthographicSize -= pinch;
-        preOrthographicSize = Mathf.Clamp(preOrthographicSize, 6, 9.8f);
-        this.mapCamera.orthographicSize = preOrthographicSize;
+        float size = this.mapCamera.orthographicSize;
+        size -= pinch;
+        size = Mathf.Clamp(size, 6, 9.8f);
+        this.mapCamera.orthographicSize = size;
     }
 
     private void EasyTouch_On_TouchDown(Gesture gesture)
@@ -188,32 +188,32 @@ public class WorldMap : MonoBehaviour
         // The drag is scaled by 1/100 and subtracted from the camera position, so the map moves
         // with the finger.
         Vector2 delta = gesture.deltaPosition / 100;
-        Vector2 v = new Vector2(this.mapCamera.transform.localPosition.x, this.mapCamera.transform.localPosition.y);
-        float mWidth = this.mapCamera.orthographicSize * this.mapCamera.aspect;
-        float minHorizontal = minPosition.x + mWidth;
-        float maxHorizontal = maxPosition.x - mWidth;
+        Vector2 position = new Vector2(this.mapCamera.transform.localPosition.x, this.mapCamera.transform.localPosition.y);
+        float halfWidth = this.mapCamera.orthographicSize * this.mapCamera.aspect;
+        float minHorizontal = minPosition.x + halfWidth;
+        float maxHorizontal = maxPosition.x - halfWidth;
 
         float minVertical = minPosition.y + this.mapCamera.orthographicSize;
         float maxVertical = maxPosition.y - this.mapCamera.orthographicSize;
-        v -= delta;
+        position -= delta;
 
         // Example: at size 8.5 with aspect 0.5625 the half width is about 4.78, giving -1.02 as
         // min and -1.98 as max. Min exceeds max, so x stays put. At size 6 the range is -2.425 to
         // -0.575.
         if (minHorizontal < maxHorizontal)
         {
-            v.x = Mathf.Clamp(v.x, minHorizontal, maxHorizontal);
+            position.x = Mathf.Clamp(position.x, minHorizontal, maxHorizontal);
         }
         else
         {
-            v.x = this.mapCamera.transform.localPosition.x;
+            position.x = this.mapCamera.transform.localPosition.x;
         }
 
         // The vertical span is 25 units and the largest pinch size is 9.8 (view height 19.6), so
         // min stays below max. At 9.8 the centre y lies in -5.7..-0.3.
-        v.y = Mathf.Clamp(v.y, minVertical, maxVertical);
+        position.y = Mathf.Clamp(position.y, minVertical, maxVertical);
         // z is pinned at -10, as in every tween target, keeping the camera in front of the map.
-        this.mapCamera.transform.localPosition = new Vector3(v.x, v.y, -10);
+        this.mapCamera.transform.localPosition = new Vector3(position.x, position.y, -10);
 
     }
 
