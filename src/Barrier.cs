@@ -41,8 +41,8 @@ public class Barrier : MonoBehaviour
     DateTime timeStart;
     int status;
     int timeUnlock;
-    Sprite spr;
-    Sprite spr1;
+    Sprite unlockSprite;
+    Sprite unlockSprite1;
     int gemValue;
     static public string unlockTimeData = string.Empty;
     public int index;
@@ -402,20 +402,20 @@ public class Barrier : MonoBehaviour
     {
         // The first call caches the prefab sprites so they can be restored after the button has
         // been grayed.
-        if (spr == null)
+        if (unlockSprite == null)
         {
-            spr = unlockImg.sprite;
-            spr1 = unlockImg1.sprite;
+            unlockSprite = unlockImg.sprite;
+            unlockSprite1 = unlockImg1.sprite;
         }
         if (coinPrice <= VangManager.GetInstance().GetVang())
         {
-            unlockImg.sprite = spr;
-            unlockImg1.sprite = spr1;
+            unlockImg.sprite = unlockSprite;
+            unlockImg1.sprite = unlockSprite1;
         }
         else
         {
-            unlockImg.sprite = GameManager.instance.buttonGray[0];
-            unlockImg1.sprite = GameManager.instance.buttonGray[1];
+            unlockImg.sprite = GameManager.instance.buttonGray[(int)GameManager.BUTTON_SPRITE.BOX_GRAY];
+            unlockImg1.sprite = GameManager.instance.buttonGray[(int)GameManager.BUTTON_SPRITE.CIRCLE_GRAY];
         }
     }
 

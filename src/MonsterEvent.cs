@@ -337,9 +337,9 @@ public class MonsterEvent
                 numberManagerInRoom++;
             }
         }
-        int skill0 = Constant.GetSkill_CurrentUpgradeTime(Constant.SKILL_TYPE.TAP_DAMAGE);
-        int skill1 = Constant.GetSkill_CurrentUpgradeTime(Constant.SKILL_TYPE.MANAGER_DAMAGE);
-        int skill2 = Constant.GetSkill_CurrentUpgradeTime(Constant.SKILL_TYPE.MANAGER_HP);
+        int tapSkillLevel = Constant.GetSkill_CurrentUpgradeTime(Constant.SKILL_TYPE.TAP_DAMAGE);
+        int damageSkillLevel = Constant.GetSkill_CurrentUpgradeTime(Constant.SKILL_TYPE.MANAGER_DAMAGE);
+        int hpSkillLevel = Constant.GetSkill_CurrentUpgradeTime(Constant.SKILL_TYPE.MANAGER_HP);
         int resetTime = Constant.GetIntPref("reset_time", 0);
 
         Firebase.Analytics.Parameter[] parameters =
@@ -349,9 +349,9 @@ public class MonsterEvent
             new Firebase.Analytics.Parameter("room_break", roomFail),
               new Firebase.Analytics.Parameter("number_manager_in_room", numberManagerInRoom),
               new Firebase.Analytics.Parameter("total_manager", managerCount),
-                new Firebase.Analytics.Parameter("lv_skill_tap", skill0),
-                  new Firebase.Analytics.Parameter("lv_skill_control_manager", skill1),
-                    new Firebase.Analytics.Parameter("lv_skill_hp_manager", skill2),
+                new Firebase.Analytics.Parameter("lv_skill_tap", tapSkillLevel),
+                  new Firebase.Analytics.Parameter("lv_skill_control_manager", damageSkillLevel),
+                    new Firebase.Analytics.Parameter("lv_skill_hp_manager", hpSkillLevel),
                     new Firebase.Analytics.Parameter("reset_time", resetTime)
         };
         Constant.LogFirebaseEvent("day", parameters);
