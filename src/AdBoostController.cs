@@ -27,7 +27,7 @@ public class AdBoostController : MonoBehaviour
     }
     public void __OnShowBoost()
     {
-        if(!GameManager.instance.tutorialView.isTutReset && RoomController.GetRoomState(2) == 0)
+        if(!GameManager.instance.tutorialView.isTutReset && RoomController.GetRoomState(2) == (int)RoomController.ROOM_STATE.LOCK)
             boostButton.SetActive(false);
         else
             boostButton.SetActive(true);
@@ -45,7 +45,7 @@ public class AdBoostController : MonoBehaviour
     void Awake()
     {
         bool isShowTut = Constant.GetBoolPref("reset_tut", false);
-        if (!isShowTut && RoomController.GetRoomState(2) == 0)
+        if (!isShowTut && RoomController.GetRoomState(2) == (int)RoomController.ROOM_STATE.LOCK)
         {
             bottomView.anchoredPosition = new Vector2(0, -120);
         }
@@ -103,9 +103,9 @@ public class AdBoostController : MonoBehaviour
                 string content = string.Format("{0}:{1:D2}:{2:D2}", time.Hours, time.Minutes, time.Seconds);
                 textCountDown.text = content;
                 textCountDown1.text = content;
-                float prt = (float)time.TotalSeconds / 21600f;
-                prt = Mathf.Clamp(prt, 0, 1);
-                process.fillAmount = prt;
+                float progress = (float)time.TotalSeconds / 21600f;
+                progress = Mathf.Clamp(progress, 0, 1);
+                process.fillAmount = progress;
             }
             else
             {

@@ -160,11 +160,10 @@ public class Manager : MonoBehaviour
 
     public float CaculateY(Vector3 pos)
     {
-        var _val1 = pos.y;
-        var _val2 = zBase - _val1;
-        var _val3 = Mathf.Tan(angelBase * Mathf.Deg2Rad) * _val2;
-        var _val4 = yBase + _val3;
-        return _val4;
+        var y = pos.y;
+        var distance = zBase - y;
+        var rise = Mathf.Tan(angelBase * Mathf.Deg2Rad) * distance;
+        return yBase + rise;
 
     }
     private void Update()
@@ -172,8 +171,8 @@ public class Manager : MonoBehaviour
         switch (state)
         {
             case STATE.MOVE:
-                Vector3 z = (destination - transform.localPosition).normalized;
-                transform.localPosition += z * Time.deltaTime / 3;
+                Vector3 direction = (destination - transform.localPosition).normalized;
+                transform.localPosition += direction * Time.deltaTime / 3;
                 if (Vector3.Distance(transform.localPosition, destination) < 0.1f)
                 {
                     Idle();
@@ -255,8 +254,8 @@ public class Manager : MonoBehaviour
     {
         anim.Play("gift");
         yield return new WaitForSeconds(0.3f);
-        int tmp = Random.Range(0, 1000);
-        if (tmp < 500)
+        int roll = Random.Range(0, 1000);
+        if (roll < 500)
         {
             double moneyValue = controller.GetVangPerSecond() * 120;
             for (int i = 0; i < 3; i++)
@@ -280,10 +279,10 @@ public class Manager : MonoBehaviour
     private void LevelUp()
     {
         MyPool.SpawnObj("GamePool", "LevelUp", transform.position, Quaternion.identity);
-        Vector2 tmp = data.LevelUp();
+        Vector2 gain = data.LevelUp();
         levelup.SetActive(false);
         canLevelUp = false;
-        StartCoroutine(SpawnTestLevelUp(tmp));
+        StartCoroutine(SpawnTestLevelUp(gain));
         Mission.GuardianLevelUp();
     }
 
@@ -352,8 +351,8 @@ public class Manager : MonoBehaviour
         }
         else
         {
-            Vector3 z = (destination - transform.localPosition).normalized;
-            transform.localPosition += Vector3.right * z.x * Time.deltaTime / 3;
+            Vector3 direction = (destination - transform.localPosition).normalized;
+            transform.localPosition += Vector3.right * direction.x * Time.deltaTime / 3;
             if (currentAnim != "move") PlayAnimation("move");
         }
     }
@@ -764,7 +763,7 @@ public class ManagerData
         {
             if (roomIndex >= 0)
             {
-                exp = Mathf.Min(expMax, (float)second * CardSetting.EXP_GAIN[manage] + exp);
+                exp = Mathf.Min(expMax, second * CardSetting.EXP_GAIN[manage] + exp);
             }
         }
     }

@@ -125,10 +125,10 @@ public class Miner : MonoBehaviour
 
     protected void MoveToDes()
     {
-        Vector3 z = destination - transform.localPosition;
+        Vector3 offset = destination - transform.localPosition;
         float step = Time.deltaTime / 3 * (float)animationSpeed;
         // The last step stops on the destination, so a long frame cannot jump past it.
-        transform.localPosition = z.magnitude <= step ? destination : transform.localPosition + z.normalized * step;
+        transform.localPosition = offset.magnitude <= step ? destination : transform.localPosition + offset.normalized * step;
     }
 
     protected void ChangeMovePos(Vector3 des)
@@ -142,11 +142,10 @@ public class Miner : MonoBehaviour
 
     public float CaculateY(Vector3 pos)
     {
-        var _val1 = pos.y;
-        var _val2 = zBase - _val1;
-        var _val3 = Mathf.Tan(angelBase * Mathf.Deg2Rad) * _val2;
-        var _val4 = yBase + _val3;
-        return _val4;
+        var y = pos.y;
+        var distance = zBase - y;
+        var rise = Mathf.Tan(angelBase * Mathf.Deg2Rad) * distance;
+        return yBase + rise;
     }
 
     public void Angry()
@@ -222,8 +221,8 @@ public class Miner : MonoBehaviour
         }
         else
         {
-            Vector3 z = (destination - transform.localPosition).normalized;
-            transform.localPosition += Vector3.right * z.x * Time.deltaTime / 3;
+            Vector3 direction = (destination - transform.localPosition).normalized;
+            transform.localPosition += Vector3.right * direction.x * Time.deltaTime / 3;
             PlayAnimation("move");
         }
     }

@@ -12,7 +12,7 @@ public class MonsterEvent
     public int roomID;
     int tapDamage;
     int day;
-    float tmp = 0;
+    float endWaitTime = 0;
     int roomFail;
     bool canFight;
     bool endFight;
@@ -24,7 +24,7 @@ public class MonsterEvent
         this.mineID = mineID;
         endFight = false;
         canFight = false;
-        tmp = 0;
+        endWaitTime = 0;
         roomFail = 0;
         {
             Vector2 monsterData = Constant.GetMonsterData(day);
@@ -116,7 +116,7 @@ public class MonsterEvent
                 Enemy enemy = listEnemy[i];
                 enemy.Init(currentRoom);
 
-                int indexMaster = (int)i / scale;
+                int indexMaster = i / scale;
                 if (indexMaster < currentRoom.ListMiner.Count)
                 {
                     targetPos = currentRoom.ListMiner[indexMaster].Fight((int)currentRoom.damage);
@@ -144,7 +144,7 @@ public class MonsterEvent
     }
     public void OnRoomTap(float multi = 1)
     {
-        if (BoostManager._instance._isBoosts[2])
+        if (BoostManager._instance._isBoosts[(int)BoostManager.BoostType.DAMAGE])
         {
             multi *= 1.5f;
         }
@@ -173,7 +173,7 @@ public class MonsterEvent
     }
     public void OnRoomAutoTap(float multi = 1)
     {
-        if (BoostManager._instance._isBoosts[2])
+        if (BoostManager._instance._isBoosts[(int)BoostManager.BoostType.DAMAGE])
         {
             multi *= 1.5f;
         }
@@ -315,13 +315,13 @@ public class MonsterEvent
             }
             else
             {
-                if (tmp >= 1)
+                if (endWaitTime >= 1)
                 {
                     NextDay();
                 }
                 else
                 {
-                    tmp += Time.deltaTime;
+                    endWaitTime += Time.deltaTime;
                 }
             }
         }
@@ -337,9 +337,9 @@ public class MonsterEvent
                 numberManagerInRoom++;
             }
         }
-        int skill0 = Constant.GetSkill_CurrentUpgradeTime(Constant.SKILL_TYPE.TAP_DAMAGE);
-        int skill1 = Constant.GetSkill_CurrentUpgradeTime(Constant.SKILL_TYPE.MANAGER_DAMAGE);
-        int skill2 = Constant.GetSkill_CurrentUpgradeTime(Constant.SKILL_TYPE.MANAGER_HP);
+        int tapSkillLevel = Constant.GetSkill_CurrentUpgradeTime(Constant.SKILL_TYPE.TAP_DAMAGE);
+        int damageSkillLevel = Constant.GetSkill_CurrentUpgradeTime(Constant.SKILL_TYPE.MANAGER_DAMAGE);
+        int hpSkillLevel = Constant.GetSkill_CurrentUpgradeTime(Constant.SKILL_TYPE.MANAGER_HP);
         int resetTime = Constant.GetIntPref("reset_time", 0);
 
         Firebase.Analytics.Parameter[] parameters =
@@ -349,9 +349,9 @@ public class MonsterEvent
             new Firebase.Analytics.Parameter("room_break", roomFail),
               new Firebase.Analytics.Parameter("number_manager_in_room", numberManagerInRoom),
               new Firebase.Analytics.Parameter("total_manager", managerCount),
-                new Firebase.Analytics.Parameter("lv_skill_tap", skill0),
-                  new Firebase.Analytics.Parameter("lv_skill_control_manager", skill1),
-                    new Firebase.Analytics.Parameter("lv_skill_hp_manager", skill2),
+                new Firebase.Analytics.Parameter("lv_skill_tap", tapSkillLevel),
+                  new Firebase.Analytics.Parameter("lv_skill_control_manager", damageSkillLevel),
+                    new Firebase.Analytics.Parameter("lv_skill_hp_manager", hpSkillLevel),
                     new Firebase.Analytics.Parameter("reset_time", resetTime)
         };
         Constant.LogFirebaseEvent("day", parameters);

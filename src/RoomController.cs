@@ -423,7 +423,7 @@ public class RoomController : MonoBehaviour
             }
         }
         //Boost Vang
-        float vangBoost = BoostManager._instance._isBoosts[0] ? 40 : 1;
+        float vangBoost = BoostManager._instance._isBoosts[(int)BoostManager.BoostType.COIN] ? 40 : 1;
         if (AdBoostController.instance.ActiveEventCount == 1)
         {
             vangBoost += 1.75f;
@@ -784,35 +784,35 @@ public class RoomController : MonoBehaviour
     {
         if (aManager != null)
         {
-            Transform tmp = MyPool.SpawnObj("GamePool", "Manager", roomModel);
-            tmp.localEulerAngles = Vector3.zero;
-            tmp.localScale = Vector3.one;
-            managerModel = tmp.GetComponent<Manager>();
+            Transform managerTransform = MyPool.SpawnObj("GamePool", "Manager", roomModel);
+            managerTransform.localEulerAngles = Vector3.zero;
+            managerTransform.localScale = Vector3.one;
+            managerModel = managerTransform.GetComponent<Manager>();
             managerModel.Init(aManager, this);
         }
     }
     private void SpawnMiner(bool isActive = false)
     {
-        Transform tmp = null;
+        Transform minerTransform = null;
         if (index % 4 == 0)
         {
-            tmp = MyPool.SpawnObj("GamePool", "MinerWorker", roomModel);
+            minerTransform = MyPool.SpawnObj("GamePool", "MinerWorker", roomModel);
         }
         else if (index % 4 == 1)
         {
-            tmp = MyPool.SpawnObj("GamePool", "MinerWorker", roomModel);
+            minerTransform = MyPool.SpawnObj("GamePool", "MinerWorker", roomModel);
         }
         else if (index % 4 == 2)
         {
-            tmp = MyPool.SpawnObj("GamePool", "MinerMoving", roomModel);
+            minerTransform = MyPool.SpawnObj("GamePool", "MinerMoving", roomModel);
         }
         else
         {
-            tmp = MyPool.SpawnObj("GamePool", "MinerKhoan", roomModel);
+            minerTransform = MyPool.SpawnObj("GamePool", "MinerKhoan", roomModel);
         }
-        tmp.localEulerAngles = Vector3.zero;
-        tmp.localScale = Vector3.one;
-        Miner miner = tmp.GetComponent<Miner>();
+        minerTransform.localEulerAngles = Vector3.zero;
+        minerTransform.localScale = Vector3.one;
+        Miner miner = minerTransform.GetComponent<Miner>();
         miner.Init(this);
         listMiner.Add(miner);
 
@@ -979,7 +979,7 @@ public class RoomController : MonoBehaviour
 
     private bool IsGunActive()
     {
-        return GameManager.instance.isAutoPack || BoostManager._instance._isBoosts[4];
+        return GameManager.instance.isAutoPack || BoostManager._instance._isBoosts[(int)BoostManager.BoostType.AUTO_TAP];
     }
 
     private float currentGunRotation = 0;
@@ -1020,7 +1020,7 @@ public class RoomController : MonoBehaviour
             }
         }
         //Boost Vang
-        float vangBoost = BoostManager._instance._isBoosts[0] ? 40 : 1;
+        float vangBoost = BoostManager._instance._isBoosts[(int)BoostManager.BoostType.COIN] ? 40 : 1;
         if (AdBoostController.instance.ActiveEventCount == 1)
         {
             vangBoost += 1.75f;
@@ -1070,9 +1070,9 @@ public class RoomController : MonoBehaviour
             if (roomUI != null)
                 roomUI.arrowAngry.SetActive(true);
         }
-        float percent1 = totalAngry / 100f;
+        float angryFill = totalAngry / 100f;
         if (roomUI != null)     
-            roomUI.imgAngry.transform.localPosition = Vector3.Lerp(roomUI.imgAngry.transform.localPosition, Vector3.up * percent1 * 114, Time.deltaTime * 5);
+            roomUI.imgAngry.transform.localPosition = Vector3.Lerp(roomUI.imgAngry.transform.localPosition, Vector3.up * angryFill * 114, Time.deltaTime * 5);
         if (totalAngry <= 0)
         {
             totalAngry = 100;
@@ -1102,9 +1102,7 @@ public class RoomController : MonoBehaviour
     
     public static bool IsUnlock(int roomIndex)
     {
-        bool result = Constant.GetBoolPref("IsUnLock" + roomIndex, false);
-
-        return result;
+        return Constant.GetBoolPref("IsUnLock" + roomIndex, false);
     }
     void OnUnlockRoom()
     {
@@ -1194,7 +1192,7 @@ public class RoomController : MonoBehaviour
                 }
             }
             //Boost Vang
-            float vangBoost = BoostManager._instance._isBoosts[0] ? 40 : 1;
+            float vangBoost = BoostManager._instance._isBoosts[(int)BoostManager.BoostType.COIN] ? 40 : 1;
             if (AdBoostController.instance.ActiveEventCount == 1)
             {
                 vangBoost += 1.75f;
@@ -1205,15 +1203,15 @@ public class RoomController : MonoBehaviour
             }
             if (time > 1)
             {
-                double value1 = roomData.coinValue * value * vangBoost;
-                VangManager.GetInstance().AddVangInstance(value1);
-                Mission.MineCoin(value1);
+                double earned = roomData.coinValue * value * vangBoost;
+                VangManager.GetInstance().AddVangInstance(earned);
+                Mission.MineCoin(earned);
             }
             else
             {
-                double value2 = roomData.vangPerSecond * value * vangBoost;
-                VangManager.GetInstance().AddVang(value2);
-                Mission.MineCoin(value2);
+                double earned = roomData.vangPerSecond * value * vangBoost;
+                VangManager.GetInstance().AddVang(earned);
+                Mission.MineCoin(earned);
             }
         }
     }
@@ -1370,7 +1368,7 @@ public class RoomController : MonoBehaviour
         CheckCoinValue();
         if(_roomViewModel != null)
         {
-            if (BoostManager._instance._isBoosts[0])
+            if (BoostManager._instance._isBoosts[(int)BoostManager.BoostType.COIN])
             {
                 _roomViewModel.coinBoostEffect.Play();
             }
@@ -1502,7 +1500,7 @@ public class RoomController : MonoBehaviour
         }
         if (_roomViewModel != null)
         {
-            if (BoostManager._instance._isBoosts[0])
+            if (BoostManager._instance._isBoosts[(int)BoostManager.BoostType.COIN])
             {
                 _roomViewModel.coinBoostEffect.Play();
             }
@@ -1738,8 +1736,7 @@ public class RoomController : MonoBehaviour
         {
             return 0;
         }
-        float number = DALVEREX_FormulaSystem.ResetSystemGeneratorTotalPrisoner(index, roomData.GetUpgradeTime());
-        return (int)number;
+        return DALVEREX_FormulaSystem.ResetSystemGeneratorTotalPrisoner(index, roomData.GetUpgradeTime());
     }
     //boost
     public void OnBoostClick()
@@ -1770,7 +1767,7 @@ public class RoomController : MonoBehaviour
             }
         }
     }
-    private float tmpBosstTime = 0;
+    private float boostCoinTimer = 0;
     void OnBoostUpdate()
     {
         UpdateCoinValue();
@@ -1782,10 +1779,10 @@ public class RoomController : MonoBehaviour
         }
         if(timeBoost > 0)
         {
-            tmpBosstTime += Time.deltaTime;
-            if(tmpBosstTime > 1)
+            boostCoinTimer += Time.deltaTime;
+            if(boostCoinTimer > 1)
             {
-                tmpBosstTime = 0;
+                boostCoinTimer = 0;
                 SpawnCoin();
             }
         }
@@ -1793,9 +1790,9 @@ public class RoomController : MonoBehaviour
         {
             State = ROOM_STATE.NORMAL;
             totalHappy = 25;
-            float percent1 = totalHappy / 100f;
+            float happyFill = totalHappy / 100f;
             if (roomUI != null)
-                roomUI.imgHappy.transform.localPosition = Vector3.Lerp(roomUI.imgHappy.transform.localPosition, Vector3.up * percent1 * 114, Time.deltaTime * 5);
+                roomUI.imgHappy.transform.localPosition = Vector3.Lerp(roomUI.imgHappy.transform.localPosition, Vector3.up * happyFill * 114, Time.deltaTime * 5);
             UpdateHappyEmotion();
             Constant.SetFloatPref("happy" + index, totalHappy);
         }
