@@ -198,30 +198,30 @@ public class PopupOpenChest : MonoBehaviour
 		}
 		// The Open coroutines zero their value before their first yield, so by this point the step
 		// just started is no longer counted.
-		int num = 0;
+		int currencySteps = 0;
 		if (this.valueVang > 0.0)
 		{
-			num++;
+			currencySteps++;
 		}
 		if (this.valueGem > 0)
 		{
-			num++;
+			currencySteps++;
 		}
 		if (this.doubleVang)
 		{
-			num++;
+			currencySteps++;
 		}
 		if (this.valueHuyChuong > 0.0)
 		{
-			num++;
+			currencySteps++;
 		}
 		if (this.valueSock > 0)
 		{
-			num++;
+			currencySteps++;
 		}
-		// Example: 3 cards plus coins, first tap gives step 1 and num 1, so 3 - 1 + 1 = 2 items
+		// Example: 3 cards plus coins, first tap gives step 1 and currencySteps 1, so 3 - 1 + 1 = 2 items
 		// remain.
-		this.textCardCount.text = (this.listManager.Count - this.step + num).ToString();
+		this.textCardCount.text = (this.listManager.Count - this.step + currencySteps).ToString();
 	}
 
 	private IEnumerator OpenTien()
@@ -345,8 +345,7 @@ public class PopupOpenChest : MonoBehaviour
 		}
 		if (aManager.abilityType1 != ManagerData.TYPE_ABILITY.NONE)
 		{
-			Text text = this.textAbility;
-			text.text = text.text + "\n" + aManager.GetAbilityDes(aManager.abilityType1, aManager.abilityRate1);
+			this.textAbility.text += "\n" + aManager.GetAbilityDes(aManager.abilityType1, aManager.abilityRate1);
 		}
 		this.canClick = false;
 		// Only the first card plays the full opening, with a 1.3 s wait before the sound; later
@@ -394,10 +393,10 @@ public class PopupOpenChest : MonoBehaviour
 		}
 	}
 
-	public void Init(ShopItem.ItemType chestType, double pvangValue)
+	public void Init(ShopItem.ItemType chestType, double vangValue)
 	{
 		this.isDayReward = false;
-		this.valueVang = pvangValue;
+		this.valueVang = vangValue;
 		this.valueGem = 0;
 		this.valueHuyChuong = 0.0;
 		this.doubleVang = false;
@@ -405,8 +404,8 @@ public class PopupOpenChest : MonoBehaviour
 		VangManager.GetInstance().AddVang(this.valueVang);
 		base.gameObject.SetActive(true);
 		this.chestAnim.rectTransform.anchoredPosition = Vector3.up * -384f;
-		// The chest type's enum value minus 9 indexes dataAssets and must fall inside the array.
-		this.chestAnim.SetSkeletonDataAsset(this.dataAssets[(int)chestType - 9]);
+		// The chest type's place after CHEST_PACK1 indexes dataAssets and must fall inside the array.
+		this.chestAnim.SetSkeletonDataAsset(this.dataAssets[chestType - ShopItem.ItemType.CHEST_PACK1]);
 		this.chestAnim.Initialize(true);
 		this.chestAnim.AnimationState.Complete += AnimationState_Complete;
 		this.cardInfo.gameObject.SetActive(false);
@@ -426,12 +425,12 @@ public class PopupOpenChest : MonoBehaviour
 			// 941..990 (5%) and common otherwise; with the fixed rare this yields 5 cards.
 			for (int k = 0; k < 4; k++)
 			{
-				int num3 = UnityEngine.Random.Range(0, 1000);
-				if (num3 > 990)
+				int roll = UnityEngine.Random.Range(0, 1000);
+				if (roll > 990)
 				{
 					this.epicNumber++;
 				}
-				else if (num3 > 940)
+				else if (roll > 940)
 				{
 					this.rareNumber++;
 				}
@@ -449,12 +448,12 @@ public class PopupOpenChest : MonoBehaviour
 			// (35%) and common otherwise, giving 10 cards.
 			for (int j = 0; j < 9; j++)
 			{
-				int num2 = UnityEngine.Random.Range(0, 1000);
-				if (num2 > 950)
+				int roll = UnityEngine.Random.Range(0, 1000);
+				if (roll > 950)
 				{
 					this.epicNumber++;
 				}
-				else if (num2 > 600)
+				else if (roll > 600)
 				{
 					this.rareNumber++;
 				}
@@ -472,8 +471,8 @@ public class PopupOpenChest : MonoBehaviour
 			// this pack never contains commons. Chest types not listed here get no cards.
 			for (int i = 0; i < 5; i++)
 			{
-				int num = UnityEngine.Random.Range(0, 1000);
-				if (num > 950)
+				int roll = UnityEngine.Random.Range(0, 1000);
+				if (roll > 950)
 				{
 					this.epicNumber++;
 				}
@@ -497,15 +496,15 @@ public class PopupOpenChest : MonoBehaviour
 		}
 		for (int m = 0; m < this.rareNumber; m++)
 		{
-			ManagerData managerData2 = new ManagerData(ManagerData.TYPE.RARE);
-			this.listManager.Add(managerData2);
-			GameData.GetInstance().listManagerData.listManager.Add(managerData2);
+			ManagerData managerData = new ManagerData(ManagerData.TYPE.RARE);
+			this.listManager.Add(managerData);
+			GameData.GetInstance().listManagerData.listManager.Add(managerData);
 		}
 		for (int n = 0; n < this.epicNumber; n++)
 		{
-			ManagerData managerData3 = new ManagerData(ManagerData.TYPE.EPIC);
-			this.listManager.Add(managerData3);
-			GameData.GetInstance().listManagerData.listManager.Add(managerData3);
+			ManagerData managerData = new ManagerData(ManagerData.TYPE.EPIC);
+			this.listManager.Add(managerData);
+			GameData.GetInstance().listManagerData.listManager.Add(managerData);
 		}
 		// Saved before any reveal, so the cards are kept even if the popup is closed early.
 		GameData.GetInstance().SaveManager();
@@ -521,17 +520,17 @@ public class PopupOpenChest : MonoBehaviour
 			new Parameter("first_seasion", (Splash.session < 2) ? 1 : 0)
 		};
 		Constant.LogFirebaseEvent("seasion_action", parameters);
-		for (int num4 = 0; num4 < this.listManager.Count; num4++)
+		for (int i = 0; i < this.listManager.Count; i++)
 		{
 			// Pooled items are kept in listManagerPrefabs so OnClose can despawn them.
 			Transform item = MyPool.SpawnObj("UI", "ManagerPrefab", this.listReward.transform);
 			item.localPosition = Vector3.zero;
 			item.transform.localScale = Vector3.one * 0.7f;
-			item.GetComponent<ButtonManager>().Init(this.listManager[num4]);
+			item.GetComponent<ButtonManager>().Init(this.listManager[i]);
 			this.listManagerPrefabs.Add(item);
 		}
 		// Only the coin row is shown, because Init sets no cash, medals or socks.
-		this.textCoin.text = "+" + Constant.ToDoubleString(pvangValue);
+		this.textCoin.text = "+" + Constant.ToDoubleString(vangValue);
 		this.itemCoin.SetActive(true);
 		this.itemCash.SetActive(false);
 		this.itemHuyChuong.SetActive(false);
@@ -581,30 +580,30 @@ public class PopupOpenChest : MonoBehaviour
 			GameData.GetInstance().listManagerData.listManager.Add(managerData);
 		}
 		GameData.GetInstance().SaveManager();
-		int num = 0;
+		int currencySteps = 0;
 		if (this.valueVang > 0.0)
 		{
-			num++;
+			currencySteps++;
 		}
 		if (this.valueGem > 0)
 		{
-			num++;
+			currencySteps++;
 		}
 		if (this.doubleVang)
 		{
-			num++;
+			currencySteps++;
 		}
 		if (this.valueHuyChuong > 0.0)
 		{
-			num++;
+			currencySteps++;
 		}
 		if (this.valueSock > 0)
 		{
-			num++;
+			currencySteps++;
 		}
 		// Unlike Init, the count is computed from the flags, so the doubled coin counts as two
 		// items.
-		this.textCardCount.text = (this.listManager.Count + num).ToString();
+		this.textCardCount.text = (this.listManager.Count + currencySteps).ToString();
 		Parameter[] parameters = new Parameter[3]
 		{
 			new Parameter("screen", "mine"),
