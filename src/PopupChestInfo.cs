@@ -27,7 +27,7 @@ public class PopupChestInfo : MonoBehaviour {
         chestType = pchestType;
         gameObject.SetActive(true);
 
-        chestModel.SetSkeletonDataAsset(dataAsset[(int)chestType - 9]);
+        chestModel.SetSkeletonDataAsset(dataAsset[chestType - ShopItem.ItemType.CHEST_PACK1]);
         chestModel.Initialize(true);
 
         double vangPerSec = 0;
