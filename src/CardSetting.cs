@@ -14,44 +14,44 @@ public class CardSetting
 
     public static CardSetting GenerateData(ManagerData.TYPE type)
     {
-        CardSetting newD = new CardSetting();
+        CardSetting setting = new CardSetting();
         switch (type)
         {
             case ManagerData.TYPE.COMMON:
-                int rrr = Random.Range(0, 1000);
-                if (rrr > 500)
-                    newD.star = 2;
+                int commonRoll = Random.Range(0, 1000);
+                if (commonRoll > 500)
+                    setting.star = 2;
                 else
-                    newD.star = 1;
+                    setting.star = 1;
                 break;
             case ManagerData.TYPE.RARE:
-                int rr = Random.Range(0, 1000);
-                if (rr < 600)
-                    newD.star = 2;
-                else if (rr < 950)
-                    newD.star = 3;
+                int rareRoll = Random.Range(0, 1000);
+                if (rareRoll < 600)
+                    setting.star = 2;
+                else if (rareRoll < 950)
+                    setting.star = 3;
                 else
-                    newD.star = 4;
+                    setting.star = 4;
                 break;
             case ManagerData.TYPE.EPIC:
-                int rrran = Random.Range(0, 1000);
-                if (rrran < 800)
-                    newD.star = 4;
+                int epicRoll = Random.Range(0, 1000);
+                if (epicRoll < 800)
+                    setting.star = 4;
                 else
-                    newD.star = 5;
+                    setting.star = 5;
                 break;
         }
-        newD.controlBase = newD.star.RandomGuardianControlValue(type);
-        newD.healthBase = newD.star.RandomGuardianHpValue(type, newD.controlBase);
-        return newD;
+        setting.controlBase = setting.star.RandomGuardianControlValue(type);
+        setting.healthBase = setting.star.RandomGuardianHpValue(type, setting.controlBase);
+        return setting;
     }
 
     public static CardSetting GenerateData(ManagerData.TYPE type,int star)
     {
-        CardSetting newD = new CardSetting();
-        newD.star = star;
-        newD.controlBase = newD.star.RandomGuardianControlValue(type);
-        newD.healthBase = newD.star.RandomGuardianHpValue(type, newD.controlBase);
-        return newD;
+        CardSetting setting = new CardSetting();
+        setting.star = star;
+        setting.controlBase = setting.star.RandomGuardianControlValue(type);
+        setting.healthBase = setting.star.RandomGuardianHpValue(type, setting.controlBase);
+        return setting;
     }
 }
