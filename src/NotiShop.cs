@@ -15,9 +15,9 @@ public class NotiShop : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        int Count = Constant.GetIntPref("ads_count", 0);
-        bool onDone = Constant.GetBoolPref("manager_tut", false);
-        if (Count < 1 && onDone)
+        int adsCount = Constant.GetIntPref("ads_count", 0);
+        bool isManagerTut = Constant.GetBoolPref("manager_tut", false);
+        if (adsCount < 1 && isManagerTut)
         {
             noty.SetActive(true);
             return;
@@ -41,13 +41,13 @@ public class NotiShop : MonoBehaviour {
 			// hidden.
 			return DateTime.Now.AddSeconds(TIME_SHOP);
 		}		
-		var daylastPlayTime = Convert.ToDateTime(date);
-		TimeSpan timeDifference = daylastPlayTime - DateTime.Now;			
+		var adsTime = Convert.ToDateTime(date);
+		TimeSpan timeDifference = adsTime - DateTime.Now;			
 		// Saved times more than six hours ahead are clamped to six hours from now.
 		if(timeDifference.TotalSeconds > TIME_SHOP){
-			daylastPlayTime = DateTime.Now.AddSeconds (TIME_SHOP);
+			adsTime = DateTime.Now.AddSeconds (TIME_SHOP);
 		}
-		return daylastPlayTime;
+		return adsTime;
 	}
     
 }
