@@ -16,14 +16,12 @@ public class PopupOffline : MonoBehaviour
         this.value = value;
         iapView.SetActive(false);
         gameObject.SetActive(true);
-        var textFormat = string.Format("{0}:{1:D2}:{2:D2}", second / 3600, (second % 3600) / 60, second % 60);
-        textTime.text = textFormat;
+        textTime.text = string.Format("{0}:{1:D2}:{2:D2}", second / 3600, (second % 3600) / 60, second % 60);
 
         var max = string.Format("{0}:{1:D2}:{2:D2}", timeMax / 3600, (timeMax % 3600) / 60, timeMax % 60);
         textMax.text = "Max reward: " + max;
 
-        var fillAmount = (float)second / (float)timeMax;
-        process.fillAmount = fillAmount;
+        process.fillAmount = (float)second / timeMax;
 
         textValue.text = Constant.ToDoubleString(value);
 
@@ -36,9 +34,9 @@ public class PopupOffline : MonoBehaviour
     {
         for (int i = 0; i < 5; i++)
         {
-            var obj = MyPool.SpawnObj("UI", "CoinEffectCollect", GameManager.instance.textView);
-            obj.transform.position = transform.position;
-            obj.GetComponent<CoinEffectCollect>().Init(GameManager.instance.coinIcon.transform.position, value / 5);
+            var coinEffect = MyPool.SpawnObj("UI", "CoinEffectCollect", GameManager.instance.textView);
+            coinEffect.transform.position = transform.position;
+            coinEffect.GetComponent<CoinEffectCollect>().Init(GameManager.instance.coinIcon.transform.position, value / 5);
         }
         Mission.MineCoin(value);
         gameObject.SetActive(false);
@@ -70,14 +68,14 @@ public class PopupOffline : MonoBehaviour
     {
         for (int i = 0; i < 15; i++)
         {
-            var obj = MyPool.SpawnObj("UI", "CoinEffectCollect", GameManager.instance.textView);
-            obj.transform.position = transform.position;
-            obj.GetComponent<CoinEffectCollect>().Init(GameManager.instance.coinIcon.transform.position, value / 5);
+            var coinEffect = MyPool.SpawnObj("UI", "CoinEffectCollect", GameManager.instance.textView);
+            coinEffect.transform.position = transform.position;
+            coinEffect.GetComponent<CoinEffectCollect>().Init(GameManager.instance.coinIcon.transform.position, value / 5);
         }
         Mission.MineCoin(value * 3);
         gameObject.SetActive(false);
         iapView.SetActive(true);
         GameManager.instance.popupDailyReward.AutoActive();
-        Constant.LogFirebaseEvent(("Ads_MoreOfflineCoin"));
+        Constant.LogFirebaseEvent("Ads_MoreOfflineCoin");
     }
 }
