@@ -54,7 +54,7 @@ public class BottomButton : MonoBehaviour
 			current = this;
 			current.anim.Play("select");
 
-			GameManager.instance.OnChangeScene((TAB)buttonType);
+			GameManager.instance.OnChangeScene(buttonType);
 			SoundManager.PlaySound("click");
 		}
 

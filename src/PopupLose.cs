@@ -20,14 +20,14 @@ public class PopupLose : MonoBehaviour
         {
             textDays[i].text = "Day " + (groupCount * 5 + i - 4);
 
-            int tmp = pDay % 5;
-            if (tmp == 0) tmp = 5;
-            if (i + 1 < tmp)
+            int dayInGroup = pDay % 5;
+            if (dayInGroup == 0) dayInGroup = 5;
+            if (i + 1 < dayInGroup)
             {
                 checks[i].SetActive(true);
                 checks[i].transform.localPosition = textDays[i].transform.parent.localPosition;
             }
-            else if (i + 1 == tmp)
+            else if (i + 1 == dayInGroup)
             {
                 checks[i].SetActive(false);
                 currentCheck.transform.localPosition = textDays[i].transform.parent.localPosition;
