@@ -89,18 +89,18 @@ public class PopupShop : MonoBehaviour
         {
             if (types.Count > 0)
             {
-                int index2 = UnityEngine.Random.Range(0, types.Count);
+                int typeIndex = UnityEngine.Random.Range(0, types.Count);
 
-                ShopItem.ItemType type = types[index2];
-                types.RemoveAt(index2);
+                ShopItem.ItemType type = types[typeIndex];
+                types.RemoveAt(typeIndex);
 
                 for (int j = 0; j < itemPrefabs.Length; j++)
                 {
                     if (itemPrefabs[j].itemType == type)
                     {
-                        var pp = Instantiate(itemPrefabs[j], listItem);
-                        pp.transform.SetSiblingIndex(3);
-                        currentItem.Add(pp.gameObject);
+                        var item = Instantiate(itemPrefabs[j], listItem);
+                        item.transform.SetSiblingIndex(3);
+                        currentItem.Add(item.gameObject);
                         break;
                     }
                 }
