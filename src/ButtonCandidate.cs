@@ -59,9 +59,9 @@ public class ButtonCandidate : MonoBehaviour
             string data = Constant.GetStringPref("Slot" + i, string.Empty);
             if (!data.Equals(string.Empty))
             {
-                CandidateData sData = CandidateData.FromJson(data);
+                CandidateData candidate = CandidateData.FromJson(data);
                 // Only slots whose CheckTime returns false are counted.
-                if (!sData.CheckTime()) listData.Add(sData);
+                if (!candidate.CheckTime()) listData.Add(candidate);
             }
         }
 
@@ -95,19 +95,19 @@ public class ButtonCandidate : MonoBehaviour
         {
             this.timeSpawn = Convert.ToDateTime(dates);
         }
-        var timeDis = Constant.GetTimeNow() - timeSpawn;
+        var elapsed = Constant.GetTimeNow() - timeSpawn;
         // One candidate per 10800 seconds: 2 hours gives 0.67, and with one saved candidate the
         // total is 1.67.
-        var loopTime = (float)timeDis.TotalSeconds / 10800f;
-        loopTime += listData.Count;
+        var candidateCount = (float)elapsed.TotalSeconds / Constant.CANDIDATE_TIME;
+        candidateCount += listData.Count;
 
-        noti.SetActive(loopTime > 0);
-        listRecuirt.gameObject.SetActive(loopTime > 0);
+        noti.SetActive(candidateCount > 0);
+        listRecuirt.gameObject.SetActive(candidateCount > 0);
 
         for (int i = 0; i < 3; i++)
         {
             // Icons turn on from the last child backward, so 1.67 shows children 2 and 1.
-            listRecuirt.GetChild(2-i).gameObject.SetActive(i<loopTime);
+            listRecuirt.GetChild(2-i).gameObject.SetActive(i<candidateCount);
         }
 
         yield return new WaitForSeconds(2);

@@ -115,9 +115,9 @@ public class PopupCandidates : MonoBehaviour
         {
             Transform item = MyPool.SpawnObj("UI", "Candidate", grid);
             item.localPosition = Vector3.zero;
-            Candidate can = item.GetComponent<Candidate>();
-            can.Init(listData[i], this);
-            listCan.Add(can);
+            Candidate candidate = item.GetComponent<Candidate>();
+            candidate.Init(listData[i], this);
+            listCan.Add(candidate);
         }
 
         slot.text = "Slot: " + listCan.Count + "/" + maxSlot;
@@ -143,10 +143,10 @@ public class PopupCandidates : MonoBehaviour
             string jsonCan = Constant.GetStringPref("Slot" + i, string.Empty);
             if (!jsonCan.Equals(string.Empty))
             {
-                CandidateData can = CandidateData.FromJson(jsonCan);
-                if (!can.CheckTime())
+                CandidateData candidate = CandidateData.FromJson(jsonCan);
+                if (!candidate.CheckTime())
                 {
-                    listData.Add(can);
+                    listData.Add(candidate);
                 }
             }
         }
@@ -164,11 +164,11 @@ public class PopupCandidates : MonoBehaviour
         listData.Add(data);
         Transform item = MyPool.SpawnObj("UI", "Candidate", grid);
         item.localPosition = Vector3.zero;
-        Candidate can = item.GetComponent<Candidate>();
-        can.Init(data, this);
-        listCan.Add(can);
+        Candidate candidate = item.GetComponent<Candidate>();
+        candidate.Init(data, this);
+        listCan.Add(candidate);
 
-        timeSpawn = timeSpawn.AddSeconds(10800);
+        timeSpawn = timeSpawn.AddSeconds(Constant.CANDIDATE_TIME);
         Constant.SetStringPref("timeNew", timeSpawn.ToString());
         Save();
         newRecruit.SetAsLastSibling();
@@ -276,7 +276,7 @@ public class PopupCandidates : MonoBehaviour
     {
         if (listData.Count >= maxSlot)
         {
-            timeSpawn = Constant.GetTimeNow().AddSeconds(10800);
+            timeSpawn = Constant.GetTimeNow().AddSeconds(Constant.CANDIDATE_TIME);
             Constant.SetStringPref("timeNew", timeSpawn.ToString());
         }
 
@@ -292,7 +292,7 @@ public class PopupCandidates : MonoBehaviour
     {
         if (listData.Count >= maxSlot)
         {
-            timeSpawn = Constant.GetTimeNow().AddSeconds(10800);
+            timeSpawn = Constant.GetTimeNow().AddSeconds(Constant.CANDIDATE_TIME);
             Constant.SetStringPref("timeNew", timeSpawn.ToString());
         }
 
