@@ -20,7 +20,7 @@ public class PopupRate : MonoBehaviour
         {
             new Parameter("screen", "mine"),
             new Parameter("ui", "rate"),
-            new Parameter("first_seasion", (long) (Splash.session < 2 ? 1 : 0))
+            new Parameter("first_seasion", Splash.session < 2 ? 1 : 0)
         };
         Constant.LogFirebaseEvent("seasion_action", p);
     }

@@ -37,8 +37,8 @@ public class ResetView : MonoBehaviour
 	public void Init(int pValue, int prison, int day)
 	{
 		value = pValue;
-		bool boolPref = Constant.GetBoolPref("reset_tut", false);
-		if (!boolPref)
+		bool isResetTut = Constant.GetBoolPref("reset_tut", false);
+		if (!isResetTut)
 		{
 			value += 100;
 		}
@@ -49,11 +49,11 @@ public class ResetView : MonoBehaviour
 		btConfirm.SetActive(day > 5);
 		btComfirmDisable.SetActive(day <= 5);
 		prisonView.GetComponent<RectTransform>().position = new Vector3(prisonView.transform.position.x, bottom.position.y, prisonView.transform.position.z);
-		int intPref = Constant.GetIntPref("reset_time", 0);
+		int resetTime = Constant.GetIntPref("reset_time", 0);
 		Parameter[] parameters = new Parameter[3]
 		{
-			new Parameter("reset_time", (long)intPref),
-			new Parameter("day", (long)day),
+			new Parameter("reset_time", resetTime),
+			new Parameter("day", day),
 			new Parameter("action_type", "view")
 		};
 		Constant.LogFirebaseEvent("reset", parameters);
@@ -92,19 +92,19 @@ public class ResetView : MonoBehaviour
 		btConfirm.SetActive(false);
 		approve.SetActive(true);
 		approve.transform.localScale = Vector3.one * 3f;
-		int tmp = value / 10;
+		int medalsPerEffect = value / 10;
 		LeanTween.scale(approve, Vector3.one, 0.3f).setEase(LeanTweenType.easeInOutCubic).setOnComplete((System.Action)delegate
 		{
 			GetComponent<CameraShake>().Init(0.1f);
 			for (int i = 0; i < 9; i++)
 			{
-				Transform transform = MyPool.SpawnObj("UI", "Medal", base.transform);
-				transform.position = textValue.transform.position;
-				transform.GetComponent<MedalEffect>().Init(medalPoint.position, tmp, this);
+				Transform medalEffect = MyPool.SpawnObj("UI", "Medal", base.transform);
+				medalEffect.position = textValue.transform.position;
+				medalEffect.GetComponent<MedalEffect>().Init(medalPoint.position, medalsPerEffect, this);
 			}
-			Transform transform2 = MyPool.SpawnObj("UI", "Medal", base.transform);
-			transform2.position = textValue.transform.position;
-			transform2.GetComponent<MedalEffect>().Init(medalPoint.position, tmp + value % 10, this);
+			Transform lastMedalEffect = MyPool.SpawnObj("UI", "Medal", base.transform);
+			lastMedalEffect.position = textValue.transform.position;
+			lastMedalEffect.GetComponent<MedalEffect>().Init(medalPoint.position, medalsPerEffect + value % 10, this);
 			GameManager.instance.ResetMine();
 		});
 	}
