@@ -46,8 +46,8 @@ public class PopupWin : PopupLose
         {
 
             gem = DALVEREX_FormulaSystem.DayEventBonusGemFrequentClear(pDay);
-            bool isVictory = DALVEREX_BaseGameDataMethodExtension.DayRewardGuardianFrequent(out aManager, pDay);
-            if (isVictory)
+            bool hasGuardian = DALVEREX_BaseGameDataMethodExtension.DayRewardGuardianFrequent(out aManager, pDay);
+            if (hasGuardian)
             {
                 rewardList.Add(aManager);
             }
@@ -58,10 +58,10 @@ public class PopupWin : PopupLose
         textExp.text = "Manager exp: <color=\"green\">+" + exp + "</color>";
         for (int i = 0; i < GameData.GetInstance().listManagerData.listManager.Count; i++)
         {
-            ManagerData m = GameData.GetInstance().listManagerData.listManager[i];
-            if (m.roomIndex != -1)
+            ManagerData manager = GameData.GetInstance().listManagerData.listManager[i];
+            if (manager.roomIndex != -1)
             {
-                m.GainExpValue(exp);
+                manager.GainExpValue(exp);
             }
         }
 
