@@ -47,45 +47,45 @@ public class PopupMonster : MonoBehaviour
         cardView.SetActive(hasCard);
         textExp.text = exp.ToString();
 
-		SkeletonDataAsset[] data = MineAsset.Instance.dataAssets;
+		SkeletonDataAsset[] dataAssets = MineAsset.Instance.dataAssets;
 
-		string name = "Mummy";
+		string monsterName = "Mummy";
 		monsterAnim.transform.localScale = Vector3.one * 0.7f;
 		if (GameManager.CurrentMineIndex == 1)
 		{
-			name = "Rhino";
+			monsterName = "Rhino";
 		}
 		else if (GameManager.CurrentMineIndex == 2)
 		{
-			name = "Spider";
+			monsterName = "Spider";
 		}
 		else if (GameManager.CurrentMineIndex == 3)
 		{
-			name = "Golem";
+			monsterName = "Golem";
 		}
 		else if (GameManager.CurrentMineIndex == 4)
 		{
-			name = "Imp";
+			monsterName = "Imp";
 		}
 
 		if (GameManager.instance.Day % 5 == 0)
 		{
-			monsterAnim.SetSkeletonDataAsset(data[1]);
+			monsterAnim.SetSkeletonDataAsset(dataAssets[1]);
 			if (GameManager.CurrentMineIndex == 4)
 			{
-				name = "Dragon";
+				monsterName = "Dragon";
 			}
 		}
 		else
 		{
-			monsterAnim.SetSkeletonDataAsset(data[0]);
+			monsterAnim.SetSkeletonDataAsset(dataAssets[0]);
 			monsterAnim.transform.localScale = Vector3.one;
 		}
 
 		monsterAnim.Initialize(true);
 		monsterAnim.AnimationState.SetAnimation(0, "attack", true);
 
-		textTitle.text = name + " - Level " + GameManager.instance.Day.ToString("00");
+		textTitle.text = monsterName + " - Level " + GameManager.instance.Day.ToString("00");
 
         skipCash = GameManager.instance.GetSkipEventCash();
         textSkipCash.text = skipCash.ToString("N0");
