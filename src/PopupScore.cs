@@ -105,8 +105,8 @@ public class PopupScore : MonoBehaviour
 
     private void ReadData(string data)
     {
-        JSONNode N = JSON.Parse(data);
-        JSONNode items = N["list_player"];
+        JSONNode root = JSON.Parse(data);
+        JSONNode items = root["list_player"];
 
         for (int i = 0; i < items.Count; i++)
         {
@@ -130,10 +130,10 @@ public class PopupScore : MonoBehaviour
             listScoreItem.RemoveAt(items.Count);
         }
 
-        JSONNode pItems = N["current_player"];
+        JSONNode currentPlayer = root["current_player"];
 
-        playerScore.Init(FacebookManager.player.userID, FacebookManager.player.userName, Constant.ToDoubleString(pItems["score"].AsDouble),
-            pItems["position"].AsInt, pItems["country"].Value);
+        playerScore.Init(FacebookManager.player.userID, FacebookManager.player.userName, Constant.ToDoubleString(currentPlayer["score"].AsDouble),
+            currentPlayer["position"].AsInt, currentPlayer["country"].Value);
     }
 
     void OnEnable()
