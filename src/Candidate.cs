@@ -92,7 +92,7 @@ public class Candidate : MonoBehaviour
         // this field intact.
         Parameter[] parameters = {
                 new Parameter ("type_guardian", aCandidate.aManager.type.ToString ()),
-                new Parameter ("star_guardian", (long)aCandidate.aManager.manage),
+                new Parameter ("star_guardian", aCandidate.aManager.manage),
                 new Parameter ("status", "0"),
                 new Parameter ("skill01", aCandidate.aManager.abilityType.ToString ()),
                 new Parameter ("skill02", aCandidate.aManager.abilityType1.ToString ())
@@ -102,14 +102,13 @@ public class Candidate : MonoBehaviour
 
     public void DoUpdate()
     {
-        var ran = startTime - Constant.GetTimeNow();
-        if (ran.TotalSeconds > 0)
+        var timeLeft = startTime - Constant.GetTimeNow();
+        if (timeLeft.TotalSeconds > 0)
         {
             // Hours leaves out whole days, which a thirty-minute window never reaches. For
             // example, 1500 s left shows 0:25:00 and a fill of 1500 / 1800 ≈ 0.83.
-            string txtTimer = string.Format("{0}:{1:D2}:{2:D2}", ran.Hours, ran.Minutes, ran.Seconds);
-            textCountDown.text = txtTimer;
-            process.fillAmount = (float)ran.TotalSeconds / 1800f;
+            textCountDown.text = string.Format("{0}:{1:D2}:{2:D2}", timeLeft.Hours, timeLeft.Minutes, timeLeft.Seconds);
+            process.fillAmount = (float)timeLeft.TotalSeconds / 1800f;
         }
         else
         {
@@ -133,7 +132,7 @@ public class Candidate : MonoBehaviour
             MyPool.DespawnObj("UI", this.transform);
             Parameter[] parameters = {
                 new Parameter ("type_guardian", aCandidate.aManager.type.ToString ()),
-                new Parameter ("star_guardian", (long)aCandidate.aManager.manage),
+                new Parameter ("star_guardian", aCandidate.aManager.manage),
                 new Parameter ("status", "1"),
                 new Parameter ("skill01", aCandidate.aManager.abilityType.ToString ()),
                 new Parameter ("skill02", aCandidate.aManager.abilityType1.ToString ())
