@@ -30,9 +30,8 @@ public class ResetSkillItem : MonoBehaviour
 
 	public static string GetSkillName(int skillType)
 	{
-		Constant.SKILL_TYPE sKILL_TYPE = (Constant.SKILL_TYPE)skillType;
 		string result = string.Empty;
-		switch (sKILL_TYPE)
+		switch ((Constant.SKILL_TYPE)skillType)
 		{
 		case Constant.SKILL_TYPE.TAP_DAMAGE:
 			result = "Tap Damage";
@@ -115,10 +114,10 @@ public class ResetSkillItem : MonoBehaviour
 				new Parameter("upgrade_tower", skillType.ToString())
 			};
 			Constant.LogFirebaseEvent("world_map", parameters3);
-			int intPref = Constant.GetIntPref("resetCount", 0);
-			intPref++;
-			Constant.SetIntPref("resetCount", intPref);
-			Constant.LogUserProperty("total_abilities_upgrade", intPref.ToString());
+			int resetCount = Constant.GetIntPref("resetCount", 0);
+			resetCount++;
+			Constant.SetIntPref("resetCount", resetCount);
+			Constant.LogUserProperty("total_abilities_upgrade", resetCount.ToString());
 			if (GameManager.OnUpgradeResetSkill != null)
 			{
 				GameManager.OnUpgradeResetSkill(skillType);
