@@ -17,15 +17,15 @@ public class PopupReward : MonoBehaviour
         {
             if (rand < 700)
             {
-                if (!BoostManager._instance._isBoosts[0])
+                if (!BoostManager._instance._isBoosts[(int)BoostManager.BoostType.COIN])
                 {
                     rewardType = BoostManager.BoostType.COIN;
                 }
-                else if (!BoostManager._instance._isBoosts[1])
+                else if (!BoostManager._instance._isBoosts[(int)BoostManager.BoostType.CASH])
                 {
                     rewardType = BoostManager.BoostType.CASH;
                 }
-                else if (!BoostManager._instance._isBoosts[2])
+                else if (!BoostManager._instance._isBoosts[(int)BoostManager.BoostType.DAMAGE])
                 {
                     rewardType = BoostManager.BoostType.DAMAGE;
                 }
@@ -38,15 +38,15 @@ public class PopupReward : MonoBehaviour
             {
                 if (GameManager.instance.dayStatus == 1)
                 {
-                    if (!BoostManager._instance._isBoosts[2])
+                    if (!BoostManager._instance._isBoosts[(int)BoostManager.BoostType.DAMAGE])
                     {
                         rewardType = BoostManager.BoostType.DAMAGE;
                     }
-                    else if (!BoostManager._instance._isBoosts[1])
+                    else if (!BoostManager._instance._isBoosts[(int)BoostManager.BoostType.CASH])
                     {
                         rewardType = BoostManager.BoostType.CASH;
                     }
-                    else if (!BoostManager._instance._isBoosts[0])
+                    else if (!BoostManager._instance._isBoosts[(int)BoostManager.BoostType.COIN])
                     {
                         rewardType = BoostManager.BoostType.COIN;
                     }
@@ -57,11 +57,11 @@ public class PopupReward : MonoBehaviour
                 }
                 else
                 {
-                    if (!BoostManager._instance._isBoosts[1])
+                    if (!BoostManager._instance._isBoosts[(int)BoostManager.BoostType.CASH])
                     {
                         rewardType = BoostManager.BoostType.CASH;
                     }
-                    else if (!BoostManager._instance._isBoosts[0])
+                    else if (!BoostManager._instance._isBoosts[(int)BoostManager.BoostType.COIN])
                     {
                         rewardType = BoostManager.BoostType.COIN;
                     }
@@ -78,15 +78,15 @@ public class PopupReward : MonoBehaviour
             {
                 if (rand < 500)
                 {
-                    if (!BoostManager._instance._isBoosts[0])
+                    if (!BoostManager._instance._isBoosts[(int)BoostManager.BoostType.COIN])
                     {
                         rewardType = BoostManager.BoostType.COIN;
                     }
-                    else if (!BoostManager._instance._isBoosts[1])
+                    else if (!BoostManager._instance._isBoosts[(int)BoostManager.BoostType.CASH])
                     {
                         rewardType = BoostManager.BoostType.CASH;
                     }
-                    else if (!BoostManager._instance._isBoosts[2])
+                    else if (!BoostManager._instance._isBoosts[(int)BoostManager.BoostType.DAMAGE])
                     {
                         rewardType = BoostManager.BoostType.DAMAGE;
                     }
@@ -97,15 +97,15 @@ public class PopupReward : MonoBehaviour
                 }
                 else
                 {
-                    if (!BoostManager._instance._isBoosts[2])
+                    if (!BoostManager._instance._isBoosts[(int)BoostManager.BoostType.DAMAGE])
                     {
                         rewardType = BoostManager.BoostType.DAMAGE;
                     }
-                    else if (!BoostManager._instance._isBoosts[1])
+                    else if (!BoostManager._instance._isBoosts[(int)BoostManager.BoostType.CASH])
                     {
                         rewardType = BoostManager.BoostType.CASH;
                     }
-                    else if (!BoostManager._instance._isBoosts[0])
+                    else if (!BoostManager._instance._isBoosts[(int)BoostManager.BoostType.COIN])
                     {
                         rewardType = BoostManager.BoostType.COIN;
                     }
@@ -117,19 +117,19 @@ public class PopupReward : MonoBehaviour
             }
             else
             {
-                if (GameManager.instance.Day % 5 == 0 && !BoostManager._instance._isBoosts[2])
+                if (GameManager.instance.Day % 5 == 0 && !BoostManager._instance._isBoosts[(int)BoostManager.BoostType.DAMAGE])
                 {
                     rewardType = BoostManager.BoostType.DAMAGE;
                 }
-                else if (!BoostManager._instance._isBoosts[0])
+                else if (!BoostManager._instance._isBoosts[(int)BoostManager.BoostType.COIN])
                 {
                     rewardType = BoostManager.BoostType.COIN;
                 }
-                else if (!BoostManager._instance._isBoosts[1])
+                else if (!BoostManager._instance._isBoosts[(int)BoostManager.BoostType.CASH])
                 {
                     rewardType = BoostManager.BoostType.CASH;
                 }
-                else if (!BoostManager._instance._isBoosts[2])
+                else if (!BoostManager._instance._isBoosts[(int)BoostManager.BoostType.DAMAGE])
                 {
                     rewardType = BoostManager.BoostType.DAMAGE;
                 }
@@ -156,7 +156,7 @@ public class PopupReward : MonoBehaviour
             new Parameter("type", "chicken_" + rewardType),
             new Parameter("betaTest", RemoteConfigController.GetInstance()._BonusType == 0 ? "A" : "B"),
             new Parameter("status", 1L),
-            new Parameter("current_day", (long) GameManager.instance.Day)
+            new Parameter("current_day", GameManager.instance.Day)
         };
         Constant.LogFirebaseEvent("ads_script", p);
     }
@@ -180,7 +180,7 @@ public class PopupReward : MonoBehaviour
                 new Parameter("type", "chicken_" + rewardType),
                 new Parameter("betaTest", RemoteConfigController.GetInstance()._BonusType == 0 ? "A" : "B"),
                 new Parameter("status", 0L),
-                new Parameter("current_day", (long) GameManager.instance.Day)
+                new Parameter("current_day", GameManager.instance.Day)
             };
             Constant.LogFirebaseEvent("ads_script", p);
         }
