@@ -101,18 +101,18 @@ public class PopupChoseManager : MonoBehaviour
 
     public void InitRoomInfo()
     {
-        int aIndex = 0, room = 0;
+        int cellIndex = 0, room = 0;
         for (int i = Constant.START_ROOM.Length - 1; i >= 0; i--)
         {
             if (controller.index >= Constant.START_ROOM[i])
             {
                 room = i + 1;
-                aIndex = controller.index - Constant.START_ROOM[i] + 1;
+                cellIndex = controller.index - Constant.START_ROOM[i] + 1;
                 break;
             }
         }
 
-        textRoomName.text = "Cell " + room + "-" + aIndex;
+        textRoomName.text = "Cell " + room + "-" + cellIndex;
 
         if (controller.roomUI != null)
         {
@@ -122,34 +122,34 @@ public class PopupChoseManager : MonoBehaviour
             processValue.fillAmount = controller.roomUI.processCoin.fillAmount;
         }
 
-        ManagerData man = controller.GetManagerData;
-        if (man != null)
+        ManagerData manager = controller.GetManagerData;
+        if (manager != null)
         {
-            textHp.text = man.GetHealth().ToString();
-            textControl.text = man.GetControl().ToString();
+            textHp.text = manager.GetHealth().ToString();
+            textControl.text = manager.GetControl().ToString();
 
-            ability1.SetActive(man.abilityType != ManagerData.TYPE_ABILITY.NONE);
-            ability2.SetActive(man.abilityType1 != ManagerData.TYPE_ABILITY.NONE);
+            ability1.SetActive(manager.abilityType != ManagerData.TYPE_ABILITY.NONE);
+            ability2.SetActive(manager.abilityType1 != ManagerData.TYPE_ABILITY.NONE);
 
-            if (man.abilityType == ManagerData.TYPE_ABILITY.NONE)
+            if (manager.abilityType == ManagerData.TYPE_ABILITY.NONE)
                 skill1.gameObject.SetActive(false);
             else
             {
                 skill1.gameObject.SetActive(true);
-                skill1.sprite = GameManager.instance.iconSkill[(int) man.abilityType];
+                skill1.sprite = GameManager.instance.iconSkill[(int) manager.abilityType];
             }
 
-            if (man.abilityType1 == ManagerData.TYPE_ABILITY.NONE)
+            if (manager.abilityType1 == ManagerData.TYPE_ABILITY.NONE)
                 skill2.gameObject.SetActive(false);
             else
             {
                 skill2.gameObject.SetActive(true);
-                skill2.sprite = GameManager.instance.iconSkill[(int) man.abilityType1];
+                skill2.sprite = GameManager.instance.iconSkill[(int) manager.abilityType1];
             }
 
             btEmpty.SetActive(false);
             btManager.gameObject.SetActive(true);
-            btManager.Init(man, true);
+            btManager.Init(manager, true);
             btRemove.SetActive(true);
         }
         else
@@ -170,11 +170,11 @@ public class PopupChoseManager : MonoBehaviour
 
     public void RemoveManager()
     {
-        ManagerData man = controller.GetManagerData;
-        if (man != null)
+        ManagerData manager = controller.GetManagerData;
+        if (manager != null)
         {
-            GameManager.OnRemoveManager(man.roomIndex);
-            man.roomIndex = -1;
+            GameManager.OnRemoveManager(manager.roomIndex);
+            manager.roomIndex = -1;
             GameData.GetInstance().SaveManager();
             UpdateInfo();
         }
