@@ -18,7 +18,7 @@ public class PopupDailyReward : MonoBehaviour
 
     private int currentDayIndex = 1;
     private int saveDay;
-    private float tmpTime = 1;
+    private float countdownTimer = 1;
     private bool canCollect;
     private string timeFormat = "Next reward in {0}:{1:D2}:{2:D2}";
 
@@ -48,15 +48,15 @@ public class PopupDailyReward : MonoBehaviour
     {
         if (TimeController.GetInstance().hasInternet)
         {
-            string stringTmp = Constant.GetStringPref("rewardData", String.Empty);
-            if (stringTmp.Equals(String.Empty))
+            string savedTime = Constant.GetStringPref("rewardData", String.Empty);
+            if (savedTime.Equals(String.Empty))
             {
                 saveDay = -1;
             }
             else
             {
-                DateTime t = Convert.ToDateTime(stringTmp);
-                saveDay = t.Date == TimeController.GetInstance().GetCurrentTime().Date ? t.Day : -1;
+                DateTime savedDate = Convert.ToDateTime(savedTime);
+                saveDay = savedDate.Date == TimeController.GetInstance().GetCurrentTime().Date ? savedDate.Day : -1;
             }
          
             if (saveDay != TimeController.GetInstance().GetCurrentTime().Day)
@@ -75,10 +75,10 @@ public class PopupDailyReward : MonoBehaviour
     {
         if (rewardView.activeInHierarchy && !canCollect)
         {
-            tmpTime -= Time.deltaTime;
-            if (tmpTime <= 0)
+            countdownTimer -= Time.deltaTime;
+            if (countdownTimer <= 0)
             {
-                tmpTime = 1;
+                countdownTimer = 1;
                 TimeSpan timeSpan = TimeController.GetInstance().GetNextDayTime();
                 textCountDown.text =  string.Format(timeFormat, timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
                 
@@ -160,8 +160,8 @@ public class PopupDailyReward : MonoBehaviour
             case 10:
             case 12:
             case 13:
-                int loop = reWardValue[currentDayIndex-1]/5;
-                for (int i = 0; i < loop; i++)
+                int effectCount = reWardValue[currentDayIndex-1]/5;
+                for (int i = 0; i < effectCount; i++)
                 {
                     Transform effect = MyPool.SpawnObj("UI", "CashEffectCollect", GameManager.instance.textView);
                     effect.transform.position = rewardView.transform.position;
@@ -224,9 +224,9 @@ public class PopupDailyReward : MonoBehaviour
         }
         Constant.SetIntPref("rewardDay", currentDayIndex);
         Constant.SetIntPref("realDay", realDay);
-        DateTime t = TimeController.GetInstance().GetCurrentTime();
-        saveDay = t.Day;
-        Constant.SetStringPref("rewardData", t.ToString());
+        DateTime now = TimeController.GetInstance().GetCurrentTime();
+        saveDay = now.Day;
+        Constant.SetStringPref("rewardData", now.ToString());
         rewardView.SetActive(false);
         GameManager.instance.RemovePopup(rewardView);
       
