@@ -340,7 +340,7 @@ public class PopupMission : MonoBehaviour
         noti.SetActive(GameManager.instance.tutorialView.isTutReset);
         if (missionDetail == aMission)
         {
-            var status = missionDetail.Data.mainID;
+            var mainID = missionDetail.Data.mainID;
 
             anim.Play("end_detail");
 
@@ -350,7 +350,7 @@ public class PopupMission : MonoBehaviour
 
             // When the finished pinned mission has mainID 106, each button view is re-enabled, a
             // BUILD_CITY mission is pinned and the map hand is shown.
-            if (status == 106)
+            if (mainID == 106)
             {
                 for (int i = 0; i < GameManager.instance.listButtonView.Length; i++)
                 {
