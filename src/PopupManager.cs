@@ -45,7 +45,7 @@ public class PopupManager : MonoBehaviour
             listManager.Add(manager);
         }
 
-        textSort.GetComponent<Text>().text = "Sort By " + sortType.ToString();
+        textSort.text = "Sort By " + sortType.ToString();
         Sort();
         gameObject.SetActive(true);
 
@@ -56,8 +56,7 @@ public class PopupManager : MonoBehaviour
         int bonusAdd = Constant.GetIntPref("bonus_slot", 0);
         int free = Constant.GetIntPref("free_slot", 0);
         int paid = Constant.GetIntPref("buy_slot", 0);
-        int maxSlot = 10 + free + paid * 5 + bonusAdd ;
-        return maxSlot;
+        return 10 + free + paid * 5 + bonusAdd;
     }
 
     private void Sort()
@@ -107,7 +106,7 @@ public class PopupManager : MonoBehaviour
         }
 
         Sort();
-        textSort.GetComponent<Text>().text = "Sort By " + sortType.ToString();
+        textSort.text = "Sort By " + sortType.ToString();
     }
     public void Deactive()
     {
