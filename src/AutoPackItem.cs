@@ -11,8 +11,8 @@ public class AutoPackItem : ShopItem
         if (itemType == ItemType.AUTO_PACK)
         {
             IAPManager._OnPurchaseSuccessed += IAPManager__OnPurchaseSuccessed;
-            int _GunDame = GameManager.instance.isAutoPack ? RemoteConfigController.GetInstance()._GunDamage * (GameManager.instance.gunPackLevel + 1) : RemoteConfigController.GetInstance()._GunDamage;
-            textValue.text = "Dps: " + _GunDame + " taps/s.";
+            int gunDamage = GameManager.instance.isAutoPack ? RemoteConfigController.GetInstance()._GunDamage * (GameManager.instance.gunPackLevel + 1) : RemoteConfigController.GetInstance()._GunDamage;
+            textValue.text = "Dps: " + gunDamage + " taps/s.";
             if (!GameManager.instance.isAutoPack)
             {
                 string price = IAPManager.Instance.GetProductLocalizePrice("auto_pack");
