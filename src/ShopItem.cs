@@ -666,12 +666,12 @@ public class ShopItem : MonoBehaviour
                     VangManager.GetInstance().AddVang(value);
                     for (int i = 0; i < 5; i++)
                     {
-                        Component item1 = MyPool.SpawnObj("UI", "CoinEffectCollect", GameManager.instance.textView);
-                        item1.transform.position = transform.position;
-                        item1.GetComponent<CoinEffectCollect>().Init(GameManager.instance.coinIcon.transform.position, 0);
+                        Component coinEffect = MyPool.SpawnObj("UI", "CoinEffectCollect", GameManager.instance.textView);
+                        coinEffect.transform.position = transform.position;
+                        coinEffect.GetComponent<CoinEffectCollect>().Init(GameManager.instance.coinIcon.transform.position, 0);
                     }
                     Firebase.Analytics.Parameter[] cash_use = {
-                        new Firebase.Analytics.Parameter("cash_number", (long)50),
+                        new Firebase.Analytics.Parameter("cash_number", 50),
                         new Firebase.Analytics.Parameter("type_items", itemType.ToString()),
                         new Firebase.Analytics.Parameter("action_type", "coin"),
                     };
@@ -685,12 +685,12 @@ public class ShopItem : MonoBehaviour
                     VangManager.GetInstance().AddVang(value);
                     for (int i = 0; i < 10; i++)
                     {
-                        Component item1 = MyPool.SpawnObj("UI", "CoinEffectCollect", GameManager.instance.textView);
-                        item1.transform.position = transform.position;
-                        item1.GetComponent<CoinEffectCollect>().Init(GameManager.instance.coinIcon.transform.position, 0);
+                        Component coinEffect = MyPool.SpawnObj("UI", "CoinEffectCollect", GameManager.instance.textView);
+                        coinEffect.transform.position = transform.position;
+                        coinEffect.GetComponent<CoinEffectCollect>().Init(GameManager.instance.coinIcon.transform.position, 0);
                     }
                     Firebase.Analytics.Parameter[] cash_use = {
-                        new Firebase.Analytics.Parameter("cash_number", (long)250),
+                        new Firebase.Analytics.Parameter("cash_number", 250),
                         new Firebase.Analytics.Parameter("type_items", itemType.ToString()),
                         new Firebase.Analytics.Parameter("action_type", "coin"),
                     };
@@ -704,12 +704,12 @@ public class ShopItem : MonoBehaviour
                     VangManager.GetInstance().AddVang(value);
                     for (int i = 0; i < 15; i++)
                     {
-                        Component item1 = MyPool.SpawnObj("UI", "CoinEffectCollect", GameManager.instance.textView);
-                        item1.transform.position = transform.position;
-                        item1.GetComponent<CoinEffectCollect>().Init(GameManager.instance.coinIcon.transform.position, 0);
+                        Component coinEffect = MyPool.SpawnObj("UI", "CoinEffectCollect", GameManager.instance.textView);
+                        coinEffect.transform.position = transform.position;
+                        coinEffect.GetComponent<CoinEffectCollect>().Init(GameManager.instance.coinIcon.transform.position, 0);
                     }
                     Firebase.Analytics.Parameter[] cash_use = {
-                        new Firebase.Analytics.Parameter("cash_number", (long)500),
+                        new Firebase.Analytics.Parameter("cash_number", 500),
                         new Firebase.Analytics.Parameter("type_items", itemType.ToString()),
                         new Firebase.Analytics.Parameter("action_type", "coin"),
                     };
