@@ -145,7 +145,7 @@ public class PopupPurchaseComplete : MonoBehaviour
 
         switch (type)
         {
-            case 13:
+            case (int)ShopItem.ItemType.DOG_PACK:
                 obj = MyPool.SpawnObj("GamePool", "DogModel", modelView);
                 obj.localPosition = Vector3.zero;
                 obj.localEulerAngles = Vector3.zero;
@@ -153,7 +153,7 @@ public class PopupPurchaseComplete : MonoBehaviour
                 textDes.text = "<size=35>Congratulation!</size>\nYou got the cute dogs.";
                 break;
 
-            case 14:
+            case (int)ShopItem.ItemType.START_PACK:
                 obj = MyPool.SpawnObj("GamePool", "ModelCaptain", modelView);
                 obj.localPosition = Vector3.zero;
                 obj.localEulerAngles = Vector3.zero;
@@ -161,14 +161,14 @@ public class PopupPurchaseComplete : MonoBehaviour
                 textDes.text = "<size=35>Congratulation!</size>\nYou got the Captain Z guardian.";
                 break;
 
-            case 15:
+            case (int)ShopItem.ItemType.ADVANCE_PACK:
                 obj = MyPool.SpawnObj("GamePool", "ModelThunder", modelView);
                 obj.localPosition = Vector3.zero;
                 obj.localEulerAngles = Vector3.zero;
                 obj.localScale = Vector3.one * .8f;
                 textDes.text = "<size=35>Congratulation!</size>\nYou got the Black Thunder guardian.";
                 break;
-            case 16:
+            case (int)ShopItem.ItemType.AUTO_PACK:
                 // The same gunPackLevel lookup as in Init, with the same shared gun placement
                 // after the chain.
                 if (GameManager.instance.gunPackLevel == 1)
@@ -191,7 +191,7 @@ public class PopupPurchaseComplete : MonoBehaviour
                 obj.localScale = Vector3.one * .7f;
                 break;
 
-            case 19:
+            case (int)ShopItem.ItemType.GIRL_PACK1:
                 obj = MyPool.SpawnObj("GamePool", "ModelGirl1", modelView);
                 obj.localPosition = Vector3.zero;
                 obj.localEulerAngles = Vector3.zero;
@@ -199,7 +199,7 @@ public class PopupPurchaseComplete : MonoBehaviour
                 textDes.text = "<size=35>Congratulation!</size>\nYou got the Jennifer guardian.";
                 break;
 
-            case 20:
+            case (int)ShopItem.ItemType.GIRL_PACK2:
                 obj = MyPool.SpawnObj("GamePool", "ModelGirl2", modelView);
                 obj.localPosition = Vector3.zero;
                 obj.localEulerAngles = Vector3.zero;
@@ -207,7 +207,7 @@ public class PopupPurchaseComplete : MonoBehaviour
                 textDes.text = "<size=35>Congratulation!</size>\nYou got the Scarlett guardian.";
                 break;
 
-            case 21:
+            case (int)ShopItem.ItemType.GIRL_PACK3:
                 obj = MyPool.SpawnObj("GamePool", "ModelGirl3", modelView);
                 obj.localPosition = Vector3.zero;
                 obj.localEulerAngles = Vector3.zero;
