@@ -66,10 +66,9 @@ public class PopupCandidates : MonoBehaviour
     {
         while (true)
         {
-            var ts = timeVideo - DateTime.Now;
-            string status = string.Format(timeFormat, ts.Hours, ts.Minutes, ts.Seconds);
-            textAds.text = status;
-            if (ts.TotalSeconds > 0)
+            var timeLeft = timeVideo - DateTime.Now;
+            textAds.text = string.Format(timeFormat, timeLeft.Hours, timeLeft.Minutes, timeLeft.Seconds);
+            if (timeLeft.TotalSeconds > 0)
             {
                 btAdsImg.sprite = GameManager.instance.buttonGray[0];
                 btAdsImg1.sprite = GameManager.instance.buttonGray[1];
@@ -214,9 +213,7 @@ public class PopupCandidates : MonoBehaviour
             }
 
 
-            string status = string.Format(timeFormat, ts.Hours, ts.Minutes, ts.Seconds);
-
-            textStatus.text = status;
+            textStatus.text = string.Format(timeFormat, ts.Hours, ts.Minutes, ts.Seconds);
 
             if (AdManager.IsReady())
             {
