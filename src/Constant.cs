@@ -153,24 +153,24 @@ public class Constant
         return ObscuredPrefs.GetBool(key, defaultValue);
     }
 
-    public static void SetIntPref(string key, int defaultValue)
+    public static void SetIntPref(string key, int value)
     {
-        ObscuredPrefs.SetInt(key, defaultValue);
+        ObscuredPrefs.SetInt(key, value);
     }
 
-    public static void SetFloatPref(string key, float defaultValue)
+    public static void SetFloatPref(string key, float value)
     {
-        ObscuredPrefs.SetFloat(key, defaultValue);
+        ObscuredPrefs.SetFloat(key, value);
     }
 
-    public static void SetStringPref(string key, string defaultValue)
+    public static void SetStringPref(string key, string value)
     {
-        ObscuredPrefs.SetString(key, defaultValue);
+        ObscuredPrefs.SetString(key, value);
     }
 
-    public static void SetBoolPref(string key, bool defaultValue)
+    public static void SetBoolPref(string key, bool value)
     {
-        ObscuredPrefs.SetBool(key, defaultValue);
+        ObscuredPrefs.SetBool(key, value);
     }
 
     public static string ToDateTimeString(int seconds)
