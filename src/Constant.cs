@@ -273,7 +273,7 @@ public class Constant
         int x = 1;
         while (!isEnd)
         {
-            int increase = mutiply * MAX_MANAGER;
+            int increase = mutiply * 10;
             int time = currentUpgradeTime + increase;
             if (roomIndex.EconomyMutipleUpgradeCost(currentUpgradeTime, time) < vang)
             {
@@ -281,7 +281,7 @@ public class Constant
             }
             else
             {
-                for (int i = 0; i < MAX_MANAGER; i++)
+                for (int i = 0; i < 10; i++)
                 {
                    if(roomIndex.EconomyMutipleUpgradeCost(currentUpgradeTime,time - i) <= vang)
                     {
