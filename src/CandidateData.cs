@@ -25,11 +25,11 @@ public class CandidateData
         {
             maxDay = GameManager.instance.Day;
         }
-        KeyValuePair<ManagerData.TYPE, int> Typelevel = maxDay.GuardianApplyRandomGuardian();
-        aCandidate.aManager = new ManagerData(Typelevel.Key, Typelevel.Value);
+        KeyValuePair<ManagerData.TYPE, int> typeLevel = maxDay.GuardianApplyRandomGuardian();
+        aCandidate.aManager = new ManagerData(typeLevel.Key, typeLevel.Value);
         // startTime holds the expiry rather than a start: now plus 1800 seconds, kept as text so
         // JsonUtility can serialize it.
-        aCandidate.startTime = Constant.GetTimeNow().AddSeconds(1800d).ToString();
+        aCandidate.startTime = Constant.GetTimeNow().AddSeconds(Constant.CANDIDATE_LEAVE_TIME).ToString();
         return aCandidate;
     }
 
@@ -46,7 +46,7 @@ public class CandidateData
     public bool CheckTime()
     {
         var start = Convert.ToDateTime(startTime);
-        var ran = start - Constant.GetTimeNow();
-        return ran.TotalSeconds < 0;
+        var remaining = start - Constant.GetTimeNow();
+        return remaining.TotalSeconds < 0;
     }
 }
