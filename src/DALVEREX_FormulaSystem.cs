@@ -133,7 +133,7 @@ public static class DALVEREX_FormulaSystem
     /// </summary>
     public static float MutipleCostInc(float mutipleCost, float mutipleInc, int tier)
     {
-        return mutipleInc * Mathf.Pow(tier, (float)1.9f) + mutipleCost;
+        return mutipleInc * Mathf.Pow(tier, 1.9f) + mutipleCost;
     }
 
     /// <summary>
@@ -308,8 +308,8 @@ public static class DALVEREX_FormulaSystem
     public static int DayEventMonsterAttack(this int day, int mine)
     {
         var mineData = DALVEREX_BaseGameData.Instance.mineUnlockConfig[mine];
-        int line = mineData.turnStart;
-        day += line;
+        int turnStart = mineData.turnStart;
+        day += turnStart;
         float value = day;
         float multiple = 150;
         int timeMultiple = day % 5 == 0 ? 1 : 0;
@@ -324,8 +324,8 @@ public static class DALVEREX_FormulaSystem
     public static int DayEventMonsterHp(this int day, int mine)
     {
         var mineData = DALVEREX_BaseGameData.Instance.mineUnlockConfig[mine];
-        int line = mineData.turnStart;
-        day += line;
+        int turnStart = mineData.turnStart;
+        day += turnStart;
 
 
         float value = day * 6;
