@@ -113,7 +113,7 @@ public static class DALVEREX_BaseGameDataMethodExtension
         // Example: at level 60 only x25 and x50 are set, so bonus = x25Boost * x50Boost, and with
         // both at 2 that is 4. At level 24 or below every term is 1 and the bonus is 1. Levels
         // above 500 add nothing further.
-        var bonus = Math.Pow(individualMG.x25Boost, x25) * Math.Pow(individualMG.x50Boost, x50) *
+        return Math.Pow(individualMG.x25Boost, x25) * Math.Pow(individualMG.x50Boost, x50) *
                     Math.Pow(individualMG.x75Boost, x75) *
                     Math.Pow(individualMG.x100Boost, x100) * Math.Pow(individualMG.x125Boost, x125) *
                     Math.Pow(individualMG.x150Boost, x150) * Math.Pow(individualMG.x175Boost, x175) *
@@ -124,8 +124,6 @@ public static class DALVEREX_BaseGameDataMethodExtension
                     Math.Pow(individualMG.x375Boost, x375) * Math.Pow(individualMG.x400Boost, x400) *
                     Math.Pow(individualMG.x425Boost, x425) * Math.Pow(individualMG.x450Boost, x450) *
                     Math.Pow(individualMG.x475Boost, x475) * Math.Pow(individualMG.x500Boost, x500);
-
-        return bonus;
     }
 
     public static int GeneratorUnlockTime(this int index)
