@@ -328,9 +328,9 @@ public class XMLOp
         //---Export Data to datagame
         List<T> _input = XMLOp.Deserialize<List<T>>(typeof(T).ToString() + "_E_AB.xml");
 
-        List_ABTestingDataConfig<T> _index = new List_ABTestingDataConfig<T>();
-        _index.list_DataConfig = _input;
-        string jsonString = JsonUtility.ToJson(_index);
+        List_ABTestingDataConfig<T> _container = new List_ABTestingDataConfig<T>();
+        _container.list_DataConfig = _input;
+        string jsonString = JsonUtility.ToJson(_container);
         ExportStringToJsonFile("AB_Testing/" + typeof(T).ToString() + "_E_AB.json", jsonString);
     }
     public static void ExportDataABTestingConfig<T>()
@@ -338,9 +338,7 @@ public class XMLOp
         //---Export Data to datagame
         T _input = XMLOp.Deserialize<T>(typeof(T).ToString() + "_E_AB.xml");
 
-        T _index = (T)Activator.CreateInstance(typeof(T));
-        _index = _input;
-        string jsonString = JsonUtility.ToJson(_index);
+        string jsonString = JsonUtility.ToJson(_input);
         ExportStringToJsonFile("AB_Testing/" + typeof(T).ToString() + "_E_AB.json", jsonString);
     }
     public static void ExportStringToJsonFile(string path, string _contents)
