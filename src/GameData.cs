@@ -39,14 +39,14 @@ public class DataValue
 
                 listManager.Sort((p1, p2) =>
                 {
-                    int levelCompare = p1.manage.CompareTo(p2.manage);
+                    int compare = p1.manage.CompareTo(p2.manage);
 
-                    if (levelCompare == 0)
+                    if (compare == 0)
                     {
-                        levelCompare = p1.level.CompareTo(p2.level);
+                        compare = p1.level.CompareTo(p2.level);
                     }
 
-                    return levelCompare;
+                    return compare;
                 });
                 break;
 
@@ -56,14 +56,14 @@ public class DataValue
             case SORT_TYPE.RARE:
                 listManager.Sort((p1, p2) =>
                 {
-                    int levelCompare = p1.type.CompareTo(p2.type);
+                    int compare = p1.type.CompareTo(p2.type);
 
-                    if (levelCompare == 0)
+                    if (compare == 0)
                     {
-                        levelCompare = p1.level.CompareTo(p2.level);
+                        compare = p1.level.CompareTo(p2.level);
                     }
 
-                    return levelCompare;
+                    return compare;
                 });
                 break;
             case SORT_TYPE.STATUS:
@@ -164,9 +164,7 @@ public class GameData
         }
         else
         {
-            DataValue data = DataValue.FromJson(json);
-
-            listManagerData = data;
+            listManagerData = DataValue.FromJson(json);
         }
     }
 
