@@ -104,7 +104,7 @@ public class MissionData {
 		switch (conditionType)
 		{
 		case DALVEREX_BaseGameData.ConditionType.ACTIVE_BOOST:
-			description = string.Format("Active {0}'s prisoners happy mode {1} times", Constant.mineTitle[conditionIndex - 1], require);
+			description = string.Format(Constant.ACTIVE_BOOST_des, Constant.mineTitle[conditionIndex - 1], require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.ACTIVE_BOOST_GUARDIAN:
 			if (conditionIndex == -1) {
@@ -112,10 +112,10 @@ public class MissionData {
 			} else {
 				min = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Active {0}'s prisoners and guardian happy mode {1} times", min, require);
+			description = string.Format(Constant.ACTIVE_BOOST_GUARDIAN_des, min, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.BUILD_CITY:
-			description = string.Format("Build {0:N0} buildings in world map", require);
+			description = string.Format(Constant.BUILD_CITY_des, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.BUILD_HOUSE:
 			if (conditionIndex == -1) {
@@ -123,7 +123,7 @@ public class MissionData {
 			} else {
 				min = ResetSkillItem.GetSkillName(conditionIndex);
 			}
-			description = string.Format("Build {0:N0} house to level {1}", min, require);
+			description = string.Format(Constant.BUILD_HOUSE_des, min, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.COIN_VELOCITY:
 			if (conditionIndex == -1) {
@@ -131,7 +131,7 @@ public class MissionData {
 			} else {
 				min = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("{0}'s coins productivity reach {1}/s", min, Constant.ToDoubleString(require));
+			description = string.Format(Constant.COIN_VELOCITY_des, min, Constant.ToDoubleString(require));
 			break;
 		case DALVEREX_BaseGameData.ConditionType.COLLECT_HAPPY_COIN:
 			if (conditionIndex == -1) {
@@ -139,7 +139,7 @@ public class MissionData {
 			} else {
 				min = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Collect {1} coins during happy mode in {0}", min, Constant.ToDoubleString(require));
+			description = string.Format(Constant.COLLECT_HAPPY_COIN_des, min, Constant.ToDoubleString(require));
 			break;
 		case DALVEREX_BaseGameData.ConditionType.COLLECT_MINE_COIN:
 			if (conditionIndex == -1) {
@@ -147,7 +147,7 @@ public class MissionData {
 			} else {
 				min = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Collect {1} coins in {0}", min, Constant.ToDoubleString(require));
+			description = string.Format(Constant.COLLECT_MINE_COIN_des, min, Constant.ToDoubleString(require));
 			break;
 		case DALVEREX_BaseGameData.ConditionType.EQUIP_GUARDIAN:
 			if (conditionIndex == -1) {
@@ -155,7 +155,7 @@ public class MissionData {
 			} else {
 				min = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Assign {1:N0} guardians to {0}", min, require);
+			description = string.Format(Constant.EQUIP_GUARDIAN_des, min, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.FEED_PRISONER:
 			if (conditionIndex == -1) {
@@ -163,7 +163,7 @@ public class MissionData {
 			} else {
 				min = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Feed your prisoners in {0} {1} times", min, require);
+			description = string.Format(Constant.FEED_PRISONER_des, min, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.FIGHT_BOSS:
 			if (require == -1) {
@@ -171,7 +171,7 @@ public class MissionData {
 			} else {
 				min = Constant.mineTitle[((int)require) - 1];
 			}
-			description = string.Format("Win against {0}'s level {1} boss", min, conditionIndex);
+			description = string.Format(Constant.FIGHT_BOSS_des, min, conditionIndex);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.FIGHT_MONSTER:
 			if (conditionIndex == -1) {
@@ -179,13 +179,13 @@ public class MissionData {
 			} else {
 				min = "level " + conditionIndex;
 			}
-			description = string.Format("Win against {0} monsters", min);
+			description = string.Format(Constant.FIGHT_MONSTER_des, min);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.GUARDIAN_LEVEL:
-			description = string.Format("Have {0} guardians reach level {1}", 1, require);
+			description = string.Format(Constant.GUARDIAN_LEVEL_des, 1, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.HELP_GUARDIAN:
-			description = string.Format("Win {0} monsters with the guardians support.", require);
+			description = string.Format(Constant.HELP_GUARDIAN_des, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.KILL_MONSTER:
 			if (conditionIndex == -1) {
@@ -193,10 +193,10 @@ public class MissionData {
 			} else {
 				min = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Crush {0} monsters in {1}", require, min);
+			description = string.Format(Constant.KILL_MONSTER_des, require, min);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.RECRUIT:
-			description = string.Format("Recruit {0} guardian", require);
+			description = string.Format(Constant.RECRUIT_des, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.RESET_MINE:
 			if (conditionIndex == -1) {
@@ -204,7 +204,7 @@ public class MissionData {
 			} else {
 				min = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Release all prisoners in {0} {1} times" , min, require);
+			description = string.Format(Constant.RESET_MINE_des, min, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.UNLOCK_BARRIER:
 			if (conditionIndex == -1) {
@@ -220,7 +220,7 @@ public class MissionData {
 			} else {
 				min = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Unlock {0}", min);
+			description = string.Format(Constant.UNLOCK_MINE_des, min);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.UNLOCK_ROOM:
 			if (require == -1) {
@@ -232,10 +232,10 @@ public class MissionData {
 			} else {
 				min = "Emerald Mine";
 			}
-			description = string.Format("Unlock {0}'s cell {1}", min, conditionIndex % 16 + 1);
+			description = string.Format(Constant.UNLOCK_ROOM_des, min, conditionIndex % 16 + 1);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.UPGRADE_ROOM:
-			description = string.Format("Upgrade {0}'s cell {1} to level {2}", Constant.mineTitle[0], conditionIndex % 16 + 1, require);
+			description = string.Format(Constant.UPGRADE_ROOM_des, Constant.mineTitle[0], conditionIndex % 16 + 1, require);
 			break;
 		}
 		return description;
