@@ -100,7 +100,7 @@ public class MissionData {
 
 	public string GetDescription() {
 		string description = string.Empty;
-		string min = string.Empty;
+		string target = string.Empty;
 		switch (conditionType)
 		{
 		case DALVEREX_BaseGameData.ConditionType.ACTIVE_BOOST:
@@ -108,78 +108,78 @@ public class MissionData {
 			break;
 		case DALVEREX_BaseGameData.ConditionType.ACTIVE_BOOST_GUARDIAN:
 			if (conditionIndex == -1) {
-				min = "any cell";
+				target = "any cell";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format(Constant.ACTIVE_BOOST_GUARDIAN_des, min, require);
+			description = string.Format(Constant.ACTIVE_BOOST_GUARDIAN_des, target, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.BUILD_CITY:
 			description = string.Format(Constant.BUILD_CITY_des, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.BUILD_HOUSE:
 			if (conditionIndex == -1) {
-				min = "any";
+				target = "any";
 			} else {
-				min = ResetSkillItem.GetSkillName(conditionIndex);
+				target = ResetSkillItem.GetSkillName(conditionIndex);
 			}
-			description = string.Format(Constant.BUILD_HOUSE_des, min, require);
+			description = string.Format(Constant.BUILD_HOUSE_des, target, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.COIN_VELOCITY:
 			if (conditionIndex == -1) {
-				min = "Total mines";
+				target = "Total mines";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format(Constant.COIN_VELOCITY_des, min, Constant.ToDoubleString(require));
+			description = string.Format(Constant.COIN_VELOCITY_des, target, Constant.ToDoubleString(require));
 			break;
 		case DALVEREX_BaseGameData.ConditionType.COLLECT_HAPPY_COIN:
 			if (conditionIndex == -1) {
-				min = "any mines";
+				target = "any mines";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format(Constant.COLLECT_HAPPY_COIN_des, min, Constant.ToDoubleString(require));
+			description = string.Format(Constant.COLLECT_HAPPY_COIN_des, target, Constant.ToDoubleString(require));
 			break;
 		case DALVEREX_BaseGameData.ConditionType.COLLECT_MINE_COIN:
 			if (conditionIndex == -1) {
-				min = "Total mines";
+				target = "Total mines";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format(Constant.COLLECT_MINE_COIN_des, min, Constant.ToDoubleString(require));
+			description = string.Format(Constant.COLLECT_MINE_COIN_des, target, Constant.ToDoubleString(require));
 			break;
 		case DALVEREX_BaseGameData.ConditionType.EQUIP_GUARDIAN:
 			if (conditionIndex == -1) {
-				min = "any mines";
+				target = "any mines";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format(Constant.EQUIP_GUARDIAN_des, min, require);
+			description = string.Format(Constant.EQUIP_GUARDIAN_des, target, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.FEED_PRISONER:
 			if (conditionIndex == -1) {
-				min = "any mines";
+				target = "any mines";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format(Constant.FEED_PRISONER_des, min, require);
+			description = string.Format(Constant.FEED_PRISONER_des, target, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.FIGHT_BOSS:
 			if (require == -1) {
-				min = "any mines";
+				target = "any mines";
 			} else {
-				min = Constant.mineTitle[((int)require) - 1];
+				target = Constant.mineTitle[((int)require) - 1];
 			}
-			description = string.Format(Constant.FIGHT_BOSS_des, min, conditionIndex);
+			description = string.Format(Constant.FIGHT_BOSS_des, target, conditionIndex);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.FIGHT_MONSTER:
 			if (conditionIndex == -1) {
-				min = "any";
+				target = "any";
 			} else {
-				min = "level " + conditionIndex;
+				target = "level " + conditionIndex;
 			}
-			description = string.Format(Constant.FIGHT_MONSTER_des, min);
+			description = string.Format(Constant.FIGHT_MONSTER_des, target);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.GUARDIAN_LEVEL:
 			description = string.Format(Constant.GUARDIAN_LEVEL_des, 1, require);
@@ -189,50 +189,50 @@ public class MissionData {
 			break;
 		case DALVEREX_BaseGameData.ConditionType.KILL_MONSTER:
 			if (conditionIndex == -1) {
-				min = "any mines";
+				target = "any mines";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format(Constant.KILL_MONSTER_des, require, min);
+			description = string.Format(Constant.KILL_MONSTER_des, require, target);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.RECRUIT:
 			description = string.Format(Constant.RECRUIT_des, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.RESET_MINE:
 			if (conditionIndex == -1) {
-				min = "any mines";
+				target = "any mines";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format(Constant.RESET_MINE_des, min, require);
+			description = string.Format(Constant.RESET_MINE_des, target, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.UNLOCK_BARRIER:
 			if (conditionIndex == -1) {
-				min = "any mines";
+				target = "any mines";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Remove barrier {1} in {0}", min, require);
+			description = string.Format("Remove barrier {1} in {0}", target, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.UNLOCK_MINE:
 			if (conditionIndex == -1) {
-				min = "any mines";
+				target = "any mines";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format(Constant.UNLOCK_MINE_des, min);
+			description = string.Format(Constant.UNLOCK_MINE_des, target);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.UNLOCK_ROOM:
 			if (require == -1) {
-				min = "any mines";
+				target = "any mines";
 			} else if(conditionIndex < 16) {
-				min = "Gold Mine";
+				target = "Gold Mine";
 			} else if (conditionIndex < 32) {
-				min = "Crystal Mine";
+				target = "Crystal Mine";
 			} else {
-				min = "Emerald Mine";
+				target = "Emerald Mine";
 			}
-			description = string.Format(Constant.UNLOCK_ROOM_des, min, conditionIndex % 16 + 1);
+			description = string.Format(Constant.UNLOCK_ROOM_des, target, conditionIndex % 16 + 1);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.UPGRADE_ROOM:
 			description = string.Format(Constant.UPGRADE_ROOM_des, Constant.mineTitle[0], conditionIndex % 16 + 1, require);
