@@ -32,8 +32,7 @@ public class MissionData {
 
 	public static double GetProcess(int id) {
 		string strValue = Constant.GetStringPref ("mission_process_" + id, "0");
-		double procces = System.Convert.ToDouble (strValue);
-		return procces;
+		return System.Convert.ToDouble (strValue);
 	}
 
 	public static void SetProcess(int id, double process) {
