@@ -93,7 +93,7 @@ public class Mission : MonoBehaviour
     public static void UnlockRoom(int room)
     {
         // require -1: that cell number in any mine.
-        UpdateMissions(Condition.UNLOCK_ROOM, m => m.require == -1 ? m.conditionIndex % 16 == room % 16 : m.conditionIndex == room, m => 1);
+        UpdateMissions(Condition.UNLOCK_ROOM, m => m.require == -1 ? m.conditionIndex % Constant.MAX_ROOM == room % Constant.MAX_ROOM : m.conditionIndex == room, m => 1);
     }
 
     public static void MineCoin(double value)

@@ -231,10 +231,10 @@ public class MissionData {
 			} else {
 				target = "Emerald Mine";
 			}
-			description = string.Format(Constant.UNLOCK_ROOM_des, target, conditionIndex % 16 + 1);
+			description = string.Format(Constant.UNLOCK_ROOM_des, target, conditionIndex % Constant.MAX_ROOM + 1);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.UPGRADE_ROOM:
-			description = string.Format(Constant.UPGRADE_ROOM_des, Constant.mineTitle[0], conditionIndex % 16 + 1, require);
+			description = string.Format(Constant.UPGRADE_ROOM_des, Constant.mineTitle[0], conditionIndex % Constant.MAX_ROOM + 1, require);
 			break;
 		}
 		return description;
