@@ -22,8 +22,7 @@ public class NotificationControl : MonoBehaviour
         {
             // AddComponent runs Awake at once, so callback logging and tray clearing happen before
             // the instance is returned.
-            GameObject nObj = new GameObject();
-            _instance = nObj.AddComponent<NotificationControl>();
+            _instance = new GameObject().AddComponent<NotificationControl>();
         }
         return _instance;
     }
