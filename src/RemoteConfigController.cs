@@ -22,8 +22,7 @@ public class RemoteConfigController : MonoBehaviour
     {
         if (instance == null)
         {
-            GameObject obj = new GameObject();
-            instance = obj.AddComponent<RemoteConfigController>();
+            instance = new GameObject().AddComponent<RemoteConfigController>();
         }
         return instance;
     }
@@ -168,7 +167,7 @@ public class RemoteConfigController : MonoBehaviour
     {
         _BonusType = PlayerPrefs.GetInt("bonus_type", 0);
         _GunDamage = PlayerPrefs.GetInt("gun_damage", 10);
-        _VersionCode = PlayerPrefs.GetInt("version_code", 55);
+        _VersionCode = PlayerPrefs.GetInt("version_code", Constant.VERSION_CODE);
         _NotSpend = PlayerPrefs.GetInt("not_spend", 0) > 0 ? true : false;
         _BarrierUnlock = PlayerPrefs.GetInt("barrier", 0) > 0 ? true : false;
 
