@@ -27,8 +27,7 @@ public class TimeController:MonoBehaviour
     {
         if (_instance == null)
         {
-            TimeController obj = (new GameObject()).AddComponent<TimeController>();
-            _instance = obj;
+            _instance = new GameObject().AddComponent<TimeController>();
         }
         return _instance;
     }
@@ -47,11 +46,11 @@ public class TimeController:MonoBehaviour
 
     public TimeSpan GetNextDayTime()
     {
-        DateTime curTime = systemTime.AddSeconds(Time.realtimeSinceStartup - timeStartSecond);
+        DateTime now = systemTime.AddSeconds(Time.realtimeSinceStartup - timeStartSecond);
         // At 15:20:10, subtracting 15:20:10 gives midnight, and adding a day gives the next
         // midnight, so the result is 8:39:50.
-        DateTime a = curTime.Subtract(new TimeSpan(curTime.Hour, curTime.Minute, curTime.Second)).AddDays(1);
-        return a - curTime;
+        DateTime nextMidnight = now.Subtract(new TimeSpan(now.Hour, now.Minute, now.Second)).AddDays(1);
+        return nextMidnight - now;
     }
 
     public static DateTime UnixTimeStampToDateTime(double unixTimeStamp)
