@@ -60,14 +60,14 @@ public class VangManager : MonoBehaviour {
     }
     void Awake() {
         _instance = this;
-        string v = Constant.GetStringPref("TotalVang", "75");
-        string p = Constant.GetStringPref("TotalProfit", "0");
+        string vang = Constant.GetStringPref("TotalVang", "75");
+        string profit = Constant.GetStringPref("TotalProfit", "0");
         totalHuyChuong = Convert.ToDouble(Constant.GetStringPref("TotalHuyChuong", "0"));
         allHuyChuong = Convert.ToDouble(Constant.GetStringPref("AllHuyChuong", "0"));
         TotalTien = Constant.GetIntPref("TotalTien", 0);
 
-        totalVang = Convert.ToDouble(v);
-        totalThuNhap = Convert.ToDouble(p);
+        totalVang = Convert.ToDouble(vang);
+        totalThuNhap = Convert.ToDouble(profit);
     }
 
     void Start () {
@@ -135,10 +135,8 @@ public class VangManager : MonoBehaviour {
         return totalVang;
     }
     public void SaveVang() {
-        string v = totalVang.ToString();
-        Constant.SetStringPref("TotalVang", v);
-        string p = totalThuNhap.ToString();
-        Constant.SetStringPref("TotalProfit", p);
+        Constant.SetStringPref("TotalVang", totalVang.ToString());
+        Constant.SetStringPref("TotalProfit", totalThuNhap.ToString());
     }
 
     // Update is called once per frame
