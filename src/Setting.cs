@@ -201,11 +201,11 @@ public class Setting : MonoBehaviour
             {
                 loading.SetActive(false);
                 JSONNode parsedData = JSON.Parse(www.downloadHandler.text);
-                string data = parsedData["date"].Value;
+                string date = parsedData["date"].Value;
                 if (parsedData["status"].Value.Contains("ok"))
                 {
                     dataRestore=parsedData["player_data"]["data"].Value;
-                    GameManager.instance.popupConfirm.Init("Warning","You will back to version at \n<color=red>"+data+"</color>\nAll your current process will be lost",OnOkRestore,OnCancelRestore);
+                    GameManager.instance.popupConfirm.Init("Warning","You will back to version at \n<color=red>"+date+"</color>\nAll your current process will be lost",OnOkRestore,OnCancelRestore);
                 }
                 else
                 {
