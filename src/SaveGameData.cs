@@ -56,7 +56,7 @@ public class SaveGameData
             barrierUnlock[i] = Barrier.GetStatus(i / 3, i % 3);
         }
 
-        resetLevel = new int[9];
+        resetLevel = new int[(int)Constant.SKILL_TYPE.MAX];
         for (int i = 0; i < resetLevel.Length; i++)
         {
             resetLevel[i] = Constant.GetSkill_CurrentUpgradeTime((Constant.SKILL_TYPE)i);
@@ -94,9 +94,7 @@ public class SaveGameData
         for (int i = 0; i < 5; i++)
             eventDay[i] = Constant.GetIntPref("EventDay" + i, 1);
 
-        string ressave = ToJson();
-
-        return ressave;
+        return ToJson();
     }
     public void SaveData()
     {
@@ -143,9 +141,9 @@ public class SaveGameData
 
             Constant.SetBoolPref("IsUnLock" + i, roomUnlock[i]);
             if (roomUnlock[i])
-                Constant.SetIntPref("RoomState" + i, 3);
+                Constant.SetIntPref("RoomState" + i, (int)RoomController.ROOM_STATE.NORMAL);
             else
-                Constant.SetIntPref("RoomState" + i, 0);
+                Constant.SetIntPref("RoomState" + i, (int)RoomController.ROOM_STATE.LOCK);
         }
 
         for (int i = 0; i < 12; i++)
@@ -160,7 +158,7 @@ public class SaveGameData
         }
 
         if (resetLevel == null)
-            resetLevel = new int[9];
+            resetLevel = new int[(int)Constant.SKILL_TYPE.MAX];
         for (int i = 0; i < resetLevel.Length; i++)
         {
             Constant.SetSkill_CurrentUpgradeTime((Constant.SKILL_TYPE)i, resetLevel[i]);
