@@ -10,10 +10,10 @@ public class Languagemanager : MonoBehaviour
 {
 	public static string DEFAULT_LANGUAGE = string.Empty;
 	/// <summary>
-	/// The two characters backslash and n, as stored in text data; endline1 is a real newline.
+	/// The two characters backslash and n, as stored in text data; newLine is a real newline.
 	/// </summary>
-	private const string endLine = "\\n";
-	private const string endline1 = "\n";
+	private const string escapedNewLine = "\\n";
+	private const string newLine = "\n";
 
 	void Awake()
 	{
@@ -49,8 +49,8 @@ public class Languagemanager : MonoBehaviour
 	public static string Get(string key)
 	{
 		string newString = CustomLocalization.Get(key);
-		if (newString.Contains(endLine))
-			newString = newString.Replace(endLine, endline1);
+		if (newString.Contains(escapedNewLine))
+			newString = newString.Replace(escapedNewLine, newLine);
 		return newString;
 	}
 }
