@@ -11,14 +11,14 @@ namespace Alrelix
 
         public static Cooltimer Set(Component component, float cooltime, Action onFinished)
         {
-            Cooltimer t = component.GetComponent<Cooltimer>();
-            if (t == null)
+            Cooltimer timer = component.GetComponent<Cooltimer>();
+            if (timer == null)
             {
-                t = component.gameObject.AddComponent<Cooltimer>();
+                timer = component.gameObject.AddComponent<Cooltimer>();
             }
-            t.cooltime = cooltime;
-            t.onFinished = onFinished;
-            return t;
+            timer.cooltime = cooltime;
+            timer.onFinished = onFinished;
+            return timer;
         }
         // Update is called once per frame
         private void Update()
