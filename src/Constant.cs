@@ -153,24 +153,24 @@ public class Constant
         return ObscuredPrefs.GetBool(key, defaultValue);
     }
 
-    public static void SetIntPref(string key, int defaultValue)
+    public static void SetIntPref(string key, int value)
     {
-        ObscuredPrefs.SetInt(key, defaultValue);
+        ObscuredPrefs.SetInt(key, value);
     }
 
-    public static void SetFloatPref(string key, float defaultValue)
+    public static void SetFloatPref(string key, float value)
     {
-        ObscuredPrefs.SetFloat(key, defaultValue);
+        ObscuredPrefs.SetFloat(key, value);
     }
 
-    public static void SetStringPref(string key, string defaultValue)
+    public static void SetStringPref(string key, string value)
     {
-        ObscuredPrefs.SetString(key, defaultValue);
+        ObscuredPrefs.SetString(key, value);
     }
 
-    public static void SetBoolPref(string key, bool defaultValue)
+    public static void SetBoolPref(string key, bool value)
     {
-        ObscuredPrefs.SetBool(key, defaultValue);
+        ObscuredPrefs.SetBool(key, value);
     }
 
     public static string ToDateTimeString(int seconds)
@@ -273,7 +273,7 @@ public class Constant
         int x = 1;
         while (!isEnd)
         {
-            int increase = mutiply * MAX_MANAGER;
+            int increase = mutiply * 10;
             int time = currentUpgradeTime + increase;
             if (roomIndex.EconomyMutipleUpgradeCost(currentUpgradeTime, time) < vang)
             {
@@ -281,7 +281,7 @@ public class Constant
             }
             else
             {
-                for (int i = 0; i < MAX_MANAGER; i++)
+                for (int i = 0; i < 10; i++)
                 {
                    if(roomIndex.EconomyMutipleUpgradeCost(currentUpgradeTime,time - i) <= vang)
                     {

@@ -32,8 +32,7 @@ public class MissionData {
 
 	public static double GetProcess(int id) {
 		string strValue = Constant.GetStringPref ("mission_process_" + id, "0");
-		double procces = System.Convert.ToDouble (strValue);
-		return procces;
+		return System.Convert.ToDouble (strValue);
 	}
 
 	public static void SetProcess(int id, double process) {
@@ -100,142 +99,142 @@ public class MissionData {
 
 	public string GetDescription() {
 		string description = string.Empty;
-		string min = string.Empty;
+		string target = string.Empty;
 		switch (conditionType)
 		{
 		case DALVEREX_BaseGameData.ConditionType.ACTIVE_BOOST:
-			description = string.Format("Active {0}'s prisoners happy mode {1} times", Constant.mineTitle[conditionIndex - 1], require);
+			description = string.Format(Constant.ACTIVE_BOOST_des, Constant.mineTitle[conditionIndex - 1], require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.ACTIVE_BOOST_GUARDIAN:
 			if (conditionIndex == -1) {
-				min = "any cell";
+				target = "any cell";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Active {0}'s prisoners and guardian happy mode {1} times", min, require);
+			description = string.Format(Constant.ACTIVE_BOOST_GUARDIAN_des, target, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.BUILD_CITY:
-			description = string.Format("Build {0:N0} buildings in world map", require);
+			description = string.Format(Constant.BUILD_CITY_des, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.BUILD_HOUSE:
 			if (conditionIndex == -1) {
-				min = "any";
+				target = "any";
 			} else {
-				min = ResetSkillItem.GetSkillName(conditionIndex);
+				target = ResetSkillItem.GetSkillName(conditionIndex);
 			}
-			description = string.Format("Build {0:N0} house to level {1}", min, require);
+			description = string.Format(Constant.BUILD_HOUSE_des, target, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.COIN_VELOCITY:
 			if (conditionIndex == -1) {
-				min = "Total mines";
+				target = "Total mines";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("{0}'s coins productivity reach {1}/s", min, Constant.ToDoubleString(require));
+			description = string.Format(Constant.COIN_VELOCITY_des, target, Constant.ToDoubleString(require));
 			break;
 		case DALVEREX_BaseGameData.ConditionType.COLLECT_HAPPY_COIN:
 			if (conditionIndex == -1) {
-				min = "any mines";
+				target = "any mines";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Collect {1} coins during happy mode in {0}", min, Constant.ToDoubleString(require));
+			description = string.Format(Constant.COLLECT_HAPPY_COIN_des, target, Constant.ToDoubleString(require));
 			break;
 		case DALVEREX_BaseGameData.ConditionType.COLLECT_MINE_COIN:
 			if (conditionIndex == -1) {
-				min = "Total mines";
+				target = "Total mines";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Collect {1} coins in {0}", min, Constant.ToDoubleString(require));
+			description = string.Format(Constant.COLLECT_MINE_COIN_des, target, Constant.ToDoubleString(require));
 			break;
 		case DALVEREX_BaseGameData.ConditionType.EQUIP_GUARDIAN:
 			if (conditionIndex == -1) {
-				min = "any mines";
+				target = "any mines";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Assign {1:N0} guardians to {0}", min, require);
+			description = string.Format(Constant.EQUIP_GUARDIAN_des, target, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.FEED_PRISONER:
 			if (conditionIndex == -1) {
-				min = "any mines";
+				target = "any mines";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Feed your prisoners in {0} {1} times", min, require);
+			description = string.Format(Constant.FEED_PRISONER_des, target, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.FIGHT_BOSS:
 			if (require == -1) {
-				min = "any mines";
+				target = "any mines";
 			} else {
-				min = Constant.mineTitle[((int)require) - 1];
+				target = Constant.mineTitle[((int)require) - 1];
 			}
-			description = string.Format("Win against {0}'s level {1} boss", min, conditionIndex);
+			description = string.Format(Constant.FIGHT_BOSS_des, target, conditionIndex);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.FIGHT_MONSTER:
 			if (conditionIndex == -1) {
-				min = "any";
+				target = "any";
 			} else {
-				min = "level " + conditionIndex;
+				target = "level " + conditionIndex;
 			}
-			description = string.Format("Win against {0} monsters", min);
+			description = string.Format(Constant.FIGHT_MONSTER_des, target);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.GUARDIAN_LEVEL:
-			description = string.Format("Have {0} guardians reach level {1}", 1, require);
+			description = string.Format(Constant.GUARDIAN_LEVEL_des, 1, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.HELP_GUARDIAN:
-			description = string.Format("Win {0} monsters with the guardians support.", require);
+			description = string.Format(Constant.HELP_GUARDIAN_des, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.KILL_MONSTER:
 			if (conditionIndex == -1) {
-				min = "any mines";
+				target = "any mines";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Crush {0} monsters in {1}", require, min);
+			description = string.Format(Constant.KILL_MONSTER_des, require, target);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.RECRUIT:
-			description = string.Format("Recruit {0} guardian", require);
+			description = string.Format(Constant.RECRUIT_des, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.RESET_MINE:
 			if (conditionIndex == -1) {
-				min = "any mines";
+				target = "any mines";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Release all prisoners in {0} {1} times" , min, require);
+			description = string.Format(Constant.RESET_MINE_des, target, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.UNLOCK_BARRIER:
 			if (conditionIndex == -1) {
-				min = "any mines";
+				target = "any mines";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Remove barrier {1} in {0}", min, require);
+			description = string.Format("Remove barrier {1} in {0}", target, require);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.UNLOCK_MINE:
 			if (conditionIndex == -1) {
-				min = "any mines";
+				target = "any mines";
 			} else {
-				min = Constant.mineTitle[conditionIndex - 1];
+				target = Constant.mineTitle[conditionIndex - 1];
 			}
-			description = string.Format("Unlock {0}", min);
+			description = string.Format(Constant.UNLOCK_MINE_des, target);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.UNLOCK_ROOM:
 			if (require == -1) {
-				min = "any mines";
+				target = "any mines";
 			} else if(conditionIndex < 16) {
-				min = "Gold Mine";
+				target = "Gold Mine";
 			} else if (conditionIndex < 32) {
-				min = "Crystal Mine";
+				target = "Crystal Mine";
 			} else {
-				min = "Emerald Mine";
+				target = "Emerald Mine";
 			}
-			description = string.Format("Unlock {0}'s cell {1}", min, conditionIndex % 16 + 1);
+			description = string.Format(Constant.UNLOCK_ROOM_des, target, conditionIndex % Constant.MAX_ROOM + 1);
 			break;
 		case DALVEREX_BaseGameData.ConditionType.UPGRADE_ROOM:
-			description = string.Format("Upgrade {0}'s cell {1} to level {2}", Constant.mineTitle[0], conditionIndex % 16 + 1, require);
+			description = string.Format(Constant.UPGRADE_ROOM_des, Constant.mineTitle[0], conditionIndex % Constant.MAX_ROOM + 1, require);
 			break;
 		}
 		return description;
