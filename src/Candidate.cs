@@ -108,7 +108,7 @@ public class Candidate : MonoBehaviour
             // Hours leaves out whole days, which a thirty-minute window never reaches. For
             // example, 1500 s left shows 0:25:00 and a fill of 1500 / 1800 ≈ 0.83.
             textCountDown.text = string.Format("{0}:{1:D2}:{2:D2}", timeLeft.Hours, timeLeft.Minutes, timeLeft.Seconds);
-            process.fillAmount = (float)timeLeft.TotalSeconds / 1800f;
+            process.fillAmount = (float)timeLeft.TotalSeconds / Constant.CANDIDATE_LEAVE_TIME;
         }
         else
         {

@@ -56,7 +56,7 @@ public class PopupManager : MonoBehaviour
         int bonusAdd = Constant.GetIntPref("bonus_slot", 0);
         int free = Constant.GetIntPref("free_slot", 0);
         int paid = Constant.GetIntPref("buy_slot", 0);
-        return 10 + free + paid * 5 + bonusAdd;
+        return Constant.MAX_MANAGER + free + paid * 5 + bonusAdd;
     }
 
     private void Sort()
